@@ -1,0 +1,13 @@
+/*
+ * Reports every point as invalid, so UI raycasts pass through this graphic.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BlockUIRaycast : MonoBehaviour, ICanvasRaycastFilter
+{
+    public bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
+    {
+        return false;
+    }
+}

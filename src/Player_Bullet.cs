@@ -1,0 +1,48 @@
+using Bomberman.VFX;
+using UnityEngine;
+
+public class Player_Bullet : MonoBehaviour
+{
+    public BomberManPhoton bulletOwner;
+    private Transform thisTransform;
+
+    public Vector3 direction = Vector3.right;
+    public float speed = 10.0f;
+    public float totalCellsDistance = 5;
+    public float eachCellTime = 0.16f;
+
+    private void Awake()
+    {
+        thisTransform = transform;
+        Destroy(gameObject, eachCellTime * totalCellsDistance);
+    }
+
+    private void Update()
+    {
+        thisTransform.Translate(direction * speed * Time.deltaTime);
+    }
+
+    private void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.CompareTag("Bomb"))
+        {
+            Destroy(gameObject);
+        }
+
+        if (other.CompareTag("BomberMan") && other.gameObject.GetComponent<BomberManPhoton>() != bulletOwner)
+        {
+            other.gameObject.GetComponent<BomberManPhoton>().OnPlayerKilled(bulletOwner.GetComponent<Collider2D>());
+            Destroy(gameObject);
+        }
+        if (other.CompareTag("DynamicWall"))
+        {
+            Destroy(gameObject);
+        }
+
+        if (other.CompareTag("StaticWall"))
+        {
+            Destroy(gameObject);
+        }
+    }
+
+}

@@ -1,0 +1,8 @@
+/*
+ * An empty view type that only inherits BaseView's show and hide.
+ */
+using UnityEngine;
+
+public class SinglePackShopView :BaseView 
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Spin difficulty tiers; EASY is 0, so it is the default value.
+/// </summary>
+public enum SpinType
+{
+    EASY, MEDIUM, HARD
+}

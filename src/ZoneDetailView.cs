@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ZoneDetailView : MonoBehaviour {
+
+  void Start () {
+	   
+	}
+	
+	void Update () {
+	
+	}
+}
