@@ -41,7 +41,7 @@ public class AnalyticsManager : MonoBehaviour
 		analytics.LogScreen(name);
 	}
 
-	public void LogEvent(string eventCategory,string eventAction,string eventLabel,long value)
+	public void LogEvent(string eventCategory,string eventAction,string eventLabel,long value = 1)
 	{
 		analytics.LogEvent(eventCategory,eventAction,eventLabel,value);
 	}

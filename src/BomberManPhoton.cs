@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Bomberman.UI;
-using Bomberman.UI.Overlays;
-using Bomberman.Utility;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
@@ -1199,7 +1197,7 @@ public class BomberManPhoton : MonoBehaviour
     public void ActivePowerEffect(GameObject targetWall)
     {
         Power power = targetWall.GetComponent<BomberManPower>().power;
-        if(playerType >= PlayerType.DUMB || power != Power.MIX)
+        if(playerType >= PlayerType.NORMAL || power != Power.MIX)
         {
             if(isMine)
             {
@@ -1243,7 +1241,7 @@ public class BomberManPhoton : MonoBehaviour
             }
             targetWall.GetComponent<BomberManPower>().AnimatePowerEffect(transform);
         }
-        else if (playerType < PlayerType.DUMB)
+        else if (playerType < PlayerType.NORMAL)
         {
             targetWall.GetComponent<BomberManPower>().AnimatePowerPickByDumb();
         }
@@ -1252,7 +1250,7 @@ public class BomberManPhoton : MonoBehaviour
     public void MagnetPower(GameObject targetWall)
     {
         Power power = targetWall.GetComponent<BomberManPower>().power;
-        if (playerType >= PlayerType.DUMB || power != Power.MIX)
+        if (playerType >= PlayerType.NORMAL || power != Power.MIX)
         {
 
             if (isMine)

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Storage;
-using MarchingDead.Multiplayer.LobbySystemFriends;
-using MarchingDead.Unity;
 using Newtonsoft.Json;
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using UnityEngine;

@@ -147,11 +147,11 @@ public class LevelManager : MonoBehaviour
 		GameManager.Instance.isGameRunning = false;
 		if( isSuccess )
 		{
-			UIManager.Instance.gameWinView.ShowView();
+			Bomberman.UI.UIManager.Instance.gameWinView.ShowView();
 		}
 		else
 		{
-			UIManager.Instance.gameLostView.ShowView();
+			Bomberman.UI.UIManager.Instance.gameLostView.ShowView();
 		}
 		StartCoroutine( "WaitAndSetTimeScale" );
 	}
@@ -159,7 +159,7 @@ public class LevelManager : MonoBehaviour
 	void LevelManager_onTimeOver()
 	{
 		GameManager.Instance.isGameRunning = false;
-		UIManager.Instance.confirmationView.ShowView( "Sorry ! TimeOver. \n Do u wan to play again ?", Instance.RestartCurrentLevel, GUIManager.Instance.messageView.RestartScene );
+		Bomberman.UI.UIManager.Instance.confirmationView.ShowView( "Sorry ! TimeOver. \n Do u wan to play again ?", Instance.RestartCurrentLevel, GUIManager.Instance.messageView.RestartScene );
 		StartCoroutine( "WaitAndSetTimeScale" );
 	}
 
@@ -187,7 +187,7 @@ public class LevelManager : MonoBehaviour
 					break;
 				case LevelStatus.SUCCESS:
 
-					if( !GameManager.Instance.aiTargets[ 0 ].isKilled && !UIManager.Instance.reviveView.gameObject.activeSelf )
+					if( !GameManager.Instance.aiTargets[ 0 ].isKilled && !Bomberman.UI.UIManager.Instance.reviveView.gameObject.activeSelf )
 					{
 						RaiseOnLevelOver( true );
 					}
@@ -244,8 +244,8 @@ public class LevelManager : MonoBehaviour
 		}
 		GridGenerator.Instance.GenerateOfflineLevel( lastLevel );
 		MultiPlayerGameManager.Instance.isGameRunning = true;
-		UIManager.Instance.zoneGamePlayView.ShowView();
-		UIManager.Instance.zoneGamePlayView.SetZoneTitle( zoneID );
+		Bomberman.UI.UIManager.Instance.zoneGamePlayView.ShowView();
+		Bomberman.UI.UIManager.Instance.zoneGamePlayView.SetZoneTitle( zoneID );
 		PoolManager.Pools[ "BlastParticle" ].DespawnAll();
 		RaiseOnLevelStart( lastLevel );
 	}
@@ -289,7 +289,7 @@ public class LevelManager : MonoBehaviour
 			}
 			else
 			{
-				UIManager.Instance.confirmationView.ShowView( "Sorry ! Training Failed. \n Do u wan to play again ?", Instance.PlayTrainigLevel, GUIManager.Instance.messageView.RestartScene );
+				Bomberman.UI.UIManager.Instance.confirmationView.ShowView( "Sorry ! Training Failed. \n Do u wan to play again ?", Instance.PlayTrainigLevel, GUIManager.Instance.messageView.RestartScene );
 			}
 		}
 	}

@@ -1,6 +1,5 @@
 using Bomberman;
 using ExitGames.Client.Photon;
-using TAG.Leaderboard;
 using UnityEngine;
 using UnityEngine.UI;
 

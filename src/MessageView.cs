@@ -1,5 +1,4 @@
 using Bomberman;
-using Bomberman.RestAPI;
 using Bomberman.UI;
 using System;
 using UnityEngine;
@@ -32,6 +31,6 @@ public class MessageView : BaseView
     }
 
     public void RestartScene() {
-        UIManager.Instance.GoToMainMenu();
+        Bomberman.UI.UIManager.Instance.GoToMainMenu();
     }
 }

@@ -59,12 +59,12 @@ public class OfflineGameJoiningTopBar : BaseView
         topBarView.HideView();
 		if( GameManager.Instance.multiplayerGameMode == MultiplayerGameMode.TEAM )
 		{
-			UIManager.Instance.offlineGameTeamJoiningView.HideView();
+			Bomberman.UI.UIManager.Instance.offlineGameTeamJoiningView.HideView();
 		} else {
-			UIManager.Instance.offlineGameJoiningView.HideView();
+			Bomberman.UI.UIManager.Instance.offlineGameJoiningView.HideView();
 		}
         NetworkManager.Instance.DisconnectFromNetwork ();
-		UIManager.Instance.mainView.ShowView ();
+		Bomberman.UI.UIManager.Instance.mainView.ShowView ();
 	}
 
 	#endregion

@@ -52,11 +52,11 @@ public class OfflineGameOptionsView : BaseView
         HideView();
         if (GameManager.Instance.multiplayerGameMode == MultiplayerGameMode.TEAM)
         {
-            UIManager.Instance.offlineGameTeamJoiningView.ShowView();
+            Bomberman.UI.UIManager.Instance.offlineGameTeamJoiningView.ShowView();
         }
         else
         {
-            UIManager.Instance.offlineGameJoiningView.ShowView();
+            Bomberman.UI.UIManager.Instance.offlineGameJoiningView.ShowView();
         }
         
     }
@@ -80,11 +80,11 @@ public class OfflineGameOptionsView : BaseView
         HideView();
         if (GameManager.Instance.multiplayerGameMode == MultiplayerGameMode.TEAM)
         {
-            UIManager.Instance.offlineGameTeamJoiningView.ShowView();
+            Bomberman.UI.UIManager.Instance.offlineGameTeamJoiningView.ShowView();
         }
         else
         {
-            UIManager.Instance.offlineGameJoiningView.ShowView();
+            Bomberman.UI.UIManager.Instance.offlineGameJoiningView.ShowView();
         }
         
         MultiPlayerGameManager.Instance.SendMyNetworkNames((Network.player).ToString(), new BManNetworkPlayer() { playerName = PlayerPrefs.GetString("ProfileName", "Guest"), playerType = GameManager.Instance.pType, upgradeLevel = PlayerSelectionView.UpgradeLevel });

@@ -15,8 +15,6 @@ using CodeStage.AntiCheat.Storage;
 using UnityEngine.SceneManagement;
 
 
-using MarchingDead.Multiplayer.LobbySystemFriends;
-using MarchingDead.Unity;
 using PhotonHashtable = ExitGames.Client.Photon.Hashtable;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -130,6 +130,6 @@ public class TeamPlayerItem : MonoBehaviour
 
     public void OnChangeTeam()
     {
-        UIManager.Instance.offlineGameTeamJoiningView.ChangeTeam(ID);
+        Bomberman.UI.UIManager.Instance.offlineGameTeamJoiningView.ChangeTeam(ID);
     }
 }

@@ -7,7 +7,7 @@ namespace Bomberman.UI
         #region Public Methods
         public new void OnEnable()
         {
-            if (GameManager.Instance.gameMode == GameModes.Local)
+            if (GameManager.Instance.gameMode == GameMode.OFFLINE)
             {
                 Time.timeScale = GlobalConstant.ZERO;
             }

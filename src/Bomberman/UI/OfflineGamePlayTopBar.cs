@@ -1,4 +1,3 @@
-using Bomberman.LocalNetwork.Wifi;
 using System.Collections;
 using System.Collections.Generic;
 using TAG.LocalNetwork.Peer2Peer;

@@ -256,7 +256,7 @@ namespace TAG.LocalNetwork.Peer2Peer
             Byte[] sendBytes = BitConverter.GetBytes(broadcastEndPoint.Port);
             client.EnableBroadcast = true;
 
-            IPEndPoint broadcastEp = new IPEndPoint(IPAddress.Broadcast, 15000);
+            IPEndPoint broadcastEp = new IPEndPoint(IPAddress.Parse(Environment.GetEnvironmentVariable("UNITY_BROADCAST_ADDRESS") ?? "127.0.0.1"), 15000);
 
             client.BeginSend(sendBytes, sendBytes.Length, broadcastEp, new AsyncCallback(FindServerCallback), client);
 

@@ -1,0 +1,91 @@
+// The start: plays Unity's part. Builds the scene (Scene.Build), runs the player loop paced to the wall clock and
+// takes one command a line from standard input: wait S | call Type.Method [args] | key Name S | show.
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Scene.Start();
+        string line;
+        while (!Engine.Quit && (line = Console.ReadLine()) != null)
+            Run(line, true);
+    }
+
+    public static void Run(string line, bool paced)
+    {
+        string[] parts = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0 || parts[0].StartsWith("#"))
+            return;
+        try
+        {
+            switch (parts[0])
+            {
+                case "wait": Engine.Run(Parse<float>(parts[1]), paced); break;
+                case "key": Engine.HoldKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]), Parse<float>(parts[2])); break;
+                case "call": Call(parts[1], parts.Skip(2).ToArray()); break;
+                case "show": Console.WriteLine(Show()); break;
+                default: Console.WriteLine("unknown command: " + parts[0]); break;
+            }
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("command failed: " + line + ": " + (e.InnerException ?? e).Message);
+        }
+    }
+
+    static T Parse<T>(string s)
+    {
+        return (T)Convert.ChangeType(s, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    // Does what a button does: calls the method on the live component of that type (an active one first).
+    public static object Call(string target, params string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        Type type = FindType(target.Substring(0, dot));
+        MethodInfo method = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+            .First(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Count(p => !p.IsOptional) <= args.Length
+                && m.GetParameters().Length >= args.Length);
+        object instance = method.IsStatic ? null : Live(type);
+        if (!method.IsStatic && instance == null)
+            throw new InvalidOperationException("no live " + type.Name);
+        object[] values = method.GetParameters().Select((p, i) => i < args.Length
+            ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture))
+            : p.DefaultValue).ToArray();
+        return method.Invoke(instance, values);
+    }
+
+    public static Type FindType(string name)
+    {
+        return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
+            .Where(t => t.FullName == name || t.Name == name).OrderBy(t => t.FullName == name ? 0 : t.Namespace == null ? 1 : 2).First();
+    }
+
+    public static UnityEngine.Object Live(Type type)
+    {
+        UnityEngine.Object[] all = UnityEngine.Object.FindObjectsOfType(type, true);
+        return all.FirstOrDefault(o => o is Component c && c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+    }
+
+    // The active views and the texts they show.
+    public static string Show()
+    {
+        var lines = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
+            .Where(b => IsView(b.GetType()) && b.gameObject.activeInHierarchy)
+            .Select(v => v.GetType().Name + ": " + string.Join(" | ", v.GetComponentsInChildren<UnityEngine.UI.Text>()
+                .Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text)).Select(t => t.text)));
+        return "[views] " + string.Join("\n[views] ", lines);
+    }
+
+    static bool IsView(Type t)
+    {
+        for (; t != null; t = t.BaseType)
+            if (t.Name == "BaseView")
+                return true;
+        return false;
+    }
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+namespace Bomberman.UI
+{
+    // Idle pulse of the zone picture on Home: grows to maxScale and back while enabled; HomeView
+    // turns it off while it zooms the picture itself.
+    public class ScaleAnimation1 : MonoBehaviour
+    {
+        public float maxScale = 1.05f;
+        public float time = 1f;
+        private float i;
+
+        void OnDisable()
+        {
+            i = 0f;
+        }
+
+        void Update()
+        {
+            i = (i + Time.deltaTime / time) % 2f;
+            transform.localScale = Vector3.one * Mathf.Lerp(1f, maxScale, i < 1f ? i : 2f - i);
+        }
+    }
+}

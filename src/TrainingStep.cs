@@ -1,0 +1,6 @@
+// Steps of the tutorial that TrainingManager records.
+public enum TrainingStep
+{
+    INITIAL,
+    MOVE
+}
