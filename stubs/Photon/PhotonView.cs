@@ -26,6 +26,7 @@ public class PhotonMessageInfo
 
 public class PhotonStream
 {
+    public bool isWriting { get; internal set; }
 }
 
 public class PhotonView : UnityEngine.MonoBehaviour

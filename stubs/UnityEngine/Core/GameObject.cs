@@ -82,14 +82,12 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
             Engine.Tree(this).Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
-        public T GetComponentInParent<T>() => GetComponentsInParent<T>().FirstOrDefault();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        public T GetComponentInParent<T>()
         {
-            var list = new List<T>();
             for (var p = tr; p != null; p = p.parent)
-                if (includeInactive || p.gameObject.activeInHierarchy)
-                    list.AddRange(p.gameObject.GetComponents<T>());
-            return list.ToArray();
+                if (p.gameObject.activeInHierarchy && p.gameObject.GetComponent<T>() is T c)
+                    return c;
+            return default;
         }
 
         public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => Engine.Send(this, method, value, options, false);
@@ -107,9 +105,6 @@ namespace UnityEngine
                 }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -128,7 +123,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.SendMessage(method, value, options);
         public void SendMessage(string method, SendMessageOptions options) => go.SendMessage(method, options);
         public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => go.BroadcastMessage(method, value, options);

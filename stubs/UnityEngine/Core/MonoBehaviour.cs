@@ -31,12 +31,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.method == methodName);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 
-        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, rate = -1 });
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
-        public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == (object)this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == (object)this && i.method == methodName);
-        public bool IsInvoking() => Engine.invokes.Any(i => i.owner == (object)this);
-        public bool IsInvoking(string methodName) => Engine.invokes.Any(i => i.owner == (object)this && i.method == methodName);
+        public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation { owner = this, method = methodName, at = Time.time + time });
     }
 
     public class YieldInstruction { }
@@ -71,19 +66,5 @@ namespace UnityEngine
         readonly float until;
         public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
     }
 }

@@ -11,11 +11,10 @@ namespace UnityEngine
     {
         static int nextId;
         internal int id = ++nextId;
-        internal bool destroyed, destroyPending;
+        internal bool destroyed;
         string objName;
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override int GetHashCode() => id;
         public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
@@ -35,21 +34,17 @@ namespace UnityEngine
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type t) =>
             Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-                .Where(c => t.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)).Cast<Object>().ToArray();
+                .Where(c => t.IsInstanceOfType(c)).Cast<Object>().ToArray();
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null, false);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, null, null, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldStays) where T : Object => (T)Engine.Clone(original, null, null, parent, worldStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation, null, true);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, position, rotation, parent, true);
-        public static Object Instantiate(Object original) => Engine.Clone(original, null, null, null, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Clone(original, position, rotation, null, true);
+        public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Clone(original, position, rotation, null);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Engine.Clone(original, position, rotation, parent);
 
         internal Object ShallowCopy()
         {
             var o = (Object)MemberwiseClone();
             o.id = ++nextId;
-            o.destroyed = o.destroyPending = false;
+            o.destroyed = false;
             return o;
         }
     }

@@ -24,7 +24,6 @@ namespace UnityEngine
         }
 
         public Transform parent { get => par; set => SetParent(value, true); }
-        public Transform root => par == null ? this : par.root;
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -50,18 +49,12 @@ namespace UnityEngine
                     Engine.ActivationChanged(g, !wasActive);
         }
         static float Div(float a, float b) => b == 0 ? a : a / b;
-        public void DetachChildren() { foreach (var c in children.ToList()) c.SetParent(null, true); }
-        public bool IsChildOf(Transform p) => this == p || (par != null && par.IsChildOf(p));
-
-        public int GetSiblingIndex() => par == null ? 0 : par.children.IndexOf(this);
         public void SetSiblingIndex(int i)
         {
             if (par == null) return;
             par.children.Remove(this);
             par.children.Insert(Mathf.Clamp(i, 0, par.children.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string path)
         {
@@ -116,7 +109,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
