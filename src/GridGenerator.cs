@@ -427,8 +427,10 @@ public class GridGenerator : MonoBehaviour
         gamePlayCrown.SetActive(hasCrown);
         gamePlayCrown.transform.localPosition = GetCellFromRowColumn(center);
         // ActiveHomes(1) is called when team 0 takes the crown, so homes[1] stands on team 0's side.
-        homes[0].transform.localPosition = GetCellFromRowColumn(center[0], columns);
-        homes[1].transform.localPosition = GetCellFromRowColumn(center[0], 1);
+        for (int i = 0; i < homes.Length; i++)
+        {
+            homes[i].transform.localPosition = GetCellFromRowColumn(center[0], i == 0 ? columns : 1);
+        }
     }
 
     private void SpawnBrick(int row, int column, Power power)

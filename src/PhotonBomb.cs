@@ -139,7 +139,14 @@ public class PhotonBomb : MonoBehaviour
                 GameManager.RaiseOnMultipleBricksBroken(bricks);
             }
         }
-        SoundManager.Instance.PlayBlastSound();
+        if (isBigBomb)
+        {
+            SoundManager.Instance.PlayBigBombBlastSound();
+        }
+        else
+        {
+            SoundManager.Instance.PlayBlastSound();
+        }
         StartCoroutine(EndBlast(flames));
     }
     #endregion

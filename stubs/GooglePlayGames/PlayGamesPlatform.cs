@@ -1,5 +1,6 @@
 // Stand-in for Google Play Games (GooglePlayGames) and Unity's Social API: signs in the local user named by the setting UNITY_GPG_USER ("id:name[:avatarUrl]"); unset, sign-in fails.
 using System;
+using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms

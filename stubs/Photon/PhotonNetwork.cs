@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public enum PeerState
@@ -55,7 +54,7 @@ public static class PhotonNetwork
             if (state != PeerState.ConnectingToMasterserver)
                 return;
             state = PeerState.ConnectedToMaster;
-            Send("OnConnectedToPhoton");
+            Engine.Broadcast("OnConnectedToPhoton");
             OnMaster();
         });
         return true;
@@ -68,7 +67,7 @@ public static class PhotonNetwork
         if (room != null)
             Leave(room);
         state = PeerState.Disconnected;
-        Engine.Post(() => Send("OnDisconnectedFromPhoton"));
+        Engine.Post(() => Engine.Broadcast("OnDisconnectedFromPhoton"));
     }
 
     public static RoomInfo[] GetRoomList()
@@ -85,7 +84,7 @@ public static class PhotonNetwork
                 return "OnPhotonCreateRoomFailed";
             rooms[name] = new Room(name, roomOptions ?? new RoomOptions());
             Enter(rooms[name]);
-            Send("OnCreatedRoom");
+            Engine.Broadcast("OnCreatedRoom");
             return "OnJoinedRoom";
         });
     }
@@ -115,7 +114,7 @@ public static class PhotonNetwork
             if (state != PeerState.Leaving)
                 return;
             Leave(room);
-            Send("OnLeftRoom");
+            Engine.Broadcast("OnLeftRoom");
             OnMaster();
         });
         return true;
@@ -135,7 +134,7 @@ public static class PhotonNetwork
             if (state != PeerState.Joining)
                 return;
             state = back;
-            Send(run());
+            Engine.Broadcast(run());
         });
         return true;
     }
@@ -155,8 +154,6 @@ public static class PhotonNetwork
         r.players.Remove(player);
         if (r.players.Count == 0)
             rooms.Remove(r.name);
-        else if (r.masterId == player.ID)
-            r.masterId = r.players.Min(p => p.ID);
         room = null;
         player.ID = -1;
     }
@@ -166,43 +163,12 @@ public static class PhotonNetwork
         state = PeerState.ConnectedToMaster;
         if (!autoJoinLobby)
         {
-            Send("OnConnectedToMaster");
+            Engine.Broadcast("OnConnectedToMaster");
             return;
         }
         state = PeerState.JoinedLobby;
-        Send("OnJoinedLobby");
-        Send("OnReceivedRoomListUpdate");
+        Engine.Broadcast("OnJoinedLobby");
+        Engine.Broadcast("OnReceivedRoomListUpdate");
     }
 
-    static void Send(string message)
-    {
-        foreach (UnityEngine.MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<UnityEngine.MonoBehaviour>())
-        {
-            if (!mb || !mb.isActiveAndEnabled)
-                continue;
-            MethodInfo m = FindMethod(mb.GetType(), message);
-            if (m == null)
-                continue;
-            try
-            {
-                m.Invoke(mb, new object[m.GetParameters().Length]);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-            }
-        }
-    }
-
-    static MethodInfo FindMethod(Type type, string name)
-    {
-        for (; type != null && type != typeof(UnityEngine.MonoBehaviour); type = type.BaseType)
-        {
-            MethodInfo m = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-            if (m != null)
-                return m;
-        }
-        return null;
-    }
 }

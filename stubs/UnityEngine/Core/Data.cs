@@ -34,6 +34,11 @@ namespace UnityEngine
         public static void LogException(Exception e) => Console.WriteLine($"Exception: {e.GetType().Name}: {e.Message} {e.StackTrace?.Split('\n')[0].Trim()}");
     }
 
+    public static class StackTraceUtility
+    {
+        public static string ExtractStackTrace() => Environment.StackTrace;
+    }
+
     public static class Application
     {
         public static string version => Environment.GetEnvironmentVariable("UNITY_APP_VERSION") ?? "1.0";

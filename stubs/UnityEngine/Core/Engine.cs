@@ -41,6 +41,15 @@ namespace UnityEngine
         }
 
         public static void Post(Action a) => posted.Enqueue(a);
+
+        // Makes g an asset (a prefab): out of the scene, no messages, found by no search; its clones are scene objects.
+        public static GameObject Prefab(GameObject g)
+        {
+            g.asset = true;
+            foreach (var o in Tree(g))
+                objects.Remove(o);
+            return g;
+        }
         public static void HoldKey(KeyCode key, float seconds) => Input.Hold(key, seconds);
         public static void SetTouches(params Touch[] touches) => Input.SetTouches(touches);
 
@@ -116,7 +125,7 @@ namespace UnityEngine
                 foreach (var g in objects.Where(g => g.transform.parent == null).ToList())
                     DestroyNow(g);
                 coroutines.Clear(); invokes.Clear(); destroys.Clear();
-                    Guard(SceneBuilder);
+                Guard(SceneBuilder);
             }
         }
 
@@ -445,6 +454,7 @@ namespace UnityEngine
                         if (t == typeof(string)) f.SetValue(b, "");
                         else if (t.IsArray) f.SetValue(b, Array.CreateInstance(t.GetElementType(), 0));
                         else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(b, Activator.CreateInstance(t));
+                        else if (t.IsClass && t.IsSerializable && t.Assembly != stubs && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(b, Activator.CreateInstance(t));
                         else if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && !t.IsAbstract && t != typeof(Component))
                         {
                             if (t.Assembly != stubs && t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(s => s.FieldType == t)

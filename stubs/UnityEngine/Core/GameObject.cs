@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
+        internal bool asset;
         Transform tr;
         public string tag = "Untagged";
         public int layer;
@@ -34,7 +35,7 @@ namespace UnityEngine
         public Transform transform => tr;
         public GameObject gameObject => this;
         public bool activeSelf => active;
-        public bool activeInHierarchy => active && !destroyed && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
+        public bool activeInHierarchy => active && !destroyed && !asset && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
         public bool CompareTag(string t) => tag == t;
 
         public void SetActive(bool value)

@@ -17,7 +17,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
         public Coroutine StartCoroutine(string methodName, object value)
         {
-            var m = Engine.FindMethod(GetType(), methodName, value, true);
+            var m = Engine.FindMethod(GetType(), methodName, value, true) ?? Engine.FindMethod(GetType(), methodName, null, false);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError($"Coroutine '{methodName}' couldn't be started!");

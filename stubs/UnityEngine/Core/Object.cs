@@ -15,6 +15,7 @@ namespace UnityEngine
         string objName;
 
         public virtual string name { get => objName; set => objName = value; }
+        public int GetInstanceID() => id;
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override int GetHashCode() => id;
         public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
@@ -32,8 +33,9 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type t) =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
+        public static Object[] FindObjectsOfType(Type t) => FindObjectsOfType(t, false);
+        public static Object[] FindObjectsOfType(Type t, bool includeInactive) =>
+            Engine.objects.Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.components)
                 .Where(c => t.IsInstanceOfType(c)).Cast<Object>().ToArray();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, null, null);

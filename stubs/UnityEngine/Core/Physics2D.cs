@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Collider : Behaviour { public bool isTrigger; }
+    public class Collider : Behaviour { }
 
     public class Collider2D : Behaviour
     {
@@ -34,7 +34,6 @@ namespace UnityEngine
     {
         public bool isKinematic;
         public Vector2 velocity;
-        public float gravityScale = 1;
         public void AddForce(Vector2 force) => velocity += force * Time.fixedDeltaTime;
     }
 

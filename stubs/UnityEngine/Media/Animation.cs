@@ -1,12 +1,10 @@
-// Stand-in for Unity's Animator (no engine here): a plain data holder keeping the triggers set and its speed.
-using System.Collections.Generic;
-
+// Stand-in for Unity's Animator (no engine here): a plain data holder keeping its speed and the last trigger set.
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        readonly HashSet<string> triggers = new HashSet<string>();
+        string trigger;
         public float speed = 1;
-        public void SetTrigger(string name) => triggers.Add(name);
+        public void SetTrigger(string name) => trigger = name;
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (no engine here): nothing is drawn, no button is pressed, text fields keep their text.
 namespace UnityEngine
 {
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum FontStyle { Normal, Bold }
 
     public class GUIStyle
     {

@@ -1,7 +1,9 @@
 // Stand-in for Unity's textures, sprites, materials, renderers and canvases (no engine here): plain data holders, nothing is drawn.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
-    public enum TextureFormat { RGBA32 = 4 }
+    public enum TextureFormat { RGBA32 }
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Texture : Object
@@ -32,7 +34,7 @@ namespace UnityEngine
         public Rect textureRect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100) =>
-            new Sprite { texture = texture, textureRect = rect, name = texture?.name };
+            new Sprite { texture = texture, textureRect = rect };
     }
 
     public class Shader : Object
@@ -42,19 +44,45 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
         public Shader shader;
         public Texture mainTexture;
-        readonly System.Collections.Generic.Dictionary<string, Vector2> offsets = new System.Collections.Generic.Dictionary<string, Vector2>();
+
         public void SetTextureOffset(string name, Vector2 offset) => offsets[name] = offset;
+        internal Material Copy()
+        {
+            var m = (Material)ShallowCopy();
+            m.offsets = new Dictionary<string, Vector2>(offsets);
+            return m;
+        }
     }
 
+    // Like Unity, reading material gives this renderer its own copy (a clone's renderer copies again).
     public class Renderer : Component
     {
         Material mat;
+        int matOwner;
         public bool enabled = true;
         public int sortingOrder;
         public string sortingLayerName = "Default";
-        public Material material { get => mat ??= new Material(); set => mat = value; }
+
+        public Material material
+        {
+            get
+            {
+                if (matOwner != id)
+                {
+                    mat = mat == null ? new Material() : mat.Copy();
+                    matOwner = id;
+                }
+                return mat;
+            }
+            set
+            {
+                mat = value;
+                matOwner = id;
+            }
+        }
     }
 
     public class SpriteRenderer : Renderer
