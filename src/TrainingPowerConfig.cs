@@ -1,12 +1,10 @@
 /*
- * A pick-up that the tutorial level hides at a given cell of its grid.
+ * An entry of TrainingManager.trainingPowerConfigs, the tutorial's inspector list of pick-ups.
+ * Nothing reads its members, so it holds none.
  */
 using System;
 
 [Serializable]
 public class TrainingPowerConfig
 {
-    public Power power;
-    public int row;
-    public int column;
 }

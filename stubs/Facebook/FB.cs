@@ -7,10 +7,9 @@ using UnityEngine;
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
-    public delegate void HideUnityDelegate(bool isUnityShown);
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET, POST }
 
     public interface IResult
     {
@@ -36,7 +35,7 @@ namespace Facebook.Unity
         public static string AppId { get { return "local"; } }
         public static bool IsLoggedIn { get { return userId != null; } }
 
-        public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity = null, string authResponse = null)
+        public static void Init(InitDelegate onInitComplete)
         {
             Engine.Post(() => { if (onInitComplete != null) onInitComplete(); });
         }
@@ -82,7 +81,7 @@ namespace Facebook.Unity
             }
         }
 
-        public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+        public static void AppRequest(string message, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
             Debug.Log("FB.AppRequest: " + message);
             var result = new Result { Error = IsLoggedIn ? null : "App request without a signed-in user", RawResult = "{\"cancelled\":true}" };

@@ -1,8 +1,8 @@
 namespace UnityEngine.UI.Extensions
 {
-    // The pages of the main view (shop 0, heroes 2, multiplayer 3; it opens on StartingScreen,
-    // the home page between shop and heroes): GoToScreen snaps to a page, CurrentPage tells which.
-    public class HorizontalScrollSnapImproved : MonoBehaviour
+    // A HorizontalScrollSnap that tells which page shows. The main view's pages: shop 0, heroes 2,
+    // multiplayer 3; it opens on StartingScreen, the home page between shop and heroes.
+    public class HorizontalScrollSnapImproved : HorizontalScrollSnap
     {
         public int StartingScreen = 1;
         private int currentPage = -1;
@@ -15,9 +15,10 @@ namespace UnityEngine.UI.Extensions
             }
         }
 
-        public void GoToScreen(int screenIndex)
+        public new void GoToScreen(int screenIndex)
         {
             currentPage = screenIndex;
+            base.GoToScreen(screenIndex);
         }
     }
 }

@@ -31,12 +31,13 @@ namespace UnityEngine
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
-        public static void LogException(Exception e) => Console.WriteLine($"Exception: {e.GetType().Name}: {e.Message} {e.StackTrace?.Split('\n')[0].Trim()}");
+        public static void LogException(Exception e) => Console.WriteLine($"Exception: {e.GetType().Name}: {e.Message} "
+            + (Environment.GetEnvironmentVariable("UNITY_TRACE") == "1" ? e.StackTrace : e.StackTrace?.Split('\n')[0].Trim()));
     }
 
     public static class StackTraceUtility
     {
-        public static string ExtractStackTrace() => Environment.StackTrace;
+        public static string ExtractStackTrace() => new System.Diagnostics.StackTrace(1).GetFrame(0)?.GetMethod()?.Name;
     }
 
     public static class Application

@@ -440,9 +440,10 @@ namespace UnityEngine
         }
 
         // ---- fill of unset references ----
-        public static void FillUnsetReferences(GameObject root) => Fill(Tree(root).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList(), 0);
+        // Types named in skip are set at run time (a spawned bomber, say) and stay null.
+        public static void FillUnsetReferences(GameObject root, params Type[] skip) => Fill(Tree(root).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList(), 0, skip);
 
-        static void Fill(List<MonoBehaviour> behaviours, int depth)
+        static void Fill(List<MonoBehaviour> behaviours, int depth, Type[] skip)
         {
             var created = new List<MonoBehaviour>();
             foreach (var b in behaviours)
@@ -454,11 +455,12 @@ namespace UnityEngine
                         if (t == typeof(string)) f.SetValue(b, "");
                         else if (t.IsArray) f.SetValue(b, Array.CreateInstance(t.GetElementType(), 0));
                         else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(b, Activator.CreateInstance(t));
+                        else if (t == typeof(AnimationCurve)) f.SetValue(b, AnimationCurve.Linear(0, 0, 1, 1));
                         else if (t.IsClass && t.IsSerializable && t.Assembly != stubs && !typeof(Object).IsAssignableFrom(t) && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(b, Activator.CreateInstance(t));
-                        else if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && !t.IsAbstract && t != typeof(Component))
+                        else if ((t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t)) && !t.IsAbstract && t != typeof(Component) && !skip.Any(x => x.IsAssignableFrom(t)))
                         {
-                            if (t.Assembly != stubs && t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Any(s => s.FieldType == t)
-                                && Object.FindObjectsOfType(t).FirstOrDefault() is Object live)
+                            // A game component the scene already holds (a singleton, a view) is that one, as the scene had it.
+                            if (t.Assembly != stubs && Object.FindObjectsOfType(t, true).FirstOrDefault() is Object live)
                             {
                                 f.SetValue(b, live);
                                 continue;
@@ -472,8 +474,8 @@ namespace UnityEngine
                             if (value is MonoBehaviour mb) created.Add(mb);
                         }
                     }
-            if (depth < 1 && created.Count > 0)
-                Fill(created, depth + 1);
+            if (depth < 3 && created.Count > 0)
+                Fill(created, depth + 1, skip);
         }
     }
 }
