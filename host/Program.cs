@@ -1,5 +1,6 @@
 // The start: plays Unity's part. Builds the scene (Scene.Build), runs the player loop paced to the wall clock and
 // takes one command a line from standard input: wait S | call Type.Method [args] | key Name S | show.
+// `Host rest PORT` runs the REST backend stand-in instead.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -9,6 +10,13 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        if (args.Length == 2 && args[0] == "rest")
+        {
+            RestBackend.Server.Start(int.Parse(args[1]), Engine.DataPath);
+            Console.WriteLine("REST backend on 127.0.0.1:" + args[1]);
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        }
+        Engine.Frame += TraceTexts;
         Scene.Start();
         string line;
         while (!Engine.Quit && (line = Console.ReadLine()) != null)
@@ -71,14 +79,32 @@ public static class Program
         return all.FirstOrDefault(o => o is Component c && c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
     }
 
-    // The active views and the texts they show.
+    static readonly System.Collections.Generic.Dictionary<UnityEngine.UI.Text, string> seen = new System.Collections.Generic.Dictionary<UnityEngine.UI.Text, string>();
+
+    // Words that appear on screen, as a player reads them (counters and timers left out).
+    static void TraceTexts()
+    {
+        foreach (var text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+            if (text.text != null && text.text.Any(char.IsLetter) && (!seen.TryGetValue(text, out var old) || old != text.text))
+                Console.WriteLine("[text] " + (seen[text] = text.text));
+    }
+
+    // The active views (the outermost ones) and the texts they show.
     public static string Show()
     {
         var lines = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>()
-            .Where(b => IsView(b.GetType()) && b.gameObject.activeInHierarchy)
+            .Where(b => IsView(b.GetType()) && (b.transform.parent == null || b.transform.parent.GetComponentInParent<MonoBehaviour>() is var p && (p == null || !Outer(b.transform.parent))))
             .Select(v => v.GetType().Name + ": " + string.Join(" | ", v.GetComponentsInChildren<UnityEngine.UI.Text>()
                 .Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text)).Select(t => t.text)));
         return "[views] " + string.Join("\n[views] ", lines);
+    }
+
+    static bool Outer(Transform t)
+    {
+        for (; t != null; t = t.parent)
+            if (t.GetComponents<MonoBehaviour>().Any(c => IsView(c.GetType())))
+                return true;
+        return false;
     }
 
     static bool IsView(Type t)

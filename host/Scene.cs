@@ -45,6 +45,13 @@ public static partial class Scene
         (typeof(ScrollableList), "itemPrefab", new[] { typeof(RectTransform) }),
     };
 
+    static readonly PlayerType[] heroes =
+    {
+        PlayerType.NORMAL, PlayerType.SUPER_FLAME, PlayerType.UNLIMITED_BOMB, PlayerType.SUPER_SPEED, PlayerType.SHIELD, PlayerType.FIRE_MEN,
+        PlayerType.ICE_MEN, PlayerType.BIG_BOMB, PlayerType.WALL_PASS, PlayerType.SLOW_MOTION, PlayerType.STAR, PlayerType.BOMB_BELT,
+        PlayerType.HAMMER_HEAD, PlayerType.SCREEN_BLINK, PlayerType.MAGNET,
+    };
+
     public static void Start()
     {
         Engine.SceneBuilder = Build;
@@ -82,8 +89,11 @@ public static partial class Scene
         foreach (var (owner, field, parts) in listPrefabs)
             foreach (var o in UnityEngine.Object.FindObjectsOfType(owner, true))
                 owner.GetField(field).SetValue(o, Prefab(field, parts));
+        var heros = Get<Bomberman.UI.UIManager>().herosView;
+        heros.heroInfos = heroes.Select(h => new Bomberman.UI.HeroInfo { heroType = h, heroName = h.ToString() }).ToList();
+        heros.cardTypeDetails = Enum.GetValues(typeof(CardType)).Cast<CardType>().Select(c => new Bomberman.UI.CardTypeDetail { cardType = c, name = c.ToString() }).ToList();
         Areas(true);
-        foreach (var view in roots.SelectMany(r => r.transform.Cast<Transform>()).Where(t => IsView(t) && t != ui.mainView.transform && t != ui.loadingView.transform))
+        foreach (var view in roots.SelectMany(r => r.transform.Cast<Transform>()).Where(t => (IsView(t) || t.parent == Get<GUIManager>().transform) && t != ui.mainView.transform && t != ui.loadingView.transform))
             view.gameObject.SetActive(false);
         foreach (var root in roots)
             if (root != game.gamePlay)
