@@ -104,11 +104,15 @@ public static partial class Scene
     static void Areas(bool filled)
     {
         Gameplay(filled);
+        Powers(filled);
+        Account(filled);
         Economy(filled);
         Lan(filled);
         Online(filled);
     }
     static partial void Gameplay(bool filled);
+    static partial void Powers(bool filled);
+    static partial void Account(bool filled);
     static partial void Economy(bool filled);
     static partial void Lan(bool filled);
     static partial void Online(bool filled);
