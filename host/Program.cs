@@ -1,5 +1,5 @@
 // The start: plays Unity's part. Builds the scene (Scene.Build), runs the player loop paced to the wall clock and
-// takes one command a line from standard input: wait S | call Type.Method [args] | key Name S | show.
+// takes one command a line from standard input: wait S | call Type.Method [args] | press Text | key Name S | show.
 // `Host rest PORT` runs the REST backend stand-in instead.
 using System;
 using System.Linq;
@@ -34,7 +34,8 @@ public static class Program
             {
                 case "wait": Engine.Run(Parse<float>(parts[1]), paced); break;
                 case "key": Engine.HoldKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]), Parse<float>(parts[2])); break;
-                case "call": Call(parts[1], parts.Skip(2).ToArray()); break;
+                case "call": if (Call(parts[1], parts.Skip(2).ToArray()) is object result) Console.WriteLine("[call] " + result); break;
+                case "press": Press(string.Join(" ", parts.Skip(1))); break;
                 case "show": Console.WriteLine(Show()); break;
                 default: Console.WriteLine("unknown command: " + parts[0]); break;
             }
@@ -50,7 +51,8 @@ public static class Program
         return (T)Convert.ChangeType(s, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    // Does what a button does: calls the method on the live component of that type (an active one first).
+    // Does what a button does: calls the method on the live component of that type (an active one first); an argument
+    // for an object names the type of the live one to pass.
     public static object Call(string target, params string[] args)
     {
         int dot = target.LastIndexOf('.');
@@ -62,9 +64,16 @@ public static class Program
         if (!method.IsStatic && instance == null)
             throw new InvalidOperationException("no live " + type.Name);
         object[] values = method.GetParameters().Select((p, i) => i < args.Length
-            ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture))
+            ? (p.ParameterType.IsEnum ? Enum.Parse(p.ParameterType, args[i]) : typeof(UnityEngine.Object).IsAssignableFrom(p.ParameterType) ? Live(FindType(args[i])) : Convert.ChangeType(args[i], p.ParameterType, System.Globalization.CultureInfo.InvariantCulture))
             : p.DefaultValue).ToArray();
         return method.Invoke(instance, values);
+    }
+
+    // Taps the button that shows the text, as a player taps what they read (the first such active button).
+    public static void Press(string text)
+    {
+        UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.isActiveAndEnabled
+            && b.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.gameObject.activeInHierarchy && t.text == text)).onClick.Invoke();
     }
 
     public static Type FindType(string name)

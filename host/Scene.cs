@@ -18,7 +18,7 @@ public static partial class Scene
         new[] { typeof(LevelManager) }, new[] { typeof(DataManager) }, new[] { typeof(FacebookManager) }, new[] { typeof(GPGManager) },
         new[] { typeof(SoundManager) }, new[] { typeof(AnimationManager) }, new[] { typeof(Bomberman.UI.UIManager) }, new[] { typeof(UIManager) },
         new[] { typeof(GUIManager) }, new[] { typeof(Bomberman.UI.AdManager) }, new[] { typeof(IAPManager) }, new[] { typeof(CapsuleManager) },
-        new[] { typeof(InputManager) }, new[] { typeof(ThemeManager) }, new[] { typeof(MainCamera), typeof(Camera) }, new[] { typeof(AnalyticsManager) },
+        new[] { typeof(InputManager) }, new[] { typeof(ThemeManager) }, new[] { typeof(MainCamera), typeof(Camera) }, new[] { typeof(AnalyticsManager), typeof(GoogleAnalyticsV4) },
         new[] { typeof(PhotonNetworkManager) }, new[] { typeof(TAG.LocalNetwork.Peer2Peer.NetworkManager), typeof(NetworkView) },
         new[] { typeof(SpecialPower) }, new[] { typeof(TrainingManager) }, new[] { typeof(AchivementManager) }, new[] { typeof(ChatManager) },
         new[] { typeof(AdPower) }, new[] { typeof(WifiController) }, new[] { typeof(PermissionCallbacks) }, new[] { typeof(WifiCallbacks) },

@@ -94,6 +94,7 @@ public class InitialView : BaseView
 	{
 		if(state)
 		{
+			GameManager.Instance.IsPlayAsGuest = false;
 			DataManager.Instance.UserID = FacebookManager.Instance.user.id;
 			GUIManager.Instance.loaderView.HideView ();
 			HideView ();

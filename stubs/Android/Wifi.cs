@@ -59,11 +59,11 @@ namespace AndroidDevice
         internal static bool Join(string ssid) => (joined = Listed().Contains(ssid) ? ssid : null) != null;
         internal static bool IsJoined(string ssid) => joined == ssid && Listed().Contains(ssid);
 
-        // The plugin answers on a later frame through WifiCallbacks: SSIDs, security modes and connected flags.
+        // A scan takes a while: the plugin answers two frames later through WifiCallbacks: SSIDs, security modes and connected flags.
         internal static void Scan()
         {
             var ssids = Listed();
-            Answer("WifiCallbacks", "_onWifiScanResult", JsonConvert.SerializeObject(new object[] { ssids, ssids.Select(s => "OPEN"), ssids.Select(IsJoined) }));
+            Engine.Post(() => Answer("WifiCallbacks", "_onWifiScanResult", JsonConvert.SerializeObject(new object[] { ssids, ssids.Select(s => "OPEN"), ssids.Select(IsJoined) })));
         }
 
         internal static void Answer(string objectName, string method, string arg) =>

@@ -238,19 +238,19 @@ namespace Bomberman.UI
             if (GameManager.Instance.multiplayerGameMode==MultiplayerGameMode.RESPAWN_MODE)
             {
                 StopCoroutine("GameTimeLimitThread");
-                StartCoroutine("GameTimeLimitThread", GameManager.Instance.respawnModeGameTime);
+                StartCoroutine("GameTimeLimitThread", (int)GameManager.Instance.respawnModeGameTime);
                 timeLeftBox.SetActive(true);
             }
             else if (GameManager.Instance.multiplayerGameMode == MultiplayerGameMode.DEATH_MODE)
             {
                 StopCoroutine("DeathModeGameTimeLimitThread");
-                StartCoroutine("DeathModeGameTimeLimitThread", GameManager.Instance.respawnModeGameTime);
+                StartCoroutine("DeathModeGameTimeLimitThread", (int)GameManager.Instance.respawnModeGameTime);
                 timeLeftBox.SetActive(true);
             }
             else if (GameManager.Instance.multiplayerGameMode == MultiplayerGameMode.TEAM)
             {
                 StopCoroutine("DeathModeGameTimeLimitThread");
-                StartCoroutine("DeathModeGameTimeLimitThread", GameManager.Instance.respawnModeGameTime);
+                StartCoroutine("DeathModeGameTimeLimitThread", (int)GameManager.Instance.respawnModeGameTime);
                 timeLeftBox.SetActive(true);
             }
         }

@@ -120,9 +120,12 @@ namespace UnityEngine
             return o;
         }
 
+        internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path, Type t)
         {
+            if (assets.TryGetValue(path, out var asset) && t.IsInstanceOfType(asset)) return asset;
             var file = Path.Combine(Folder(), path + ".json");
             if (File.Exists(file)) return Make(t, Path.GetFileName(path), JToken.Parse(File.ReadAllText(file)));
             return IsArt(t) ? Make(t, Path.GetFileName(path), null) : null;

@@ -1,0 +1,27 @@
+// The scene's part for Wi-Fi (LAN) matches: the hero card shown after the spin (on at load, it hides itself), the top
+// bar's contents in TopBarContent order (off until shown), and play as a guest of the older menu's backend until its start screen signs in.
+using System.Linq;
+using UnityEngine;
+
+public static partial class Scene
+{
+    static partial void Lan(bool filled)
+    {
+        if (!filled)
+            return;
+        var card = Get<Bomberman.UI.UIManager>().randomHeroSelectedView;
+        if (card.transform.parent.parent == null)
+            card.transform.SetParent(Child(card.transform.parent, "Canvas").transform, false);
+        var bar = Get<GUIManager>().topBarView;
+        if (bar.topBarContents.Count == 0)
+        {
+            var menu = Child(bar.transform, "MainMenuTopBar");
+            menu.AddComponent<MainMenuTopBar>();
+            Engine.FillUnsetReferences(menu, runtime);
+            bar.topBarContents = new[] { menu, bar.bonusRoundBar.gameObject, bar.gameJoiningTopBarView.gameObject, bar.offlineGamePlayView.gameObject }.ToList();
+        }
+        foreach (var content in bar.topBarContents.Concat(new[] { bar.gamePlayTopBar.gameObject, bar.offlineJoiningViewTopBar.gameObject }))
+            content.SetActive(false);
+        Get<GameManager>().IsPlayAsGuest = true;
+    }
+}

@@ -1,0 +1,74 @@
+// The scene's part for the hero special powers and the tutorial: power configs, the mix-power prefabs, the VFX
+// assets that the Bomberman.VFX classes load from Resources (blank particle prefabs), the training level.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Bomberman.VFX;
+using UnityEngine;
+
+public static partial class Scene
+{
+    static partial void Powers(bool filled)
+    {
+        if (!filled)
+            return;
+        var game = Get<GameManager>();
+        game.specialPowerConfigs = Enumerable.Range((int)PlayerType.SUPER_FLAME, 24).Select(i => (PlayerType)i).Select(t => new SpecialPowerConfigs
+        {
+            specialPower = t, powerName = t.ToString(), powerTime = 10,
+            powerStrength = t == PlayerType.SLOW_MOTION || t == PlayerType.HAMMER_HEAD ? 0.5f : t == PlayerType.STAR || t == PlayerType.WALL_PASS ? 10 : 2,
+        }).ToList();
+
+        // By the index the code instantiates: 0 max flame, 1 max bomb, 2 max speed, 3 fire man, 4 ice man, 5 wall pass,
+        // 16 power stealer (the others are read by nothing). The fire, ice and stealer fields reach the cells around.
+        game.mixPowers = Enumerable.Range(0, 17).Select(i => Prefab("MixPower" + i)).ToArray();
+        foreach (var (i, tag) in new[] { (3, "FireMan"), (4, "IceMan"), (16, "PowerStealer") })
+        {
+            game.mixPowers[i].tag = tag;
+            var field = game.mixPowers[i].AddComponent<BoxCollider2D>();
+            field.isTrigger = true;
+            field.size = Vector2.one * 2.5f;
+        }
+
+        foreach (var name in new[] { "PowerDestroy", "SuperFlame", "BombBelt", "Fireman2", "Iceman", "MagneticField", "ScreenBlink", "Shield", "SlowMotion", "Super Speed", "Wall PassAI", "Wall Pass", "WallPlacer" })
+            Particles(name, 1);
+        Particles("Laser", 2);
+        Particles("HammerHand", 1, typeof(HammerHandParticleConfig))[0].GetComponent<HammerHandParticleConfig>().lrupHammerObjects =
+            Enumerable.Range(0, 4).Select(i => new EachSideHammerConfig { scaling = Vector3.one }).ToArray();
+        foreach (var name in new[] { "BigBomb", "Star", "SuperBomb" })
+        {
+            var vfx = ScriptableObject.CreateInstance<ObjectVFX>();
+            vfx.vfxObject = new VFXObject { gameObjects = new List<GameObject> { Fx(name) } };
+            Engine.Asset(name, vfx);
+        }
+        var quake = ScriptableObject.CreateInstance<SpriteVFX>();
+        quake.spriteObject = new SpriteObject { forwardSprites = new List<Sprite> { new Sprite() }, backSprites = new List<Sprite> { new Sprite() }, leftRightSprites = new List<Sprite> { new Sprite() } };
+        Engine.Asset("Earthquake", quake);
+
+        // The tutorial: a small arena, pick-ups under its bricks, no AI (the kill target keeps the level running).
+        Get<LevelManager>().trainingLevel = new LevelConfig
+        {
+            killNoOfOpponents = 1, aiConfigs = new List<AIConfig>(),
+            gridConfigs = new GridConfig { rows = 7, columns = 7, dynamicWallPercentages = 40, powerUpsPercentages = 100,
+                multiplePowers = new List<Power> { Power.EXTRA_BOMB, Power.POWER_SIZE, Power.SPEED_UP }, specialPowers = new List<Power>() },
+        };
+    }
+
+    // A ParticleVFX asset of count blank particle prefabs.
+    static GameObject[] Particles(string name, int count, params Type[] parts)
+    {
+        var vfx = ScriptableObject.CreateInstance<ParticleVFX>();
+        vfx.particleObjects = Enumerable.Range(0, count).Select(i => new ParticleObject { particlePrefab = Fx(name, parts), playbackSpeed = 1 }).ToArray();
+        Engine.Asset(name, vfx);
+        return vfx.particleObjects.Select(p => p.particlePrefab).ToArray();
+    }
+
+    // A blank effect: a particle system with two child systems (the VFX classes look up children 0 and 1).
+    static GameObject Fx(string name, params Type[] parts)
+    {
+        var go = Prefab(name, new[] { typeof(ParticleSystem), typeof(ParticleSystemRenderer), typeof(SpriteRenderer) }.Concat(parts).ToArray());
+        for (int i = 0; i < 2; i++)
+            Child(go.transform, name + i).AddComponent<ParticleSystem>();
+        return Engine.Prefab(go);
+    }
+}
