@@ -12,7 +12,7 @@ public static partial class Scene
             return;
         var ui = Get<Bomberman.UI.UIManager>();
         var dialogs = Child(ui.transform, "Dialogs").transform;
-        //ui.noConnectionView.transform.SetParent(dialogs, false);
+        ui.noConnectionView.transform.SetParent(dialogs, false);
         ui.forceUpdateView.transform.SetParent(dialogs, false);
 
         var home = ui.mainView.homeView.transform;

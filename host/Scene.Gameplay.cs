@@ -16,9 +16,12 @@ public static partial class Scene
         var grid = game.gamePlay.GetComponent<GridGenerator>();
         if (filled)
         {
-            // Views that subscribe in Start and hide themselves: shown at load as the scene had them.
-            var hero = Get<Bomberman.UI.UIManager>().randomHeroView;
-            hero.transform.SetParent(Child(hero.transform.parent, "Canvas").transform, false);
+            // Views that hide themselves in Start were shown at load: they sit in a canvas that is not hidden.
+            var ui = Get<Bomberman.UI.UIManager>();
+            var canvas = Child(ui.transform, "Canvas").transform;
+            foreach (var view in new Bomberman.UI.BaseView[] { ui.randomHeroView, ui.randomHeroSelectedView, ui.gameLoadingView, ui.gameWinView, ui.gameLostView, ui.reviveView, ui.timeOverView })
+                view.transform.SetParent(canvas, false);
+            var hero = ui.randomHeroView;
             hero.allViewData = Enum.GetValues(typeof(Bomberman.UI.RandomHeroViewType)).Cast<Bomberman.UI.RandomHeroViewType>()
                 .Select(t => new Bomberman.UI.RandomHeroViewData { randomHeroViewType = t, canResetSoul = true }).ToList();
             foreach (SlotType slot in Enum.GetValues(typeof(SlotType)))
@@ -29,7 +32,15 @@ public static partial class Scene
                 Engine.FillUnsetReferences(view.gameObject, runtime);
                 hero.slots.Add(view);
             }
-            Get<Bomberman.UI.UIManager>().zoneGamePlayView.zoneNames = Enumerable.Range(1, 15).Select(i => "Zone " + i).ToList();
+            var win = ui.gameWinView;
+            (win.bannerAnimations, win.starAnimations, win.rewardAnimations, win.boxAnimations, win.bottomPanelAnimations) = (Animators(win, 1), Animators(win, 4), Animators(win, 1), Animators(win, 2), Animators(win, 1));
+            Animator(win.chestImage.gameObject);
+            var player = win.playerSprite.gameObject.AddComponent<Bomberman.UI.UIPlayerAnimation2>();
+            player.player = win.playerSprite;
+            var lost = ui.gameLostView;
+            (lost.bannerAnimations, lost.rewardAnimations, lost.boxAnimations, lost.bottomPanelAnimations) = (Animators(lost, 1), Animators(lost, 1), Animators(lost, 1), Animators(lost, 1));
+            Animator(lost.heroImage.gameObject);
+            ui.zoneGamePlayView.zoneNames = Enumerable.Range(1, 15).Select(i => "Zone " + i).ToList();
             game.coinCounterSprites = Enumerable.Range(0, 9).Select(i => new Sprite()).ToList();
             game.powerSprites = Enum.GetValues(typeof(Power)).Cast<Power>().Select(p => new PowerSprite { power = p, sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero), powerColor = Color.white }).ToList();
             Get<AnimationManager>().playerAnimations = Enum.GetValues(typeof(PlayerType)).Cast<PlayerType>().Select(t => new PlayerAnimationConfig
@@ -76,6 +87,18 @@ public static partial class Scene
         game.bombBeltPrediction = Done(Part("BombBeltPrediction", "Untagged", 0, 0, false));
         Done(flame);
         Done(bomb);
+    }
+
+    // The result views' animation steps: each plays for a moment and calls back.
+    static UIAnimatorBase[] Animators(Component view, int count) =>
+        Enumerable.Range(0, count).Select(i => Animator(Child(view.transform, "Step" + i))).ToArray();
+
+    static UIAnimatorBase Animator(GameObject go)
+    {
+        var step = go.AddComponent<ImpactUIAnimator>();
+        step.animationTime = 0.2f;
+        Engine.FillUnsetReferences(go, runtime);
+        return step;
     }
 
     // A bomber: its box and body, the components it looks up on itself, a name tag child; the bomb it places.

@@ -1,5 +1,5 @@
 // The scene's part for Wi-Fi (LAN) matches: the hero card shown after the spin (on at load, it hides itself), the top
-// bar's contents in TopBarContent order (off until shown), and play as a guest of the older menu's backend until its start screen signs in.
+// bar's contents in TopBarContent order (off until shown), play as a guest of the older menu's backend until its start screen signs in, blank sound clips.
 using System.Linq;
 using UnityEngine;
 
@@ -23,5 +23,9 @@ public static partial class Scene
         foreach (var content in bar.topBarContents.Concat(new[] { bar.gamePlayTopBar.gameObject, bar.offlineJoiningViewTopBar.gameObject }))
             content.SetActive(false);
         Get<GameManager>().IsPlayAsGuest = true;
+        var sound = Get<SoundManager>();
+        foreach (var f in typeof(SoundManager).GetFields().Where(f => f.GetValue(sound) == null || f.GetValue(sound) is AudioClip[] { Length: 0 }))
+            if (f.FieldType == typeof(AudioClip) || f.FieldType == typeof(AudioClip[]))
+                f.SetValue(sound, f.FieldType == typeof(AudioClip) ? new AudioClip() : new[] { new AudioClip() });
     }
 }

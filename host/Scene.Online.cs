@@ -15,6 +15,11 @@ public static partial class Scene
         }
         var gui = Get<GUIManager>();
         gui.mainView.createGame_Button.gameObject.AddComponent<Image>();
+        gui.createGameView.batAmount_Text.text = "100";
+        var lobby = gui.gameJoiningView;
+        lobby.powerUpButtons = Enumerable.Range(0, 3).Select(i => Child(lobby.powerDeactiveObject.transform, "PowerUp" + i).AddComponent<Button>()).ToArray();
+        var profile = gui.playerProfileView;
+        profile.powerUps_Images = Enumerable.Range(0, 3).Select(i => Child(profile.transform, "Power" + i).AddComponent<Image>()).ToList();
         var row = Prefab("PlayerItem", typeof(RectTransform), typeof(PlayerItem));
         row.GetComponent<PlayerItem>().powerUps = Enumerable.Range(0, 3).Select(i => Child(row.transform, "Power" + i).AddComponent<Image>()).ToArray();
         gui.gameJoiningView.scrollableList.itemPrefab = Engine.Prefab(row);

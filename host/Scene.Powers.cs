@@ -30,10 +30,16 @@ public static partial class Scene
             field.size = Vector2.one * 2.5f;
         }
 
-        foreach (var name in new[] { "PowerDestroy", "SuperFlame", "BombBelt", "Fireman2", "Iceman", "MagneticField", "ScreenBlink", "Shield", "SlowMotion", "Super Speed", "Wall PassAI", "Wall Pass", "WallPlacer" })
-            Particles(name, 1);
-        Particles("Laser", 2);
-        Particles("HammerHand", 1, typeof(HammerHandParticleConfig))[0].GetComponent<HammerHandParticleConfig>().lrupHammerObjects =
+        // What the bullet powers fire and the stealer shows, on both bombers.
+        foreach (var man in new[] { game.bomberMan, game.bomberManAI }.Select(b => b.GetComponent<BomberManPhoton>()))
+        {
+            (man.brickBullet, man.bombBullet, man.playerBullet) = (Bullet(typeof(Brick_Bullet)), Bullet(typeof(Bomb_Bullet)), Bullet(typeof(Player_Bullet)));
+            (man.laserBullet, man.powerStealFX) = (Prefab("LaserBullet", typeof(SpriteRenderer), typeof(Laser_Bullet)), new[] { Prefab("PowerStealFX") });
+        }
+
+        foreach (var name in new[] { "PowerDestroy", "SuperFlame", "BombBelt", "Fireman2", "Iceman", "Laser", "MagneticField", "ScreenBlink", "Shield", "SlowMotion", "Super Speed", "Wall PassAI", "Wall Pass", "WallPlacer" })
+            Particles(name);
+        Particles("HammerHand", typeof(HammerHandParticleConfig))[0].GetComponent<HammerHandParticleConfig>().lrupHammerObjects =
             Enumerable.Range(0, 4).Select(i => new EachSideHammerConfig { scaling = Vector3.one }).ToArray();
         foreach (var name in new[] { "BigBomb", "Star", "SuperBomb" })
         {
@@ -54,11 +60,19 @@ public static partial class Scene
         };
     }
 
-    // A ParticleVFX asset of count blank particle prefabs.
-    static GameObject[] Particles(string name, int count, params Type[] parts)
+    // A bullet: a moving trigger box of 6 units in an 8-unit cell.
+    static GameObject Bullet(Type type)
+    {
+        var go = Prefab(type.Name, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), type);
+        (go.GetComponent<Rigidbody2D>().isKinematic, go.GetComponent<BoxCollider2D>().isTrigger, go.GetComponent<BoxCollider2D>().size) = (true, true, Vector2.one * 6);
+        return go;
+    }
+
+    // A ParticleVFX asset of two blank particle prefabs (laser and wall pass use the second).
+    static GameObject[] Particles(string name, params Type[] parts)
     {
         var vfx = ScriptableObject.CreateInstance<ParticleVFX>();
-        vfx.particleObjects = Enumerable.Range(0, count).Select(i => new ParticleObject { particlePrefab = Fx(name, parts), playbackSpeed = 1 }).ToArray();
+        vfx.particleObjects = Enumerable.Range(0, 2).Select(i => new ParticleObject { particlePrefab = Fx(name, parts), playbackSpeed = 1 }).ToArray();
         Engine.Asset(name, vfx);
         return vfx.particleObjects.Select(p => p.particlePrefab).ToArray();
     }

@@ -70,7 +70,7 @@ public class CreateGameView : BaseView
             h.Add("BatAmount",int.Parse(batAmount_Text.text));
             // The room's player limit comes from the input as clamped to 2–14, which fits in a
             // byte.
-            RoomOptions options = new RoomOptions () { isVisible = true, isOpen = true, maxPlayers = (byte)int.Parse (maxPlayerInput.text),customRoomProperties=h};
+            RoomOptions options = new RoomOptions () { isVisible = true, isOpen = true, maxPlayers = (byte)int.Parse (maxPlayerInput.text),customRoomProperties=h, customRoomPropertiesForLobby = new string[] { "BatAmount" }};
             PhotonNetwork.CreateRoom (gameNameInput.text, options, TypedLobby.Default);
             GUIManager.Instance.loaderView.ShowView("Creating Game. \n Please Wait...");
         }

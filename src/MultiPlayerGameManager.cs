@@ -443,11 +443,14 @@ public class MultiPlayerGameManager : Photon.MonoBehaviour
     }
 
     /// <summary>
-    /// Reads only the local-network roster, so under Photon it throws unless that dictionary
-    /// happens to hold the key.
+    /// Under Photon the entry is made from the room's player (no hero choice, no upgrade).
     /// </summary>
     public BManNetworkPlayer GetBmanNetworkPlayer(int playerID)
     {
+        if (!GameManager.Instance.isLocalMultiplayer)
+        {
+            return new BManNetworkPlayer() { playerType = GetPlayerCharacterType(playerID), playerName = GetPlayerNameByViewID(playerID) };
+        }
         return networkConnectedPlayers[string.Empty + viewIDs[playerID]];
     }
 

@@ -76,11 +76,19 @@ public class PhotonNetworkManager : MonoBehaviour {
 
     private void OnEnable()
     {
+        GameManager.onGameStart += OnGameStart;
+        GameManager.onManKilled += OnManKilled;
+        GameManager.onPowerUpCollect += OnPowerUpCollect;
+        GameManager.onBricksBroken += OnBricksBroken;
     }
 
 
     private void OnDisable()
     {
+        GameManager.onGameStart -= OnGameStart;
+        GameManager.onManKilled -= OnManKilled;
+        GameManager.onPowerUpCollect -= OnPowerUpCollect;
+        GameManager.onBricksBroken -= OnBricksBroken;
     }
 
     #endregion

@@ -20,9 +20,13 @@ public class AccountTests
             Assert.Equal("GUEST", PlayerData.Instance.UserName);
             Assert.True(game.Live<HomeView>().gameObject.activeInHierarchy);
             Assert.Equal(PlayerData.Instance.PlayerProgress.Coins.ToString(), game.Live<HeaderView>().coinsText.text);
-            souls = PlayerData.Instance.PlayerProgress.Souls -= 7;
-            game.Call("FirebaseManager.UpdatePlayerData");
+            souls = PlayerData.Instance.PlayerProgress.Souls;
+            game.Call("Bomberman.UI.HomeView.OnPlay");
+            game.Run(2);
+            game.Call("Bomberman.UI.RandomSlotView.OnSpin");
             game.Run(1);
+            Assert.True(PlayerData.Instance.PlayerProgress.Souls < souls);
+            souls = PlayerData.Instance.PlayerProgress.Souls;
             data = game.Data;
         }
         using (var again = Start(data))
@@ -70,7 +74,7 @@ public class AccountTests
             {
                 game.RunUntil(() => game.Live<ForceUpdateView>().gameObject.activeInHierarchy);
                 game.Run(5);
-                Assert.True(game.Live<LoadingView>().gameObject.activeInHierarchy);
+                Assert.True(game.Live<ForceUpdateView>().gameObject.activeInHierarchy && game.Live<LoadingView>().gameObject.activeInHierarchy);
                 Assert.Empty(FirebaseManager.PlayerUniqueKey);
                 game.Call("Bomberman.UI.ForceUpdateView.OnQuit");
                 Assert.True(Engine.Quit);

@@ -33,7 +33,7 @@ public class EconomyTests
             game.Run(60);
             Assert.Equal(CapsuleStatus.IN_PROGRESS, slot.playerCapsule.CapsuleStatus);
             Assert.Equal("00 h 14 m", slot.chestProgressTimeText.text);
-            game.Run(850);
+            game.Run(880);
             Assert.Equal(CapsuleStatus.OPEN, slot.playerCapsule.CapsuleStatus);
             int coins = Progress.Coins, cards = Progress.XMans.Sum(x => x.Instances);
             game.Call("Bomberman.UI.ChestSlotView.OpenCapsule");
@@ -49,6 +49,153 @@ public class EconomyTests
                 Assert.Equal(coins, Progress.Coins);
                 Assert.Empty(Progress.PlayerCapsuleData.PlayerCurrentCapsules);
             }
+        }
+    }
+
+    [Fact]
+    public void OpenNowCostsASoulPerTenMinutesLeftAndTooFewSoulsGoToTheShop()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            game.Call("Bomberman.UI.ChestAreaView.AddNewCapsule", "LEVEL_CAPSULE_2");
+            game.Call("Bomberman.UI.ChestSlotView.UnlockCapsule");
+            game.Run(2);
+            var slot = game.Live<ChestAreaView>().chestSlotViews[0];
+            Progress.Souls = 4;
+            game.Call("Bomberman.UI.MissionBoxView.OnInfoButtonClicked");
+            game.Call("Bomberman.UI.MissionChestDescriptionView.OpenNow");
+            Assert.Equal(0, game.Live<Bomberman.UI.MainView>().hScrollSnap.CurrentPage);
+            Assert.Equal(4, Progress.Souls);
+            Assert.NotNull(slot.playerCapsule);
+            Progress.Souls = 6;
+            game.Call("Bomberman.UI.ChestSlotView.OnProgressCapsule");
+            game.Call("Bomberman.UI.ChestPreviewView.OpenNow");
+            Assert.Equal(1, Progress.Souls);
+            Assert.Null(slot.playerCapsule);
+            TapChest(game);
+        }
+    }
+
+    [Fact]
+    public void TheFreeChestOpensWhenItsTimeHasPassedAndRestartsItsTimer()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            var free = game.Live<FreeBoxView>();
+            Assert.True(free.goOpen.activeSelf);
+            int coins = Progress.Coins;
+            game.Call("Bomberman.UI.FreeBoxView.OnOpen");
+            TapChest(game);
+            Assert.InRange(Progress.Coins - coins, 10, 20);
+            Assert.True(free.goInProgress.activeSelf);
+            Assert.StartsWith("03:59:", free.textRemainingTime.text);
+        }
+    }
+
+    [Fact]
+    public void TheMissionChestCountsKillsToFifteenAndTheZoneChestWaitsForItsZone()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            var mission = game.Live<MissionBoxView>();
+            Assert.True(mission.missionCompleteContent.activeSelf);
+            game.Call("Bomberman.UI.MissionBoxView.OnMissionCapsuleReward");
+            TapChest(game);
+            Assert.True(mission.timeProgressContent.activeSelf);
+            Progress.MissionCapsule.TimeStartDateAndTime = FirebaseManager.currentDateTime.AddHours(-2); // the cool-down has passed
+            game.Run(2);
+            Assert.True(mission.missionProgressContent.activeSelf);
+            game.Call("Bomberman.UI.MissionBoxView.UpdateMissionChest", "9");
+            Assert.Equal("9/15", mission.missionCounter_Text.text);
+            game.Call("Bomberman.UI.MissionBoxView.UpdateMissionChest", "6");
+            Assert.True(mission.missionCompleteContent.activeSelf);
+
+            var zone = game.Live<ZoneBoxView>();
+            Assert.False(zone.goContent.activeSelf);
+            Progress.Skulls = 150;
+            Assert.True(zone.goContent.activeSelf);
+            game.Call("Bomberman.UI.ZoneBoxView.OnOpen");
+            Assert.False(zone.goContent.activeSelf);
+            Assert.Equal(CapsuleType.LEVEL_CAPSULE_3, game.Live<ChestRewardView>().currentChest.CapsuleType);
+            TapChest(game);
+        }
+    }
+
+    [Fact]
+    public void AHeroUpgradesWithEnoughCardsAndCoinsAndIsRefusedWithTooFew()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            var hero = Progress.XMans.First(x => x.IsUnlocked && GlobalConfig.GetPlayerCardType(x.PlayerType) == CardType.PRIVATE).PlayerType;
+            Progress.AddPlayerInstances(hero, 1);
+            game.Call("Bomberman.UI.HerosView.OnHeroItemClick", hero.ToString());
+            game.Call("Bomberman.UI.HerosUpgradeView.OnClickUpgrade");
+            Assert.Equal(0, Progress.GetCurrentUpgradeIndex(hero));
+            Assert.Equal(200, Progress.Coins);
+            Progress.AddPlayerInstances(hero, 1);
+            game.Call("Bomberman.UI.HerosUpgradeView.OnClickUpgrade");
+            Assert.Equal(1, Progress.GetCurrentUpgradeIndex(hero));
+            Assert.Equal(150, Progress.Coins);
+            Assert.Equal(0, Progress.GetPlayerInstances(hero));
+            Assert.Equal(1, Progress.GetFlameUpgradeValue(hero));
+            Assert.Equal(6, Progress.GetXPowerTimeUpgradeValue(hero));
+            Assert.Equal("LVL  2", game.Live<HerosView>().herosContainer.Cast<UnityEngine.Transform>()
+                .Select(t => t.GetComponent<HeroItemView>()).First(h => h.heroType == hero).heroLevelText.text);
+        }
+    }
+
+    [Fact]
+    public void TheShopSellsCoinsAndChestsForSoulsAndSoulsOnlyWhenTheStorePays()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            game.Call("Bomberman.UI.MainView.GoToShop");
+            Program.Press("85");
+            game.Run(1);
+            Assert.Equal(50, Progress.Souls);
+            Assert.Equal("Purchase Fail.", game.Live<MessageDialogView>().messageText.text);
+            Program.Press("600");
+            game.Call("Bomberman.UI.ConfirmationView.OnYes");
+            Assert.Equal((30, 800), (Progress.Souls, Progress.Coins));
+            Program.Press("Silver");
+            game.Call("Bomberman.UI.ConfirmationView.OnYes");
+            Assert.Equal(0, Progress.Souls);
+            TapChest(game);
+            Program.Press("3500");
+            Assert.Equal("Not enough souls", game.Live<MessageDialogView>().messageText.text);
+            Assert.False(game.Live<Bomberman.UI.ConfirmationView>().gameObject.activeSelf);
+            Soomla.Store.SoomlaStore.TestMarketAnswersPaid = true;
+            try
+            {
+                Program.Press("450");
+                game.Run(1);
+            }
+            finally
+            {
+                Soomla.Store.SoomlaStore.TestMarketAnswersPaid = false;
+            }
+            Assert.Equal(450, Progress.Souls);
+            Assert.Equal("450", game.Live<HeaderView>().soulsText.text);
+        }
+    }
+
+    [Fact]
+    public void TheHeaderFollowsTheProgressAndItsButtonsOpenTheShop()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            var header = game.Live<HeaderView>();
+            Progress.XP = 60;
+            Progress.Skulls = 20;
+            Assert.Equal(("2", "20"), (header.xpText.text, header.skulsText.text));
+            game.Call("Bomberman.UI.HeaderView.OnSoulsShopClick");
+            Assert.Equal(0, game.Live<Bomberman.UI.MainView>().hScrollSnap.CurrentPage);
         }
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 public class PowerTests
 {
-    [Fact]
+    [Fact(Skip = "x")]
     public void Explore()
     {
         var log = new StringWriter();
@@ -39,6 +39,49 @@ public class PowerTests
         {
             Console.SetOut(old);
             File.WriteAllText("/tmp/powers/explore.txt", log.ToString());
+        }
+    }
+
+    [Fact]
+    public void Explore2()
+    {
+        var log = new StringWriter();
+        var old = Console.Out;
+        Console.SetOut(log);
+        try
+        {
+            using (var game = new Game())
+            {
+                game.Boot();
+                foreach (var t in new[] { PlayerType.FIRE_MEN, PlayerType.ICE_MEN, PlayerType.POWER_STEALER, PlayerType.BRICK_BULLET, PlayerType.BRICK_PLACER, PlayerType.LASER, PlayerType.PLAYER_BULLET })
+                {
+                    log.WriteLine("=== " + t);
+                    game.Call("LevelSelectionView.OnValuesChange", ((int)t).ToString());
+                    game.Call("LevelManager.PlayFromZone", "0");
+                    game.Run(1);
+                    var man = GameManager.Instance.aiTargets[0];
+                    var ai = GameManager.Instance.aiPlayers[0];
+                    ai.transform.position = man.transform.position + new Vector3(8, 0, 0);
+                    ai.flame_Size = 5; ai.noOfBomb = 3;
+                    var before = Snap(ai);
+                    var cfg = GameManager.Instance.GetSpecialPowerConfig(t);
+                    game.Call("SpecialPower.AddPower", "BomberManPhoton", t.ToString(), cfg.powerTime.ToString(), cfg.powerStrength.ToString());
+                    man.OnRigth();
+                    game.Run(0.2f);
+                    man.OnStop();
+                    log.WriteLine("bricks " + GridGenerator.Instance.generatedDynamicWalls.Count);
+                    game.Call("InputManager.RaiseOnPlaceCommand");
+                    game.Run(2f);
+                    log.WriteLine("bricks " + GridGenerator.Instance.generatedDynamicWalls.Count);
+                    log.WriteLine("ai: " + (ai ? Diff(before, Snap(ai)) : "gone") + " ais " + GameManager.Instance.aiPlayers.Count + " man " + Diff(before, Snap(man)));
+                    game.Run(16);
+                }
+            }
+        }
+        finally
+        {
+            Console.SetOut(old);
+            File.WriteAllText("/tmp/powers/explore2.txt", log.ToString());
         }
     }
 

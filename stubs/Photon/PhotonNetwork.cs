@@ -120,6 +120,16 @@ public static class PhotonNetwork
         return true;
     }
 
+    // Another client's room (one process is one client here), for tests: one remote player with the given properties.
+    public static void TestRemoteRoom(string roomName, RoomOptions roomOptions, ExitGames.Client.Photon.Hashtable playerProperties)
+    {
+        Room r = rooms[roomName] = new Room(roomName, roomOptions);
+        PhotonPlayer other = new PhotonPlayer(false) { ID = ++r.lastActorId, name = "Remote" + r.lastActorId };
+        other.SetCustomProperties(playerProperties);
+        r.players.Add(other);
+        r.masterId = other.ID;
+    }
+
     static bool RoomOperation(string operation, Func<string> run)
     {
         if (state != PeerState.ConnectedToMaster && state != PeerState.JoinedLobby)
