@@ -36,7 +36,7 @@ public static partial class Scene
             (win.bannerAnimations, win.starAnimations, win.rewardAnimations, win.boxAnimations, win.bottomPanelAnimations) = (Animators(win, 1), Animators(win, 4), Animators(win, 1), Animators(win, 2), Animators(win, 1));
             Animator(win.chestImage.gameObject);
             var player = win.playerSprite.gameObject.AddComponent<Bomberman.UI.UIPlayerAnimation2>();
-            player.player = win.playerSprite;
+            (player.player, player.animationSpeed) = (win.playerSprite, 0.1f);
             var lost = ui.gameLostView;
             (lost.bannerAnimations, lost.rewardAnimations, lost.boxAnimations, lost.bottomPanelAnimations) = (Animators(lost, 1), Animators(lost, 1), Animators(lost, 1), Animators(lost, 1));
             Animator(lost.heroImage.gameObject);

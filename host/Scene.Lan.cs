@@ -22,7 +22,7 @@ public static partial class Scene
         }
         foreach (var content in bar.topBarContents.Concat(new[] { bar.gamePlayTopBar.gameObject, bar.offlineJoiningViewTopBar.gameObject }))
             content.SetActive(false);
-        Get<GameManager>().IsPlayAsGuest = true;
+        (Get<GameManager>().IsPlayAsGuest, Get<GameManager>().respawnModeGameTime) = (true, 60);
         var sound = Get<SoundManager>();
         foreach (var f in typeof(SoundManager).GetFields().Where(f => f.GetValue(sound) == null || f.GetValue(sound) is AudioClip[] { Length: 0 }))
             if (f.FieldType == typeof(AudioClip) || f.FieldType == typeof(AudioClip[]))

@@ -30,12 +30,11 @@ public static partial class Scene
             field.size = Vector2.one * 2.5f;
         }
 
-        // What the bullet powers fire and the stealer shows, on both bombers.
+        // What the bullet powers fire (crossing a cell each eachCellTime) and the stealer shows, on both bombers.
+        var (brick, bomb, shot) = (Bullet(typeof(Brick_Bullet)), Bullet(typeof(Bomb_Bullet)), Bullet(typeof(Player_Bullet)));
+        brick.GetComponent<Brick_Bullet>().speed = bomb.GetComponent<Bomb_Bullet>().speed = shot.GetComponent<Player_Bullet>().speed = 8 / 0.16f;
         foreach (var man in new[] { game.bomberMan, game.bomberManAI }.Select(b => b.GetComponent<BomberManPhoton>()))
-        {
-            (man.brickBullet, man.bombBullet, man.playerBullet) = (Bullet(typeof(Brick_Bullet)), Bullet(typeof(Bomb_Bullet)), Bullet(typeof(Player_Bullet)));
-            (man.laserBullet, man.powerStealFX) = (Prefab("LaserBullet", typeof(SpriteRenderer), typeof(Laser_Bullet)), new[] { Prefab("PowerStealFX") });
-        }
+            (man.brickBullet, man.bombBullet, man.playerBullet, man.laserBullet, man.powerStealFX) = (brick, bomb, shot, Prefab("LaserBullet", typeof(Laser_Bullet)), new[] { Prefab("PowerStealFX") });
 
         foreach (var name in new[] { "PowerDestroy", "SuperFlame", "BombBelt", "Fireman2", "Iceman", "Laser", "MagneticField", "ScreenBlink", "Shield", "SlowMotion", "Super Speed", "Wall PassAI", "Wall Pass", "WallPlacer" })
             Particles(name);
@@ -60,7 +59,7 @@ public static partial class Scene
         };
     }
 
-    // A bullet: a moving trigger box of 6 units in an 8-unit cell.
+    // A bullet: a trigger box of 6 units in an 8-unit cell.
     static GameObject Bullet(Type type)
     {
         var go = Prefab(type.Name, typeof(SpriteRenderer), typeof(Rigidbody2D), typeof(BoxCollider2D), type);

@@ -185,6 +185,9 @@ public class MainView : BaseView
     }
 
     public void OnBonusRound() {
+        if (!GridGenerator.Instance) {
+            GameManager.Instance.gamePlay.SetActive(true);
+        }
         GridGenerator.Instance.GenerateBonusLevel();
         GUIManager.Instance.bottomBarView.HideView();
         GUIManager.Instance.topBarView.HideView();

@@ -34,6 +34,7 @@ public class OfflineGameJoiningView : BaseView
         Debug.Log("GameManager_onGameStart");
 
         PlayerData.Instance.PlayerProgress.Coins -= GameManager.Instance.entryFee;
+        FirebaseManager.Instance.UpdatePlayerData();
         GUIManager.Instance.topBarView.HideView();
         HideView();
         GUIManager.Instance.topBarView.ShowView(TopBarContent.OFFLINE_GAMEPLAY_VIEW);

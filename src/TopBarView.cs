@@ -34,6 +34,10 @@ public class TopBarView : BaseView
 
     public void OnBonusRound()
     {
+        if (!GridGenerator.Instance)
+        {
+            GameManager.Instance.gamePlay.SetActive(true);
+        }
         GridGenerator.Instance.GenerateBonusLevel();
 
             GUIManager.Instance.bottomBarView.HideView();

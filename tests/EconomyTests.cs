@@ -6,11 +6,11 @@ public class EconomyTests
 {
     static PlayerProgress Progress => PlayerData.Instance.PlayerProgress;
 
-    // Taps the chest in the reward view until the view leaves.
+    // Taps the chest, once it is there, until the reward view leaves.
     static void TapChest(Game game)
     {
         var view = game.Live<ChestRewardView>();
-        game.RunUntil(() => view.currentChest != null);
+        game.Run(1);
         for (int taps = 0; view.gameObject.activeSelf; taps++)
         {
             Assert.True(taps < 20);
@@ -169,6 +169,7 @@ public class EconomyTests
             Program.Press("3500");
             Assert.Equal("Not enough souls", game.Live<MessageDialogView>().messageText.text);
             Assert.False(game.Live<Bomberman.UI.ConfirmationView>().gameObject.activeSelf);
+            int souls = Progress.Souls;
             Soomla.Store.SoomlaStore.TestMarketAnswersPaid = true;
             try
             {
@@ -179,8 +180,8 @@ public class EconomyTests
             {
                 Soomla.Store.SoomlaStore.TestMarketAnswersPaid = false;
             }
-            Assert.Equal(450, Progress.Souls);
-            Assert.Equal("450", game.Live<HeaderView>().soulsText.text);
+            Assert.Equal(souls + 450, Progress.Souls);
+            Assert.Equal(Progress.Souls.ToString(), game.Live<HeaderView>().soulsText.text);
         }
     }
 

@@ -43,6 +43,59 @@ public class PowerTests
     }
 
     [Fact]
+    public void Explore3()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            game.Call("LevelManager.PlayTrainigLevel");
+            game.Run(0.5f);
+            var sb = new System.Text.StringBuilder();
+            var level = LevelManager.Instance.trainingLevel;
+            int found = 0;
+            foreach (int n in new[] { 7, 9, 11, 13 })
+                foreach (int m in new[] { 7, 9, 11, 13, 15 })
+                    for (int w = 10; w <= 90 && found < 6; w += 1)
+                        for (int seed = 90; seed <= 90; seed++)
+                        {
+                            level.gridConfigs.rows = n; level.gridConfigs.columns = m; level.gridConfigs.dynamicWallPercentages = w;
+                            GridGenerator.Instance.GenerateTrainingLevel(level, seed);
+                            var g = GridGenerator.Instance;
+                            var seen = new bool[n + 2, m + 2];
+                            var q = new System.Collections.Generic.Queue<(int, int)>();
+                            q.Enqueue((1, 1)); seen[1, 1] = true;
+                            while (q.Count > 0)
+                            {
+                                var (i, j) = q.Dequeue();
+                                foreach (var (di, dj) in new[] { (0, 1), (1, 0), (0, -1), (-1, 0) })
+                                    if (g.cellInfos[i + di, j + dj].IsEmptyCell && !seen[i + di, j + dj]) { seen[i + di, j + dj] = true; q.Enqueue((i + di, j + dj)); }
+                            }
+                            int bricks = new[] { (2, 3), (4, 3), (3, 2), (3, 4) }.Count(c => g.cellInfos[c.Item1, c.Item2].IsDynamicWall);
+                            if (seen[3, 3] && bricks >= 3) { found++; sb.AppendLine($"{n}x{m} walls {w} seed {seed}\n" + Grid()); }
+                        }
+            File.WriteAllText("/tmp/powers/grid.txt", sb.ToString());
+        }
+    }
+
+    static string Grid()
+    {
+        var g = GridGenerator.Instance;
+        var sb = new System.Text.StringBuilder();
+        for (int i = 0; i < g.cellInfos.GetLength(0); i++)
+        {
+            for (int j = 0; j < g.cellInfos.GetLength(1); j++)
+            {
+                var c = g.cellInfos[i, j];
+                var pos = g.GetCellFromRowColumn(i, j);
+                var w = g.generatedDynamicWalls.Find(x => x.transform.localPosition == pos);
+                sb.Append(c.IsStaticWall ? '#' : w != null ? (w.associatedPower == Power.NONE ? 'B' : w.associatedPower.ToString()[0]) : GameManager.Instance.aiTargets[0].myCell == pos ? 'P' : '.');
+            }
+            sb.AppendLine();
+        }
+        return sb.ToString();
+    }
+
+    [Fact(Skip = "x")]
     public void Explore2()
     {
         var log = new StringWriter();

@@ -187,6 +187,7 @@ namespace Bomberman.UI
                     Debug.Log(string.Format("Individual Win Entryfee : {0} Win : {1}", GameManager.Instance.entryFee, (int)(totalwinCoins * 0.8f)));
                 }
             }
+            FirebaseManager.Instance.UpdatePlayerData();
         }
 
         void NetworkManager_onNetworkDisconnectFromServer(NetworkDisconnection info)
