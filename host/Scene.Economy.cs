@@ -1,5 +1,5 @@
-// Chests, heroes, shop and header: the chest prefab and the four chest slots, the Home boxes, the capsules' view data,
-// the store's products and the pop-ups that hide themselves on Start.
+// Chests, heroes, shop, header and ads: the chest prefab and the four chest slots, the Home boxes, the capsules' view data,
+// the store's products, the AD boost and the pop-ups that hide themselves on Start.
 using System;
 using System.Linq;
 using Bomberman.UI;
@@ -54,6 +54,11 @@ public static partial class Scene
         Label(upgrade.goUpgradable, "Upgrade");
         Label(upgrade.goFullyUpgraded, "Fully upgraded");
         Label(upgrade.goNotUpgradable, "Not upgradable");
+
+        // The match's AD button, hidden until the AD pick-up, and the boost it gives after the ad.
+        var ad = Get<AdPower>();
+        ad.adPowerData = new AdPowerData { bomb = 1, size = 1, speed = 1 };
+        Label(ad.goButton, "AD").SetActive(false);
 
         // A hero row shows its lock.
         var hero = ui.herosView.heroPrefab.GetComponent<HeroItemView>();

@@ -1,5 +1,6 @@
 // The scene's part for Wi-Fi (LAN) matches: the hero card shown after the spin (on at load, it hides itself), the top
-// bar's contents in TopBarContent order (off until shown), play as a guest of the older menu's backend until its start screen signs in, blank sound clips.
+// bar's contents in TopBarContent order (off until shown), the older hero screen's upgrade buttons, play as a guest of
+// the older menu's backend until its start screen signs in, a match's time before the walls close in, blank sound clips.
 using System.Linq;
 using UnityEngine;
 
@@ -22,6 +23,9 @@ public static partial class Scene
         }
         foreach (var content in bar.topBarContents.Concat(new[] { bar.gamePlayTopBar.gameObject, bar.offlineJoiningViewTopBar.gameObject }))
             content.SetActive(false);
+        var selection = Get<GUIManager>().selectionView;
+        selection.upButtons = selection.upPrices.Select((p, i) => Child(selection.powerUpgrades.transform, "Up" + i).AddComponent<UnityEngine.UI.Button>()).ToList();
+        selection.textPrices = selection.upButtons.Select(b => Child(b.transform, "Price").AddComponent<UnityEngine.UI.Text>()).ToList();
         (Get<GameManager>().IsPlayAsGuest, Get<GameManager>().respawnModeGameTime) = (true, 60);
         var sound = Get<SoundManager>();
         foreach (var f in typeof(SoundManager).GetFields().Where(f => f.GetValue(sound) == null || f.GetValue(sound) is AudioClip[] { Length: 0 }))

@@ -50,11 +50,12 @@ public static partial class Scene
         quake.spriteObject = new SpriteObject { forwardSprites = new List<Sprite> { new Sprite() }, backSprites = new List<Sprite> { new Sprite() }, leftRightSprites = new List<Sprite> { new Sprite() } };
         Engine.Asset("Earthquake", quake);
 
-        // The tutorial: a small arena, pick-ups under its bricks, no AI (the kill target keeps the level running).
+        // The tutorial: no AI (the kill target keeps the level running); with its seed the target cell (3, 3) is free, reached
+        // from the corner by (3, 2), and has a brick on each other side, each hiding a pick-up.
         Get<LevelManager>().trainingLevel = new LevelConfig
         {
             killNoOfOpponents = 1, aiConfigs = new List<AIConfig>(),
-            gridConfigs = new GridConfig { rows = 7, columns = 7, dynamicWallPercentages = 40, powerUpsPercentages = 100,
+            gridConfigs = new GridConfig { rows = 7, columns = 13, dynamicWallPercentages = 41, powerUpsPercentages = 100,
                 multiplePowers = new List<Power> { Power.EXTRA_BOMB, Power.POWER_SIZE, Power.SPEED_UP }, specialPowers = new List<Power>() },
         };
     }

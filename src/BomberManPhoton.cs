@@ -484,7 +484,7 @@ public class BomberManPhoton : MonoBehaviour
         else if (other.transform.CompareTag("IceMan") && !isFreezedByIceMan)
         {
             StopCoroutine("FreezForTime");
-            StartCoroutine("FreezForTime", (int)other.gameObject.GetComponent<XPowerValueAttachment>().value);
+            StartCoroutine("FreezForTime", other.gameObject.GetComponent<XPowerValueAttachment>().value);
         }
         else if (other.transform.CompareTag("Soul"))
         {

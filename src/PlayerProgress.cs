@@ -234,7 +234,7 @@ public class PlayerProgress
 
     public void DecreaseInstance(PlayerType playerType)
     {
-        int instances;
+        RemovePlayerInstances(playerType, 1);
     }
 
     public int GetFlameUpgradeValue(PlayerType playerType)

@@ -172,6 +172,9 @@ public class PlayerSelectionView : MonoBehaviour {
 		// The config at index 8 is dropped, then the rest are shuffled and the first 13 kept. The
 		// list needs at least 14 entries or GetRange throws.
 		configs.RemoveAt (8);
+		if (!GridGenerator.Instance) {
+			GameManager.Instance.gamePlay.SetActive (true);
+		}
 		GridGenerator.Instance.Shuffle (configs);
 		configs=configs.GetRange (0, 13);
 		int slotID = 0;
@@ -204,6 +207,7 @@ public class PlayerSelectionView : MonoBehaviour {
 		// dictionary.
 		playerSelectedImages1 [(PlayerType)playerID].SetActive (true);
 		SelectedPlayerID = playerID;
+		GameManager.Instance.pType = (PlayerType)playerID;
 	}
 
 	public void ActiveRandomCharactors()

@@ -199,4 +199,37 @@ public class EconomyTests
             Assert.Equal(0, game.Live<Bomberman.UI.MainView>().hScrollSnap.CurrentPage);
         }
     }
+
+    [Fact]
+    public void AdsGiveTheBoostTheReviveAndTheExtraTime()
+    {
+        using (var game = ZoneTests.Play(new Game()))
+        {
+            var me = GameManager.Instance.connectedPlayers[0];
+            foreach (var ai in GameManager.Instance.aiPlayers)
+                ai.GetComponent<BomberManAI>().enabled = false;
+            (int bombs, int flame) = (me.noOfBomb, me.flame_Size);
+            me.OnCollectAdPower(); // what the AD pick-up does
+            Assert.True(AdPower.Instance.goButton.activeSelf);
+            game.Call("AdPower.OnUseAdPower");
+            game.Run(0.5f);
+            Assert.Equal((bombs + 1, flame + 1, 1f), (me.noOfBomb, me.flame_Size, UnityEngine.Time.timeScale));
+            Assert.False(AdPower.Instance.goButton.activeSelf);
+
+            me.OnBombPlaceCommand();
+            var revive = game.Live<ReviveView>();
+            game.RunUntil(() => revive.gameObject.activeInHierarchy, 5);
+            game.Call("Bomberman.UI.ReviveView.OnClickYesAd");
+            game.Run(7);
+            Assert.True(GameManager.Instance.isGameRunning);
+            Assert.False(game.Live<GameLostView>().gameObject.activeInHierarchy);
+
+            var timeOver = game.Live<TimeOverView>();
+            game.RunUntil(() => timeOver.gameObject.activeInHierarchy, 130);
+            game.Call("Bomberman.UI.TimeOverView.OnClickYesAd");
+            game.Run(10);
+            Assert.True(GameManager.Instance.isGameRunning);
+            Assert.False(game.Live<GameLostView>().gameObject.activeInHierarchy);
+        }
+    }
 }

@@ -1,147 +1,156 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class PowerTests
 {
-    [Fact(Skip = "x")]
-    public void Explore()
+    [Fact]
+    public void AHerosMixPickUpRunsItsPowerForItsTimeAndRestoresItsFlags()
     {
-        var log = new StringWriter();
-        var old = Console.Out;
-        Console.SetOut(log);
-        try
+        using (var game = Level(PlayerType.SUPER_FLAME))
         {
-            using (var game = new Game())
-            {
-                game.Boot();
-                foreach (var cfg in GameManager.Instance.specialPowerConfigs)
-                {
-                    log.WriteLine("=== " + cfg.specialPower);
-                    game.Call("LevelSelectionView.OnValuesChange", ((int)cfg.specialPower).ToString());
-                    game.Call("LevelManager.PlayFromZone", "0");
-                    game.Run(1);
-                    var man = GameManager.Instance.aiTargets[0];
-                    var before = Snap(man);
-                    game.Call("SpecialPower.AddPower", "BomberManPhoton", cfg.specialPower.ToString(), cfg.powerTime.ToString(), cfg.powerStrength.ToString());
-                    game.Run(0.5f);
-                    var type = SpecialPower.Instance.specialPowers[cfg.specialPower];
-                    log.WriteLine("running: " + (man.GetComponent(type) != null) + " changed: " + Diff(before, Snap(man)));
-                    game.Run(cfg.powerTime + 1);
-                    log.WriteLine("ended: " + (man.GetComponent(type) == null) + " left: " + Diff(before, Snap(man)) + " ts " + Time.timeScale);
-                }
-            }
-        }
-        finally
-        {
-            Console.SetOut(old);
-            File.WriteAllText("/tmp/powers/explore.txt", log.ToString());
+            var man = GameManager.Instance.aiTargets[0];
+            int flame = man.flame_Size;
+            PickUp(man, Power.MIX);
+            game.RunUntil(() => man.GetComponent<SuperFlame>() != null, 1);
+            Assert.True(man.isMaxFlameSize && man.specialPowers.GetComponentsInChildren<ParticleSystem>().Any(p => p.isPlaying));
+            Assert.Equal(flame + PlayerData.Instance.PlayerProgress.GetXPowerStrengthUpgradeValue(PlayerType.SUPER_FLAME), man.flame_Size);
+            game.Run(PlayerData.Instance.PlayerProgress.GetXPowerTimeUpgradeValue(PlayerType.SUPER_FLAME) - 0.5f);
+            Assert.NotNull(man.GetComponent<SuperFlame>());
+            game.Run(1);
+            Assert.Null(man.GetComponent<SuperFlame>());
+            Assert.False(man.isMaxFlameSize || man.specialPowers.GetComponentsInChildren<ParticleSystem>().Any(p => p.isPlaying));
+            Assert.Equal(flame, man.flame_Size);
         }
     }
 
+    // Each hero on its own level, its VFX in place; a power that fixes its own time (bullets, laser, placer, stealer) keeps it.
     [Fact]
-    public void Explore3()
+    public void EachPowerRunsForItsConfiguredTimeAndEndsWithItsFlagsRestored()
     {
         using (var game = new Game())
         {
             game.Boot();
-            game.Call("LevelManager.PlayTrainigLevel");
-            game.Run(0.5f);
-            var sb = new System.Text.StringBuilder();
-            var level = LevelManager.Instance.trainingLevel;
-            int found = 0;
-            foreach (int n in new[] { 7, 9, 11, 13 })
-                foreach (int m in new[] { 7, 9, 11, 13, 15 })
-                    for (int w = 10; w <= 90 && found < 6; w += 1)
-                        for (int seed = 90; seed <= 90; seed++)
-                        {
-                            level.gridConfigs.rows = n; level.gridConfigs.columns = m; level.gridConfigs.dynamicWallPercentages = w;
-                            GridGenerator.Instance.GenerateTrainingLevel(level, seed);
-                            var g = GridGenerator.Instance;
-                            var seen = new bool[n + 2, m + 2];
-                            var q = new System.Collections.Generic.Queue<(int, int)>();
-                            q.Enqueue((1, 1)); seen[1, 1] = true;
-                            while (q.Count > 0)
-                            {
-                                var (i, j) = q.Dequeue();
-                                foreach (var (di, dj) in new[] { (0, 1), (1, 0), (0, -1), (-1, 0) })
-                                    if (g.cellInfos[i + di, j + dj].IsEmptyCell && !seen[i + di, j + dj]) { seen[i + di, j + dj] = true; q.Enqueue((i + di, j + dj)); }
-                            }
-                            int bricks = new[] { (2, 3), (4, 3), (3, 2), (3, 4) }.Count(c => g.cellInfos[c.Item1, c.Item2].IsDynamicWall);
-                            if (seen[3, 3] && bricks >= 3) { found++; sb.AppendLine($"{n}x{m} walls {w} seed {seed}\n" + Grid()); }
-                        }
-            File.WriteAllText("/tmp/powers/grid.txt", sb.ToString());
-        }
-    }
-
-    static string Grid()
-    {
-        var g = GridGenerator.Instance;
-        var sb = new System.Text.StringBuilder();
-        for (int i = 0; i < g.cellInfos.GetLength(0); i++)
-        {
-            for (int j = 0; j < g.cellInfos.GetLength(1); j++)
+            foreach (var config in GameManager.Instance.specialPowerConfigs)
             {
-                var c = g.cellInfos[i, j];
-                var pos = g.GetCellFromRowColumn(i, j);
-                var w = g.generatedDynamicWalls.Find(x => x.transform.localPosition == pos);
-                sb.Append(c.IsStaticWall ? '#' : w != null ? (w.associatedPower == Power.NONE ? 'B' : w.associatedPower.ToString()[0]) : GameManager.Instance.aiTargets[0].myCell == pos ? 'P' : '.');
+                game.Call("LevelSelectionView.OnValuesChange", ((int)config.specialPower).ToString());
+                game.Call("LevelManager.PlayFromZone", "0");
+                game.Run(1);
+                var man = GameManager.Instance.aiTargets[0];
+                var flags = Flags(man);
+                game.Call("SpecialPower.AddPower", "BomberManPhoton", config.specialPower.ToString(), config.powerTime.ToString(), config.powerStrength.ToString());
+                var power = (PowerMan)man.GetComponent(SpecialPower.Instance.specialPowers[config.specialPower]);
+                Assert.True(power.isActivated, config.specialPower.ToString());
+                game.Run(power.powerTime - 0.5f);
+                Assert.True(power, config.specialPower.ToString());
+                game.Run(1);
+                Assert.False(power, config.specialPower.ToString());
+                Assert.Equal(flags, Flags(man));
             }
-            sb.AppendLine();
         }
-        return sb.ToString();
     }
 
-    [Fact(Skip = "x")]
-    public void Explore2()
+    [Fact]
+    public void TheIceManFreezesABomberItTouchesForItsStrength()
     {
-        var log = new StringWriter();
-        var old = Console.Out;
-        Console.SetOut(log);
-        try
+        using (var game = Level(PlayerType.ICE_MEN))
         {
-            using (var game = new Game())
+            var (man, ai) = (GameManager.Instance.aiTargets[0], GameManager.Instance.aiPlayers[0]);
+            ai.transform.position = man.transform.position + Vector3.right * 8;
+            game.Call("SpecialPower.AddPower", "BomberManPhoton", "ICE_MEN", "10", "2");
+            game.Run(0.2f);
+            Assert.True(ai.isFreezedByIceMan && ai.freezedImage.activeSelf);
+            game.Run(2);
+            Assert.False(ai.isFreezedByIceMan);
+        }
+    }
+
+    [Fact]
+    public void AShieldPickUpTakesOneBlast()
+    {
+        using (var game = Level(PlayerType.NORMAL))
+        {
+            var man = GameManager.Instance.aiTargets[0];
+            PickUp(man, Power.SHIELD);
+            game.Run(0.5f);
+            Assert.True(man.isShield);
+            man.GenerateBomb();
+            game.RunUntil(() => !man.isShield, 5);
+            game.Run(1);
+            Assert.False(man.shield.activeSelf || game.Live<Bomberman.UI.ReviveView>().gameObject.activeInHierarchy);
+        }
+    }
+
+    [Fact]
+    public void TheTutorialTakesThePlayerFromTheCellToTheFinish()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            var training = TrainingManager.Instance;
+            var message = game.Live<MessageView>();
+            game.Call("LevelManager.PlayTrainigLevel");
+            Step(game, message, "Welcome");
+            Assert.Equal(TrainingStep.MOVE, training.trainingProgressStep);
+            game.Call("Bomberman.UI.InputSettingView.OnInput", "0");
+            Walk(game, KeyCode.DownArrow, 0.6f);
+            Walk(game, KeyCode.RightArrow, 0.6f);
+            Assert.Equal(GridGenerator.Instance.GetCellFromRowColumn(3, 3), training.player.myCell);
+            Step(game, message, "place the bomb");
+            Assert.True(training.trainingView.inputBombButton.activeSelf);
+            Walk(game, KeyCode.Space, 0.1f);
+            Step(game, message, "move player away");
+            Walk(game, KeyCode.LeftArrow, 0.6f);
+            Step(game, message, "collect");
+            Walk(game, KeyCode.RightArrow, 0.6f);
+            foreach (var (key, time) in new[] { (KeyCode.UpArrow, 0.4f), (KeyCode.DownArrow, 0.8f), (KeyCode.UpArrow, 0.1f), (KeyCode.RightArrow, 0.4f) })
             {
-                game.Boot();
-                foreach (var t in new[] { PlayerType.FIRE_MEN, PlayerType.ICE_MEN, PlayerType.POWER_STEALER, PlayerType.BRICK_BULLET, PlayerType.BRICK_PLACER, PlayerType.LASER, PlayerType.PLAYER_BULLET })
+                Walk(game, key, time);
+                if (Time.timeScale == 0)
                 {
-                    log.WriteLine("=== " + t);
-                    game.Call("LevelSelectionView.OnValuesChange", ((int)t).ToString());
-                    game.Call("LevelManager.PlayFromZone", "0");
-                    game.Run(1);
-                    var man = GameManager.Instance.aiTargets[0];
-                    var ai = GameManager.Instance.aiPlayers[0];
-                    ai.transform.position = man.transform.position + new Vector3(8, 0, 0);
-                    ai.flame_Size = 5; ai.noOfBomb = 3;
-                    var before = Snap(ai);
-                    var cfg = GameManager.Instance.GetSpecialPowerConfig(t);
-                    game.Call("SpecialPower.AddPower", "BomberManPhoton", t.ToString(), cfg.powerTime.ToString(), cfg.powerStrength.ToString());
-                    man.OnRigth();
-                    game.Run(0.2f);
-                    man.OnStop();
-                    log.WriteLine("bricks " + GridGenerator.Instance.generatedDynamicWalls.Count);
-                    game.Call("InputManager.RaiseOnPlaceCommand");
-                    game.Run(2f);
-                    log.WriteLine("bricks " + GridGenerator.Instance.generatedDynamicWalls.Count);
-                    log.WriteLine("ai: " + (ai ? Diff(before, Snap(ai)) : "gone") + " ais " + GameManager.Instance.aiPlayers.Count + " man " + Diff(before, Snap(man)));
-                    game.Run(16);
+                    Assert.True(training.trainingView.bombPowerInfo.activeSelf);
+                    game.Call("TrainingView.OnBombPowerInfoOk");
                 }
             }
-        }
-        finally
-        {
-            Console.SetOut(old);
-            File.WriteAllText("/tmp/powers/explore2.txt", log.ToString());
+            Step(game, message, "Well Done \n Now you know");
+            Assert.Equal(1, Time.timeScale);
+            Assert.False(training.trainingView.bombPowerInfo.activeSelf);
         }
     }
 
-    static System.Collections.Generic.Dictionary<string, object> Snap(BomberManPhoton man) =>
-        typeof(BomberManPhoton).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-            .Where(f => f.FieldType == typeof(bool) || f.FieldType == typeof(int) || f.FieldType == typeof(float)).ToDictionary(f => f.Name, f => f.GetValue(man));
+    // Waits for the tutorial's message with that text, then taps its OK.
+    static void Step(Game game, MessageView message, string text)
+    {
+        game.RunUntil(() => message.gameObject.activeInHierarchy && message.messageText.text.Contains(text), 10);
+        Assert.Equal(0, Time.timeScale);
+        game.Call("MessageView.OnMessageOK");
+    }
 
-    static string Diff(System.Collections.Generic.Dictionary<string, object> a, System.Collections.Generic.Dictionary<string, object> b) =>
-        string.Join(", ", a.Keys.Where(k => !Equals(a[k], b[k])).Select(k => k + " " + a[k] + "->" + b[k]));
+    static void Walk(Game game, KeyCode key, float seconds)
+    {
+        Engine.HoldKey(key, seconds);
+        game.Run(seconds + 0.5f);
+    }
+
+    // A zone level with that hero, from the older level selection's hero choice.
+    static Game Level(PlayerType hero)
+    {
+        var game = new Game();
+        game.Boot();
+        game.Call("LevelSelectionView.OnValuesChange", ((int)hero).ToString());
+        game.Call("LevelManager.PlayFromZone", "0");
+        game.Run(1);
+        return game;
+    }
+
+    // A pick-up where the bomber stands, as a broken brick leaves it.
+    static void PickUp(BomberManPhoton man, Power power)
+    {
+        var pick = Object.Instantiate(GameManager.Instance.power, man.transform.position, Quaternion.identity);
+        pick.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
+        pick.GetComponent<BomberManPower>().SetPower(power);
+    }
+
+    static string Flags(BomberManPhoton man) =>
+        string.Join(",", typeof(BomberManPhoton).GetFields().Where(f => f.FieldType == typeof(bool)).Select(f => f.Name + "=" + f.GetValue(man)));
 }

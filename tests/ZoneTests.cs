@@ -1,33 +1,135 @@
+using System.IO;
 using System.Linq;
 using Bomberman.UI;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Zone play from Home, as a player presses it.
 public class ZoneTests
 {
-    readonly ITestOutputHelper log;
-    public ZoneTests(ITestOutputHelper log) => this.log = log;
+    // Home → hero spin → start: the zone's level with its AI bombers; returns the started game.
+    public static Game Play(Game game)
+    {
+        game.Boot();
+        game.Call("Bomberman.UI.HomeView.OnPlay");
+        game.Run(1);
+        game.Call("Bomberman.UI.RandomSlotView.OnSpin");
+        game.RunUntil(() => game.Live<RandomHeroSelectedView>().gameObject.activeInHierarchy);
+        game.Call("Bomberman.UI.RandomHeroSelectedView.OnStart");
+        game.RunUntil(() => GameManager.Instance.isGameRunning);
+        game.Call("Bomberman.UI.InputSettingView.OnInput", "0");
+        game.Run(0.5f);
+        return game;
+    }
+
+    static bool Shown<T>(Game game) where T : Object => game.Live<T>() is Component c && c.gameObject.activeInHierarchy;
+
+    // The player's progress as the database stand-in keeps it in its file.
+    public static Newtonsoft.Json.Linq.JObject Saved(Game game) => Newtonsoft.Json.Linq.JObject.Parse((string)Newtonsoft.Json.Linq.JObject
+        .Parse(File.ReadAllText(Path.Combine(game.Data, "firebase.json")))["Players"][FirebaseManager.PlayerUniqueKey]["PlayerProgress"]);
 
     [Fact]
-    public void Explore()
+    public void PlayAZoneLevelAndWin()
+    {
+        using (var game = Play(new Game()))
+        {
+            Assert.Equal(45, (int)Saved(game)["Souls"]);
+            Assert.Equal("Zone 1", game.Live<ZoneGamePlayView>().title.text);
+            var me = GameManager.Instance.connectedPlayers[0];
+            Assert.Equal("You", me.playerInfo.playerName.text);
+            Assert.All(GameManager.Instance.aiPlayers, ai => Assert.StartsWith("AI ", ai.playerInfo.playerName.text));
+            Vector3 start = me.myCell;
+            Engine.HoldKey(KeyCode.RightArrow, 0.3f);
+            game.Run(0.5f);
+            Assert.Equal(start + Vector3.right * 8, me.myCell);
+            Engine.HoldKey(KeyCode.UpArrow, 0.5f);
+            game.Run(0.6f);
+            Assert.Equal(start + Vector3.right * 8, me.myCell); // the border stops it
+
+            int skulls = PlayerData.Instance.PlayerProgress.Skulls;
+            foreach (var ai in GameManager.Instance.aiPlayers.ToList())
+            {
+                ai.GetComponent<BomberManAI>().enabled = false;
+                ai.noOfBomb++;
+                ai.OnAIBombPlaceCommand();
+            }
+            game.Run(5);
+            Assert.True(Shown<GameWinView>(game), string.Join(",", GameManager.Instance.connectedPlayers.Select(p => p ? p.name + p.enabled + p.isShield + p.myCell : "gone")) + Program.Show());
+            Assert.True(PlayerData.Instance.PlayerProgress.Skulls > skulls);
+            Assert.True(PlayerData.Instance.PlayerProgress.Skulls == (int)Saved(game)["Skulls"], Saved(game).ToString().Substring(0, 200) + FirebaseManager.PlayerUniqueKey + File.ReadAllText(Path.Combine(game.Data, "firebase.json")).Length);
+            Assert.False(PlayerPrefs.HasKey("LastFailedLevel"));
+            game.Run(3);
+            game.Call("Bomberman.UI.GameWinView.OnClickBack");
+            game.Run(1);
+            Assert.True(Shown<HomeView>(game));
+        }
+    }
+
+    [Fact]
+    public void TooFewSoulsRefuseTheSpin()
     {
         using (var game = new Game())
         {
             game.Boot();
+            PlayerData.Instance.PlayerProgress.Souls = 2;
             game.Call("Bomberman.UI.HomeView.OnPlay");
             game.Run(1);
             game.Call("Bomberman.UI.RandomSlotView.OnSpin");
-            game.RunUntil(() => game.Live<RandomHeroSelectedView>() != null && game.Live<RandomHeroSelectedView>().gameObject.activeInHierarchy);
+            game.Run(1);
+            Assert.False(game.Live<RandomHeroView>().isSpinning);
+            Assert.Equal(2, PlayerData.Instance.PlayerProgress.Souls);
+        }
+    }
+
+    [Fact]
+    public void LoseThenReplayTheSameLevel()
+    {
+        using (var game = Play(new Game()))
+        {
+            string level = PlayerPrefs.GetString("LastFailedLevel");
+            var me = GameManager.Instance.connectedPlayers[0];
+            me.OnBombPlaceCommand();
+            game.RunUntil(() => Shown<ReviveView>(game), 5);
+            game.Call("Bomberman.UI.ReviveView.OnClickNo");
+            game.RunUntil(() => Shown<GameLostView>(game), 10);
+            Assert.Equal(level, PlayerPrefs.GetString("LastFailedLevel"));
+            game.Run(3);
+            game.Call("Bomberman.UI.GameLostView.OnClickReplay");
+            game.Run(1);
+            game.Call("Bomberman.UI.RandomSlotView.OnSpin");
+            game.RunUntil(() => Shown<RandomHeroSelectedView>(game));
             game.Call("Bomberman.UI.RandomHeroSelectedView.OnStart");
             game.RunUntil(() => GameManager.Instance.isGameRunning);
-            for (int i = 0; i < 40 && GameManager.Instance.isGameRunning; i++)
-            {
-                game.Run(2);
-                log.WriteLine(string.Join(" ", GameManager.Instance.connectedPlayers.Where(p => p).Select(p => p.name + p.myCell + (p.enabled ? "" : "K"))) + " bombs " + Object.FindObjectsOfType<PhotonBomb>().Length + " bricks " + GridGenerator.Instance.generatedDynamicWalls.Count);
-            }
-            log.WriteLine(Program.Show());
-            log.WriteLine(System.IO.File.ReadAllText(System.IO.Path.Combine(game.Data, "firebase.json")).Substring(0, 100));
+            Assert.Equal(level, PlayerPrefs.GetString("LastFailedLevel"));
+            Assert.Equal(Newtonsoft.Json.JsonConvert.DeserializeObject<LevelConfig>(level).gridConfigs.dynamicWallPercentages, LevelManager.Instance.currentRunningLevel.gridConfigs.dynamicWallPercentages);
+        }
+    }
+
+    [Fact]
+    public void TimeOverEndsInTheLostView()
+    {
+        using (var game = Play(new Game()))
+        {
+            foreach (var ai in GameManager.Instance.aiPlayers)
+                ai.GetComponent<BomberManAI>().enabled = false;
+            game.RunUntil(() => Shown<TimeOverView>(game), 130);
+            game.RunUntil(() => Shown<GameLostView>(game), 10);
+        }
+    }
+
+    [Fact]
+    public void QuitToMenuUsesUpTheHeroCard()
+    {
+        using (var game = Play(new Game()))
+        {
+            var hero = GameManager.Instance.pType;
+            int cards = PlayerData.Instance.PlayerProgress.GetPlayerInstances(hero);
+            game.Call("Bomberman.UI.ZoneGamePlayView.OnMainMenu");
+            game.Call("Bomberman.UI.ConfirmationView.OnYes");
+            game.Run(1);
+            Assert.True(Shown<HomeView>(game));
+            Assert.Equal(System.Math.Max(0, cards - 1), PlayerData.Instance.PlayerProgress.GetPlayerInstances(hero));
+            Assert.Equal(0, PlayerPrefs.GetInt("InputMode", -1));
         }
     }
 }

@@ -165,7 +165,7 @@ namespace Bomberman.UI
                     {
                         myWinCoins += (totalwinCoins * 0.1f);
                     }
-                    int teamPlayerCount = GameManager.Instance.GetTeamActivePlayers(GameManager.Instance.localPlayerViewID);
+                    int teamPlayerCount = GameManager.Instance.GetTeamActivePlayers(GameManager.Instance.localPlayerTeamId);
                     if (teamPlayerCount != 0)
                     {
                         myWinCoins += ((totalwinCoins * 0.7f) / teamPlayerCount);

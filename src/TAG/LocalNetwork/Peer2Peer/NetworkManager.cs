@@ -189,6 +189,7 @@ namespace TAG.LocalNetwork.Peer2Peer
 
             if (isNewServerFound)
             {
+                isNewServerFound = false;
                 for (int i = 0; i < localServers.Count; i++)
                 {
                     if (onServerFound != null)

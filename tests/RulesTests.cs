@@ -1,0 +1,93 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The arena's rules (GridGenerator, PhotonBomb) in a zone level started from the scene.
+public class RulesTests
+{
+    [Fact]
+    public void AnOfflineLevelHasTheZonesGrid()
+    {
+        using (var game = ZoneTests.Play(new Game()))
+        {
+            var grid = GridGenerator.Instance;
+            var config = LevelManager.Instance.currentRunningLevel.gridConfigs;
+            Assert.Equal(config.rows + 2, grid.cellInfos.GetLength(0));
+            Assert.Equal(config.columns + 2, grid.cellInfos.GetLength(1));
+            Assert.True(grid.cellInfos[0, 5].IsStaticWall && grid.cellInfos[2, 2].IsStaticWall && !grid.cellInfos[1, 1].IsStaticWall);
+            int free = grid.cellInfos.Cast<GridGenerator.CellInfo>().Count(c => !c.IsStaticWall) - 3 * (1 + LevelManager.Instance.currentRunningLevel.aiConfigs.Count);
+            Assert.Equal(Mathf.RoundToInt(free * config.dynamicWallPercentages / 100f), grid.generatedDynamicWalls.Count);
+            Assert.True(grid.cellInfos[1, 1].IsEmptyCell && grid.cellInfos[1, 2].IsEmptyCell && grid.cellInfos[2, 1].IsEmptyCell);
+            int powers = grid.generatedDynamicWalls.Count(w => w.associatedPower != Power.NONE);
+            Assert.Equal(Mathf.RoundToInt(grid.generatedDynamicWalls.Count * config.powerUpsPercentages / 100f), powers);
+            Assert.Equal(3, GameManager.Instance.connectedPlayers.Count(p => p));
+        }
+    }
+
+    [Fact]
+    public void OneSeedGivesOneGrid()
+    {
+        using (var game = ZoneTests.Play(new Game()))
+        {
+            var grid = GridGenerator.Instance;
+            string Cells() => string.Concat(grid.cellInfos.Cast<GridGenerator.CellInfo>().Select(c => c.IsStaticWall ? 'S' : c.IsDynamicWall ? 'D' : '.'))
+                + string.Concat(grid.generatedDynamicWalls.Select(w => w.associatedPower));
+            grid.GenerateLevel(7, 11, 13, 0);
+            string first = Cells();
+            grid.GenerateLevel(7, 11, 13, 0);
+            Assert.Equal(first, Cells());
+            grid.GenerateLevel(8, 11, 13, 0);
+            Assert.NotEqual(first, Cells());
+        }
+    }
+
+    [Fact]
+    public void ABombBreaksWhatItReachesKillsAndChains()
+    {
+        using (var game = ZoneTests.Play(new Game()))
+        {
+            var grid = GridGenerator.Instance;
+            var me = GameManager.Instance.connectedPlayers[0];
+            var ai = GameManager.Instance.aiPlayers[0];
+            foreach (var other in GameManager.Instance.aiPlayers)
+                other.GetComponent<BomberManAI>().enabled = false;
+            // The AI stands at (1,3): a brick right of it at (1,4), another behind the pillar at (3,3); a bomb of the player's at (1,2).
+            Place(grid, ai, 1, 3);
+            Brick(grid, 1, 4);
+            Brick(grid, 3, 3);
+            grid.cellInfos[2, 3].IsStaticWall = true;
+            ai.noOfBomb = 1;
+            ai.OnAIBombPlaceCommand();
+            Assert.False(ai.HasBomb());
+            Place(grid, me, 1, 1);
+            me.flame_Size = 2;
+            Place(grid, me, 1, 2);
+            me.OnBombPlaceCommand();
+            Place(grid, me, 2, 1);
+            game.Run(2.5f);
+            Assert.Equal(2, Object.FindObjectsOfType<PhotonBomb>().Count(b => b.GetComponent<Collider2D>().enabled));
+            game.Run(1);
+            Assert.DoesNotContain(Object.FindObjectsOfType<PhotonBomb>(), b => b.GetComponent<Collider2D>().enabled);
+            Assert.True(grid.cellInfos[1, 4].IsEmptyCell);
+            Assert.True(grid.cellInfos[3, 3].IsDynamicWall && !grid.cellInfos[3, 3].IsDynamicWallInDestroyMode);
+            Assert.False(ai.enabled); // killed
+            Assert.True(me.enabled);
+            Assert.True(me.HasBomb());
+            game.Run(1);
+            me.OnBombPlaceCommand();
+            Assert.Single(Object.FindObjectsOfType<PhotonBomb>());
+        }
+    }
+
+    static void Place(GridGenerator grid, BomberManPhoton man, int row, int column)
+    {
+        man.transform.position = grid.GetCellFromRowColumn(row, column);
+        man.UpdateMyProperties();
+    }
+
+    static void Brick(GridGenerator grid, int row, int column)
+    {
+        if (!grid.cellInfos[row, column].IsDynamicWall)
+            grid.SetDynamicWall(grid.GetCellFromRowColumn(row, column));
+    }
+}
