@@ -484,7 +484,7 @@ public class BomberManPhoton : MonoBehaviour
         else if (other.transform.CompareTag("IceMan") && !isFreezedByIceMan)
         {
             StopCoroutine("FreezForTime");
-            StartCoroutine("FreezForTime", other.gameObject.GetComponent<XPowerValueAttachment>().value);
+            StartCoroutine("FreezForTime", (int)other.gameObject.GetComponent<XPowerValueAttachment>().value);
         }
         else if (other.transform.CompareTag("Soul"))
         {
@@ -1164,6 +1164,7 @@ public class BomberManPhoton : MonoBehaviour
     public void ActiveShield()
     {
         isShield = true;
+        shieldStrength = 1;
         if(!isInvisible)
         {
             shield.SetActive(true);

@@ -53,12 +53,11 @@ public class ZoneTests
                 ai.noOfBomb++;
                 ai.OnAIBombPlaceCommand();
             }
-            game.Run(5);
-            Assert.True(Shown<GameWinView>(game), string.Join(",", GameManager.Instance.connectedPlayers.Select(p => p ? p.name + p.enabled + p.isShield + p.myCell : "gone")) + Program.Show());
+            game.RunUntil(() => Shown<GameWinView>(game), 10);
             Assert.True(PlayerData.Instance.PlayerProgress.Skulls > skulls);
-            Assert.True(PlayerData.Instance.PlayerProgress.Skulls == (int)Saved(game)["Skulls"], Saved(game).ToString().Substring(0, 200) + FirebaseManager.PlayerUniqueKey + File.ReadAllText(Path.Combine(game.Data, "firebase.json")).Length);
             Assert.False(PlayerPrefs.HasKey("LastFailedLevel"));
             game.Run(3);
+            Assert.Equal(PlayerData.Instance.PlayerProgress.Skulls, (int)Saved(game)["Skulls"]);
             game.Call("Bomberman.UI.GameWinView.OnClickBack");
             game.Run(1);
             Assert.True(Shown<HomeView>(game));

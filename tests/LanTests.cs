@@ -1,0 +1,90 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Bomberman.UI;
+using TAG.LocalNetwork.Peer2Peer;
+using UnityEngine;
+using Xunit;
+
+// Wi-Fi (LAN) matches: this process hosts, a second start of the program joins, both through the game's own code.
+public class LanTests
+{
+    static readonly string Wifi = Directory.CreateTempSubdirectory("bomberman-wifi").FullName;
+
+    public LanTests() => Environment.SetEnvironmentVariable("UNITY_WIFI_DIR", Wifi);
+
+    // Runs paced to the wall clock (the other start and the sockets keep up) until the condition holds.
+    static void Until(Func<bool> condition, float seconds = 40)
+    {
+        for (float t = 0; !condition(); t += 0.2f)
+        {
+            Assert.True(t < seconds, "timed out");
+            Engine.Run(0.2f, true);
+        }
+    }
+
+    // Multiplayer → hero spin → start: the hero is picked and the entry-fee view is up (or the join starts).
+    static void PickHero(Game game, string room)
+    {
+        game.Call("Bomberman.UI.MultiplayerView." + room);
+        game.Run(0.5f);
+        game.Call("Bomberman.UI.RandomSlotView.OnSpin");
+        game.RunUntil(() => game.Live<RandomHeroSelectedView>().gameObject.activeInHierarchy);
+        game.Call("Bomberman.UI.RandomHeroSelectedView.OnStart");
+    }
+
+    [Fact]
+    public void AHostAndAJoinerStartAMatch()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            PickHero(game, "OnCreateRoomIndividual");
+            game.Call("Bomberman.UI.OfflineEntryFeeView.OnEntryFees", "100");
+            Until(() => Network.isServer && game.Live<OfflineGameJoiningView>().gameObject.activeInHierarchy);
+            Assert.True(File.Exists(Path.Combine(Wifi, "PB-GUEST-001000")));
+
+            var client = new StringBuilder();
+            var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
+            (start.Environment["UNITY_DATA"], start.Environment["UNITY_WIFI_DIR"], start.Environment["UNITY_FB_USER"]) = (Directory.CreateTempSubdirectory("bomberman-test").FullName, Wifi, "7:Cleo");
+            using (var joiner = Process.Start(start))
+            {
+                joiner.OutputDataReceived += (s, e) => { lock (client) client.AppendLine(e.Data); };
+                joiner.BeginOutputReadLine();
+                joiner.StandardInput.Write(string.Join("\n", "wait 4", "call Bomberman.UI.LoginFbButton.OnLogin", "wait 2",
+                    "call Bomberman.UI.MultiplayerView.OnJoinRoom", "wait 0.5", "call Bomberman.UI.RandomSlotView.OnSpin", "wait 6.5",
+                    "call Bomberman.UI.RandomHeroSelectedView.OnStart", "wait 3", "call Bomberman.UI.WifiListItem.OnConnect", "wait 30", ""));
+                joiner.StandardInput.Flush();
+                try
+                {
+                    var players = MultiPlayerGameManager.Instance;
+                    Until(() => players.networkConnectedPlayers.Count == 2 && players.networkConnectedPlayers.Values.All(p => p.isHeroSelected));
+                    Assert.Equal(new[] { "GUEST", "Cleo" }, players.networkConnectedPlayers.Values.Select(p => p.playerName));
+                    Assert.True(game.Live<OfflineGameJoiningView>().gameStartButton.interactable);
+
+                    game.Call("OfflineGameJoiningView.OnStartGameClick");
+                    Until(() => GameManager.Instance.isGameRunning);
+                    Assert.Equal(2, GameManager.Instance.connectedPlayers.Count);
+                    Assert.Equal(100, PlayerData.Instance.PlayerProgress.Coins);
+                    Assert.Equal(100, (int)ZoneTests.Saved(game)["Coins"]);
+                    Until(() => { lock (client) return client.ToString().Contains("OFFLINE_GAMEPLAY_VIEW"); });
+                    Assert.Contains("Server Found PB-GUEST-001000", client.ToString());
+
+                    game.Call("Bomberman.UI.OfflineGamePlayTopBar.GoToMainMenu");
+                    Until(() => { lock (client) return client.ToString().Contains("Disconnected from server."); });
+                    Assert.False(Network.isServer);
+                    Assert.False(File.Exists(Path.Combine(Wifi, "PB-GUEST-001000")));
+                    Assert.True(game.Live<HomeView>().gameObject.activeInHierarchy);
+                }
+                finally
+                {
+                    joiner.Kill();
+                    if (Network.isServer)
+                        NetworkManager.Instance.DisconnectFromNetwork();
+                }
+            }
+        }
+    }
+}
