@@ -51,17 +51,15 @@ public class RulesTests
             var ai = GameManager.Instance.aiPlayers[0];
             foreach (var other in GameManager.Instance.aiPlayers)
                 other.GetComponent<BomberManAI>().enabled = false;
-            // The AI stands at (1,3): a brick right of it at (1,4), another behind the pillar at (3,3); a bomb of the player's at (1,2).
+            // The AI bombs (1,3), a brick right of it; the player bombs (1,2) with flame 3, a brick behind the pillar (2,2).
+            grid.UpdateEmptyCell(1, 3);
             Place(grid, ai, 1, 3);
             Brick(grid, 1, 4);
-            Brick(grid, 3, 3);
-            grid.cellInfos[2, 3].IsStaticWall = true;
-            ai.noOfBomb = 1;
+            Brick(grid, 3, 2);
             ai.OnAIBombPlaceCommand();
             Assert.False(ai.HasBomb());
-            Place(grid, me, 1, 1);
-            me.flame_Size = 2;
             Place(grid, me, 1, 2);
+            me.flame_Size = 3;
             me.OnBombPlaceCommand();
             Place(grid, me, 2, 1);
             game.Run(2.5f);
@@ -69,7 +67,7 @@ public class RulesTests
             game.Run(1);
             Assert.DoesNotContain(Object.FindObjectsOfType<PhotonBomb>(), b => b.GetComponent<Collider2D>().enabled);
             Assert.True(grid.cellInfos[1, 4].IsEmptyCell);
-            Assert.True(grid.cellInfos[3, 3].IsDynamicWall && !grid.cellInfos[3, 3].IsDynamicWallInDestroyMode);
+            Assert.True(grid.cellInfos[3, 2].IsDynamicWall && !grid.cellInfos[3, 2].IsDynamicWallInDestroyMode);
             Assert.False(ai.enabled); // killed
             Assert.True(me.enabled);
             Assert.True(me.HasBomb());
