@@ -15,8 +15,8 @@ public class AIConfig
     public int spawnIndex; //spawn point index
     
     public float initialWalkSpeed = 0.4f; //initial walking speed
-    public int initialFlame_Size = 2; //initial flame size
-    public int initialBombs = 1; //initial bomb
+    public int initialFlame_Size; //initial flame size
+    public int initialBombs; //initial bomb
 
     /// <summary>
     /// Percentages use a 1–100 scale: 0 or less never triggers, and 100 or more always does.

@@ -158,6 +158,7 @@ public class TrainingManager : MonoBehaviour
 
 	void OnTutorialFinish()
 	{
+		DeactiveAllDelegates();
 		Time.timeScale = 1;
 		trainingView.HideAllView();
 		Debug.Log( "On Tutorial Finish" );

@@ -87,4 +87,80 @@ public class LanTests
             }
         }
     }
+
+    [Fact]
+    public void AnEntryFeeAboveTheCoinsIsRefused()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            PickHero(game, "OnCreateRoomTeam");
+            game.Call("Bomberman.UI.TeamModeEntryFeeView.OnEntryFees", "500");
+            game.Run(3);
+            Assert.Equal("Not enough coins", game.Live<MessageDialogView>().messageText.text);
+            Assert.False(Network.isServer);
+            Assert.Empty(Directory.GetFiles(Wifi));
+        }
+    }
+
+    // The match's end: the winner takes 80% of the pot, a tie gives 80% of the fee back, a winning team shares 70%.
+    [Fact]
+    public void TheTopBarPaysOutByTheMatchsResult()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            var players = MultiPlayerGameManager.Instance.networkConnectedPlayers;
+            players["0"] = new BManNetworkPlayer { playerName = "GUEST" };
+            players["1"] = new BManNetworkPlayer { playerName = "Cleo", teamID = 1 };
+            var body = new GameObject("Me");
+            body.SetActive(false);
+            var me = body.AddComponent<BomberManPhoton>();
+            me.playerInfo = me.gameObject.AddComponent<PlayerInfo>();
+            me.playerInfo.teamID = 1;
+            GameManager.Instance.connectedPlayers = new System.Collections.Generic.List<BomberManPhoton> { me };
+            (GameManager.Instance.entryFee, GameManager.Instance.localPlayerViewID, GameManager.Instance.localPlayerTeamId) = (100, 1, 1);
+            GUIManager.Instance.topBarView.ShowView(TopBarContent.OFFLINE_GAMEPLAY_VIEW);
+            var coins = PlayerData.Instance.PlayerProgress;
+            int before = coins.Coins;
+
+            GameManager.RaiseOnGameStop(false, 1);
+            Assert.Equal(before += 160, coins.Coins);
+            Assert.Equal("CLEO WON THE GAME.\nREMATCH?", game.Live<Bomberman.UI.ConfirmationView>().messageText.text);
+            GameManager.RaiseOnGameStop(true, -1);
+            Assert.Equal(before += 80, coins.Coins);
+            GameManager.Instance.multiplayerGameMode = MultiplayerGameMode.TEAM;
+            GameManager.Instance.localPlayerViewID = 0;
+            GameManager.RaiseOnGameStop(false, 1);
+            Assert.Equal(before += 140, coins.Coins);
+            game.Run(1);
+            Assert.Equal(before, (int)ZoneTests.Saved(game)["Coins"]);
+        }
+    }
+
+    [Fact]
+    public void AFoundServerIsAnnouncedOnce()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            int found = 0;
+            NetworkManager.OnServerFound count = server => found++;
+            NetworkManager.onServerFound += count;
+            try
+            {
+                NetworkManager.Instance.InitializeServer("PB-Host-001000", 14, 25000, 15000);
+                NetworkManager.Instance.RefreshServers(15001);
+                Until(() => found > 0, 5);
+                Engine.Run(1, true);
+                Assert.Equal(1, found);
+            }
+            finally
+            {
+                NetworkManager.onServerFound -= count;
+                NetworkManager.Instance.StopBroadcastListener();
+                NetworkManager.Instance.DisconnectFromNetwork();
+            }
+        }
+    }
 }

@@ -24,7 +24,7 @@ public class PowerTests
         }
     }
 
-    // Each hero on its own level, its VFX in place; a power that fixes its own time (bullets, laser, placer, stealer) keeps it.
+    // Each hero on a level of its own, its VFX in place; a power that fixes its own time (bullets, laser, placer, stealer) keeps it.
     [Fact]
     public void EachPowerRunsForItsConfiguredTimeAndEndsWithItsFlagsRestored()
     {
@@ -33,9 +33,7 @@ public class PowerTests
             game.Boot();
             foreach (var config in GameManager.Instance.specialPowerConfigs)
             {
-                game.Call("LevelSelectionView.OnValuesChange", ((int)config.specialPower).ToString());
-                game.Call("LevelManager.PlayFromZone", "0");
-                game.Run(1);
+                Start(game, config.specialPower, false);
                 var man = GameManager.Instance.aiTargets[0];
                 var flags = Flags(man);
                 game.Call("SpecialPower.AddPower", "BomberManPhoton", config.specialPower.ToString(), config.powerTime.ToString(), config.powerStrength.ToString());
@@ -53,7 +51,7 @@ public class PowerTests
     [Fact]
     public void TheIceManFreezesABomberItTouchesForItsStrength()
     {
-        using (var game = Level(PlayerType.ICE_MEN))
+        using (var game = Level(PlayerType.ICE_MEN, true))
         {
             var (man, ai) = (GameManager.Instance.aiTargets[0], GameManager.Instance.aiPlayers[0]);
             ai.transform.position = man.transform.position + Vector3.right * 8;
@@ -115,6 +113,12 @@ public class PowerTests
             Step(game, message, "Well Done \n Now you know");
             Assert.Equal(1, Time.timeScale);
             Assert.False(training.trainingView.bombPowerInfo.activeSelf);
+
+            // The tutorial is over: a pick-up in the next level no longer pauses the game for its info.
+            Start(game, PlayerType.NORMAL, true);
+            PickUp(GameManager.Instance.aiTargets[0], Power.EXTRA_BOMB);
+            game.Run(1);
+            Assert.Equal(1, Time.timeScale);
         }
     }
 
@@ -132,15 +136,23 @@ public class PowerTests
         game.Run(seconds + 0.5f);
     }
 
-    // A zone level with that hero, from the older level selection's hero choice.
-    static Game Level(PlayerType hero)
+    // A level with that hero (the older level selection's hero choice): the tutorial's, past its welcome, has no AI to
+    // take the player's time; zone 0 has AIs.
+    static Game Level(PlayerType hero, bool zone = false)
     {
         var game = new Game();
         game.Boot();
-        game.Call("LevelSelectionView.OnValuesChange", ((int)hero).ToString());
-        game.Call("LevelManager.PlayFromZone", "0");
-        game.Run(1);
+        Start(game, hero, zone);
         return game;
+    }
+
+    static void Start(Game game, PlayerType hero, bool zone)
+    {
+        game.Call("LevelSelectionView.OnValuesChange", ((int)hero).ToString());
+        game.Call(zone ? "LevelManager.PlayFromZone" : "LevelManager.PlayTrainigLevel", zone ? new[] { "0" } : new string[0]);
+        game.Run(zone ? 1 : 1.5f);
+        if (!zone)
+            game.Call("MessageView.OnMessageOK");
     }
 
     // A pick-up where the bomber stands, as a broken brick leaves it.

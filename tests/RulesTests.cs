@@ -56,15 +56,17 @@ public class RulesTests
             Place(grid, ai, 1, 3);
             Brick(grid, 1, 4);
             Brick(grid, 3, 2);
+            (ai.noOfBomb, ai.flame_Size) = (1, 2);
             ai.OnAIBombPlaceCommand();
             Assert.False(ai.HasBomb());
+            game.Run(1.5f);
             Place(grid, me, 1, 2);
             me.flame_Size = 3;
             me.OnBombPlaceCommand();
             Place(grid, me, 2, 1);
-            game.Run(2.5f);
-            Assert.Equal(2, Object.FindObjectsOfType<PhotonBomb>().Count(b => b.GetComponent<Collider2D>().enabled));
             game.Run(1);
+            Assert.Equal(2, Object.FindObjectsOfType<PhotonBomb>().Count(b => b.GetComponent<Collider2D>().enabled));
+            game.Run(1); // the AI's bomb at 3 s chains the player's, whose own fuse ends at 4.5 s
             Assert.DoesNotContain(Object.FindObjectsOfType<PhotonBomb>(), b => b.GetComponent<Collider2D>().enabled);
             Assert.True(grid.cellInfos[1, 4].IsEmptyCell);
             Assert.True(grid.cellInfos[3, 2].IsDynamicWall && !grid.cellInfos[3, 2].IsDynamicWallInDestroyMode);

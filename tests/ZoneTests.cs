@@ -51,6 +51,7 @@ public class ZoneTests
             {
                 ai.GetComponent<BomberManAI>().enabled = false;
                 ai.noOfBomb++;
+                ai.flame_Size = 2;
                 ai.OnAIBombPlaceCommand();
             }
             game.RunUntil(() => Shown<GameWinView>(game), 10);

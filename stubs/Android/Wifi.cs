@@ -63,7 +63,13 @@ namespace AndroidDevice
         internal static void Scan()
         {
             var ssids = Listed();
-            Engine.Post(() => Answer("WifiCallbacks", "_onWifiScanResult", JsonConvert.SerializeObject(new object[] { ssids, ssids.Select(s => "OPEN"), ssids.Select(IsJoined) })));
+            Action later = null;
+            later = () =>
+            {
+                Engine.Frame -= later;
+                Answer("WifiCallbacks", "_onWifiScanResult", JsonConvert.SerializeObject(new object[] { ssids, ssids.Select(s => "OPEN"), ssids.Select(IsJoined) }));
+            };
+            Engine.Frame += later;
         }
 
         internal static void Answer(string objectName, string method, string arg) =>

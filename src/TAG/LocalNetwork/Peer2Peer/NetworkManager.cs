@@ -283,7 +283,16 @@ namespace TAG.LocalNetwork.Peer2Peer
             UdpClient c = (UdpClient)((UdpState)(ar.AsyncState)).u;
             IPEndPoint e = (IPEndPoint)((UdpState)(ar.AsyncState)).e;
 
-            Byte[] receiveBytes = c.EndReceive(ar, ref e);
+            Byte[] receiveBytes;
+            try
+            {
+                receiveBytes = c.EndReceive(ar, ref e);
+            }
+            catch (ObjectDisposedException)
+            {
+                // The listener was closed (a refresh or a disconnect): nothing more comes.
+                return;
+            }
 
             receiveData = Encoding.ASCII.GetString(receiveBytes);
 
@@ -374,7 +383,16 @@ namespace TAG.LocalNetwork.Peer2Peer
             UdpClient c = (UdpClient)((UdpState)(ar.AsyncState)).u;
             IPEndPoint e = (IPEndPoint)((UdpState)(ar.AsyncState)).e;
 
-            Byte[] receiveBytes = c.EndReceive(ar, ref e);
+            Byte[] receiveBytes;
+            try
+            {
+                receiveBytes = c.EndReceive(ar, ref e);
+            }
+            catch (ObjectDisposedException)
+            {
+                // The listener was closed (a refresh or a disconnect): nothing more comes.
+                return;
+            }
 
             clientPort = BitConverter.ToInt32(receiveBytes, 0);
 
