@@ -19,7 +19,7 @@ public static partial class Scene
             // Views that hide themselves in Start were shown at load: they sit in a canvas that is not hidden.
             var ui = Get<Bomberman.UI.UIManager>();
             var canvas = Child(ui.transform, "Canvas").transform;
-            foreach (var view in new Bomberman.UI.BaseView[] { ui.randomHeroView, ui.randomHeroSelectedView, ui.gameLoadingView, ui.gameWinView, ui.gameLostView, ui.reviveView, ui.timeOverView })
+            foreach (var view in new Bomberman.UI.BaseView[] { ui.randomHeroView, ui.randomHeroSelectedView, ui.gameLoadingView, ui.gameWinView, ui.gameLostView, ui.reviveView, ui.timeOverView, ui.zoneSelectionView })
                 view.transform.SetParent(canvas, false);
             var hero = ui.randomHeroView;
             hero.allViewData = Enum.GetValues(typeof(Bomberman.UI.RandomHeroViewType)).Cast<Bomberman.UI.RandomHeroViewType>()
@@ -41,6 +41,23 @@ public static partial class Scene
             (lost.bannerAnimations, lost.rewardAnimations, lost.boxAnimations, lost.bottomPanelAnimations) = (Animators(lost, 1), Animators(lost, 1), Animators(lost, 1), Animators(lost, 1));
             Animator(lost.heroImage.gameObject);
             ui.zoneGamePlayView.zoneNames = Enumerable.Range(1, 15).Select(i => "Zone " + i).ToList();
+            // Zone selection: a page a zone (a frame with its button, where the current-zone mark sits; the skulls it needs) and its tiles.
+            var zones = ui.zoneSelectionView;
+            zones.zoneItemViewConfigs = Enumerable.Range(0, 15).Select(i => new Bomberman.UI.ZoneItemViewConfig { background = new Sprite(), breakableWall = new Sprite(), unBreakableWall = new Sprite() }).ToList();
+            var pages = Child(zones.hScrollSnap.transform, "Content").AddComponent<RectTransform>();
+            for (int i = 0; i < 15; i++)
+            {
+                var page = Child(pages, "Zone" + (i + 1));
+                Child(Child(page.transform, "Frame").transform, "Button").AddComponent<Button>();
+                var zone = page.AddComponent<Bomberman.UI.ZoneItemView>();
+                (zone.zoneType, zone.requiredSkullsForZoneText) = ((ZoneType)i, Child(Child(page.transform, "Required").transform, "Text").AddComponent<Text>());
+                Engine.FillUnsetReferences(page, runtime);
+            }
+            // Home's zone picture: its tiles and the idle pulse that the zone-up turns off.
+            var home = ui.mainView.homeView;
+            home.zoneRectTransform.gameObject.AddComponent<Bomberman.UI.ScaleAnimation1>();
+            (home.zoneBGTileImages, home.zoneBreakableTileImages, home.zoneUnbreakableTileImages) = (Tiles(home.zoneRectTransform, "Ground"), Tiles(home.zoneRectTransform, "Brick"), Tiles(home.zoneRectTransform, "Wall"));
+            Get<SoundManager>().starChimsClips = new[] { new AudioClip(), new AudioClip(), new AudioClip() }; // a chime a star
             game.coinCounterSprites = Enumerable.Range(0, 9).Select(i => new Sprite()).ToList();
             game.powerSprites = Enum.GetValues(typeof(Power)).Cast<Power>().Select(p => new PowerSprite { power = p, sprite = Sprite.Create(new Texture2D(8, 8), new Rect(0, 0, 8, 8), Vector2.zero), powerColor = Color.white }).ToList();
             Get<AnimationManager>().playerAnimations = Enum.GetValues(typeof(PlayerType)).Cast<PlayerType>().Select(t => new PlayerAnimationConfig
@@ -88,6 +105,8 @@ public static partial class Scene
         Done(flame);
         Done(bomb);
     }
+
+    static Image[] Tiles(Transform parent, string name) => new[] { Child(parent, name).AddComponent<Image>() };
 
     // The result views' animation steps: each plays for a moment and calls back.
     static UIAnimatorBase[] Animators(Component view, int count) =>

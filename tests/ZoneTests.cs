@@ -47,14 +47,7 @@ public class ZoneTests
             Assert.Equal(start + Vector3.right * 8, me.myCell); // the border stops it
 
             int skulls = PlayerData.Instance.PlayerProgress.Skulls;
-            foreach (var ai in GameManager.Instance.aiPlayers.ToList())
-            {
-                ai.GetComponent<BomberManAI>().enabled = false;
-                ai.noOfBomb++;
-                ai.flame_Size = 2;
-                ai.OnAIBombPlaceCommand();
-            }
-            game.RunUntil(() => Shown<GameWinView>(game), 10);
+            Win(game);
             Assert.True(PlayerData.Instance.PlayerProgress.Skulls > skulls);
             Assert.False(PlayerPrefs.HasKey("LastFailedLevel"));
             game.Run(3);
@@ -62,6 +55,43 @@ public class ZoneTests
             game.Call("Bomberman.UI.GameWinView.OnClickBack");
             game.Run(1);
             Assert.True(Shown<HomeView>(game));
+        }
+    }
+
+    // Every AI bombs itself: the level is won.
+    static void Win(Game game)
+    {
+        foreach (var ai in GameManager.Instance.aiPlayers.ToList())
+        {
+            ai.GetComponent<BomberManAI>().enabled = false;
+            ai.noOfBomb++;
+            ai.flame_Size = 2;
+            ai.OnAIBombPlaceCommand();
+        }
+        game.RunUntil(() => Shown<GameWinView>(game), 10);
+    }
+
+    [Fact]
+    public void ZonesMarkTheCurrentOneAndAWinPastItsSkullsMovesUp()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            PlayerData.Instance.PlayerProgress.Skulls = 95;
+            Play(game);
+            Win(game);
+            game.Run(3);
+            game.Call("Bomberman.UI.GameWinView.OnClickBack");
+            game.Run(1);
+            var home = game.Live<HomeView>();
+            Assert.Equal("1", home.zoneNumberText.text);
+            game.RunUntil(() => Shown<Bomberman.UI.ConfirmationView>(game), 10);
+            Assert.Equal("2", home.zoneNumberText.text);
+            game.Call("Bomberman.UI.HomeView.OnZone");
+            game.Run(1);
+            var zones = game.Live<ZoneSelectionView>();
+            Assert.Equal("Zone 15", zones.zoneItemViews[14].zoneNameText.text);
+            Assert.Equal(zones.zoneItemViews[1].transform, zones.rtCurrentSelection.parent.parent.parent);
         }
     }
 

@@ -66,6 +66,7 @@ namespace UnityEngine
             Physics2D.Clear();
             PlayerPrefs.Reload();
             Time.timeScale = 1;
+            Random.InitState(1);
         }
 
         public static void Run(float seconds, bool paced)
