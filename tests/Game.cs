@@ -15,6 +15,7 @@ public sealed class Game : IDisposable
         Data = data ?? Directory.CreateTempSubdirectory("bomberman-test").FullName;
         Environment.SetEnvironmentVariable("UNITY_DATA", Data);
         Engine.Reset();
+        PlayerProgressObservers.ClearPlayerProgressObservers(); // as GameManager.ReloadScene does: no observers of the last scene
         Scene.Start();
     }
 

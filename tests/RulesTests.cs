@@ -51,22 +51,22 @@ public class RulesTests
             var ai = GameManager.Instance.aiPlayers[0];
             foreach (var other in GameManager.Instance.aiPlayers)
                 other.GetComponent<BomberManAI>().enabled = false;
-            // The AI bombs (1,3), a brick right of it; the player bombs (1,2) with flame 3, a brick behind the pillar (2,2).
+            // The player bombs (1,3), a brick right of it and the AI standing there, then (1,2), a brick behind the pillar (2,2).
             grid.UpdateEmptyCell(1, 3);
-            Place(grid, ai, 1, 3);
             Brick(grid, 1, 4);
             Brick(grid, 3, 2);
-            (ai.noOfBomb, ai.flame_Size) = (1, 2);
-            ai.OnAIBombPlaceCommand();
-            Assert.False(ai.HasBomb());
+            (me.noOfBomb, me.flame_Size) = (2, 3);
+            Place(grid, me, 1, 3);
+            me.OnBombPlaceCommand();
+            Place(grid, ai, 1, 3);
             game.Run(1.5f);
             Place(grid, me, 1, 2);
-            me.flame_Size = 3;
             me.OnBombPlaceCommand();
+            Assert.False(me.HasBomb());
             Place(grid, me, 2, 1);
             game.Run(1);
             Assert.Equal(2, Object.FindObjectsOfType<PhotonBomb>().Count(b => b.GetComponent<Collider2D>().enabled));
-            game.Run(1); // the AI's bomb at 3 s chains the player's, whose own fuse ends at 4.5 s
+            game.Run(1); // the first bomb at 3 s chains the second, whose own fuse ends at 4.5 s
             Assert.DoesNotContain(Object.FindObjectsOfType<PhotonBomb>(), b => b.GetComponent<Collider2D>().enabled);
             Assert.True(grid.cellInfos[1, 4].IsEmptyCell);
             Assert.True(grid.cellInfos[3, 2].IsDynamicWall && !grid.cellInfos[3, 2].IsDynamicWallInDestroyMode);

@@ -107,7 +107,7 @@ namespace UnityEngine
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                     if (Directory.Exists(Path.Combine(d.FullName, "src", "Resources")))
                         return Path.Combine(d.FullName, "src", "Resources");
-            return "Resources";
+            return Path.Combine(AppContext.BaseDirectory, "Resources");
         }
 
         static bool IsArt(Type t) => t.Assembly == typeof(Object).Assembly && !typeof(Component).IsAssignableFrom(t);
