@@ -1,5 +1,5 @@
 // The arena's part of the scene: the prefabs that zone and network play instantiate (bomber, AI bomber, bomb, flame
-// pool, brick, walls, pick-up, soul, coin, bullets, crown and homes) and the data they index. A bomber stands at scale 8
+// pool, brick, walls, pick-up, soul, coin, bullets, crown and homes) and the data they index; the zone pages and Home's zone picture. A bomber stands at scale 8
 // (as its spawn animation leaves it), so its box is 0.75 of a cell; the others are 6 units in an 8-unit cell.
 using System;
 using System.Linq;
