@@ -1,5 +1,4 @@
-// The start and account part of the scene: the no-connection and force-update pop-ups (on at load, they hide
-// themselves on Start), the update label on Home, and Home's Facebook and Google Play buttons.
+// The start and account part of the scene: the update label on Home, and Home's Facebook and Google Play buttons.
 using Bomberman.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,10 +10,6 @@ public static partial class Scene
         if (!filled)
             return;
         var ui = Get<Bomberman.UI.UIManager>();
-        var dialogs = Child(ui.transform, "Dialogs").transform;
-        ui.noConnectionView.transform.SetParent(dialogs, false);
-        ui.forceUpdateView.transform.SetParent(dialogs, false);
-
         var home = ui.mainView.homeView.transform;
         ui.loadingView.textUpdateAvailable = Child(home, "UpdateAvailable").AddComponent<Text>();
         ui.loadingView.textUpdateAvailable.text = "Update available";

@@ -1,5 +1,5 @@
 // Chests, heroes, shop, header and ads: the chest prefab and the four chest slots, the Home boxes, the capsules' view data,
-// the store's products, the AD boost and the pop-ups that hide themselves on Start.
+// the store's products, the AD boost and the pop-ups' animations.
 using System;
 using System.Linq;
 using Bomberman.UI;
@@ -33,11 +33,9 @@ public static partial class Scene
         foreach (var box in new[] { typeof(FreeBoxView), typeof(ZoneBoxView) })
             Engine.FillUnsetReferences(Child(home.transform, box.Name).AddComponent(box).gameObject, runtime);
 
-        // Pop-ups that the scene has shown and that hide themselves on Start (HideByDelay): a plain holder keeps them shown.
-        var popups = Child(ui.transform, "Popups").transform;
+        // The pop-ups animate in and out.
         foreach (Bomberman.UI.BaseView view in new Bomberman.UI.BaseView[] { ui.chestRewardView, ui.chestPreviewView, ui.missionChestDescriptionView, ui.herosUpgradeView })
         {
-            view.transform.SetParent(popups, false);
             view.GetType().GetField("animationHelper").SetValue(view, view.gameObject.AddComponent<AnimationHelper>());
             view.GetType().GetFields().FirstOrDefault(f => f.Name.EndsWith("nimationHelper") && f.Name != "animationHelper")?
                 .SetValue(view, Child(view.transform, "Background").AddComponent<AnimationHelper>());

@@ -1,6 +1,7 @@
 // The arena's part of the scene: the prefabs that zone and network play instantiate (bomber, AI bomber, bomb, flame
-// pool, brick, walls, pick-up, soul, coin, bullets, crown and homes) and the data they index; the zone pages and Home's zone picture. A bomber stands at scale 8
-// (as its spawn animation leaves it), so its box is 0.75 of a cell; the others are 6 units in an 8-unit cell.
+// pool, brick, walls, pick-up, soul, coin, bullets, crown and homes) and the data they index; the zone pages and Home's
+// zone picture. A bomber stands at scale 8 (as its spawn animation leaves it), so its box is 0.75 of a cell; the others
+// are 6 units in an 8-unit cell.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -16,11 +17,7 @@ public static partial class Scene
         var grid = game.gamePlay.GetComponent<GridGenerator>();
         if (filled)
         {
-            // Views that hide themselves in Start were shown at load: they sit in a canvas that is not hidden.
             var ui = Get<Bomberman.UI.UIManager>();
-            var canvas = Child(ui.transform, "Canvas").transform;
-            foreach (var view in new Bomberman.UI.BaseView[] { ui.randomHeroView, ui.randomHeroSelectedView, ui.gameLoadingView, ui.gameWinView, ui.gameLostView, ui.reviveView, ui.timeOverView, ui.zoneSelectionView })
-                view.transform.SetParent(canvas, false);
             var hero = ui.randomHeroView;
             hero.allViewData = Enum.GetValues(typeof(Bomberman.UI.RandomHeroViewType)).Cast<Bomberman.UI.RandomHeroViewType>()
                 .Select(t => new Bomberman.UI.RandomHeroViewData { randomHeroViewType = t, canResetSoul = true }).ToList();
@@ -68,7 +65,7 @@ public static partial class Scene
             return;
         }
 
-        game.IsPlayAsGuest = true;
+        game.IsPlayAsGuest = true; // the older menu's backend player until its start screen signs in
         Get<InputManager>().gameObject.AddComponent<StandaloneInput>().interactKey = KeyCode.Space;
         var flame = Part("BlastParticles", "BlastParticle", 0, 6, true, typeof(BlastParticles));
         flame.GetComponent<BlastParticles>().blastCollider = flame.GetComponent<BoxCollider2D>();

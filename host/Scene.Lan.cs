@@ -1,6 +1,5 @@
-// The scene's part for Wi-Fi (LAN) matches: the hero card shown after the spin (on at load, it hides itself), the top
-// bar's contents in TopBarContent order (off until shown), the older hero screen's upgrade buttons, play as a guest of
-// the older menu's backend until its start screen signs in, a match's time before the walls close in, blank sound clips.
+// The scene's part for Wi-Fi (LAN) matches: the top bar's contents in TopBarContent order (off until shown), the older
+// hero screen's upgrade buttons, a match's time before the walls close in, blank sound clips.
 using System.Linq;
 using UnityEngine;
 
@@ -10,9 +9,6 @@ public static partial class Scene
     {
         if (!filled)
             return;
-        var card = Get<Bomberman.UI.UIManager>().randomHeroSelectedView;
-        if (card.transform.parent.parent == null)
-            card.transform.SetParent(Child(card.transform.parent, "Canvas").transform, false);
         var bar = Get<GUIManager>().topBarView;
         if (bar.topBarContents.Count == 0)
         {
@@ -26,7 +22,7 @@ public static partial class Scene
         var selection = Get<GUIManager>().selectionView;
         selection.upButtons = selection.upPrices.Select((p, i) => Child(selection.powerUpgrades.transform, "Up" + i).AddComponent<UnityEngine.UI.Button>()).ToList();
         selection.textPrices = selection.upButtons.Select(b => Child(b.transform, "Price").AddComponent<UnityEngine.UI.Text>()).ToList();
-        (Get<GameManager>().IsPlayAsGuest, Get<GameManager>().respawnModeGameTime) = (true, 60);
+        Get<GameManager>().respawnModeGameTime = 60;
         var sound = Get<SoundManager>();
         foreach (var f in typeof(SoundManager).GetFields().Where(f => f.GetValue(sound) == null || f.GetValue(sound) is AudioClip[] { Length: 0 }))
             if (f.FieldType == typeof(AudioClip) || f.FieldType == typeof(AudioClip[]))

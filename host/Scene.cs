@@ -45,6 +45,13 @@ public static partial class Scene
         (typeof(ScrollableList), "itemPrefab", new[] { typeof(RectTransform) }),
     };
 
+    // Views that hide themselves on Start: the scene holds them shown, in a canvas of their own.
+    static readonly string[] shownAtLoad =
+    {
+        "noConnectionView", "forceUpdateView", "randomHeroView", "randomHeroSelectedView", "gameLoadingView", "gameWinView", "gameLostView",
+        "reviveView", "timeOverView", "zoneSelectionView", "chestRewardView", "chestPreviewView", "missionChestDescriptionView", "herosUpgradeView",
+    };
+
     static readonly PlayerType[] heroes =
     {
         PlayerType.NORMAL, PlayerType.SUPER_FLAME, PlayerType.UNLIMITED_BOMB, PlayerType.SUPER_SPEED, PlayerType.SHIELD, PlayerType.FIRE_MEN,
@@ -93,6 +100,9 @@ public static partial class Scene
         heros.heroInfos = heroes.Select(h => new Bomberman.UI.HeroInfo { heroType = h, heroName = h.ToString() }).ToList();
         heros.cardTypeDetails = Enum.GetValues(typeof(CardType)).Cast<CardType>().Select(c => new Bomberman.UI.CardTypeDetail { cardType = c, name = c.ToString() }).ToList();
         Areas(true);
+        var canvas = Child(ui.transform, "Canvas").transform;
+        foreach (var name in shownAtLoad)
+            ((Component)ui.GetType().GetField(name).GetValue(ui)).transform.SetParent(canvas, false);
         foreach (var view in roots.SelectMany(r => r.transform.Cast<Transform>()).Where(t => (IsView(t) || t.parent == Get<GUIManager>().transform) && t != ui.mainView.transform && t != ui.loadingView.transform))
             view.gameObject.SetActive(false);
         foreach (var root in roots)
