@@ -105,7 +105,30 @@ public static class Program
             .Where(b => IsView(b.GetType()) && (b.transform.parent == null || b.transform.parent.GetComponentInParent<MonoBehaviour>() is var p && (p == null || !Outer(b.transform.parent))))
             .Select(v => v.GetType().Name + ": " + string.Join(" | ", v.GetComponentsInChildren<UnityEngine.UI.Text>()
                 .Where(t => t.gameObject.activeInHierarchy && !string.IsNullOrEmpty(t.text)).Select(t => t.text)));
-        return "[views] " + string.Join("\n[views] ", lines);
+        return "[views] " + string.Join("\n[views] ", lines) + Board();
+    }
+
+    // The board as the camera shows it, a character a cell: # wall, + brick, o bomb, * pick-up, $ soul, C crown,
+    // H home, then the bombers: @ this player, 1-9 the others by player number (from 1).
+    static string Board()
+    {
+        GridGenerator grid = GridGenerator.Instance;
+        var men = UnityEngine.Object.FindObjectsOfType<BomberManPhoton>().Where(m => m.isActiveAndEnabled).ToList();
+        if (grid == null || men.Count == 0 || grid.cellInfos.Length == 0)
+            return string.Empty;
+        char[][] rows = Enumerable.Range(0, grid.cellInfos.GetLength(0)).Select(r => Enumerable.Range(0, grid.cellInfos.GetLength(1)).Select(c =>
+        {
+            GridGenerator.CellInfo cell = grid.cellInfos[r, c];
+            return cell == null ? ' ' : cell.IsStaticWall ? '#' : cell.IsDynamicWall ? '+' : cell.IsBombCell ? 'o' : cell.IsPowerUpCell ? '*' : cell.IsSoulCell ? '$' : '.';
+        }).ToArray()).ToArray();
+        Action<Vector3, char> put = (p, ch) => { int[] rc = grid.GetRowColumn(p); if (rc[0] >= 0 && rc[0] < rows.Length && rc[1] >= 0 && rc[1] < rows[0].Length) rows[rc[0]][rc[1]] = ch; };
+        foreach (GameObject home in grid.homes.Where(h => h != null && h.activeInHierarchy))
+            put(home.transform.localPosition, 'H');
+        if (grid.gamePlayCrown != null && grid.gamePlayCrown.activeInHierarchy)
+            put(grid.gamePlayCrown.transform.localPosition, 'C');
+        foreach (BomberManPhoton man in men)
+            put(man.transform.localPosition, man.isMine && !man.isAIMan ? '@' : (char)('1' + (int)man.playerNo));
+        return "\n[board] " + string.Join("\n[board] ", rows.Select(r => new string(r)));
     }
 
     static bool Outer(Transform t)
