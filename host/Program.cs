@@ -109,7 +109,7 @@ public static class Program
     }
 
     // The board as the camera shows it, a character a cell: # wall, + brick, o bomb, * pick-up, $ soul, C crown,
-    // H home, then the bombers: @ this player, 1-9 the others by player number (from 1).
+    // H home, c coin, then the bombers: @ this player, 1-9 the others by player number (from 1).
     static string Board()
     {
         GridGenerator grid = GridGenerator.Instance;
@@ -126,6 +126,8 @@ public static class Program
             put(home.transform.localPosition, 'H');
         if (grid.gamePlayCrown != null && grid.gamePlayCrown.activeInHierarchy)
             put(grid.gamePlayCrown.transform.localPosition, 'C');
+        foreach (BonusCoin coin in UnityEngine.Object.FindObjectsOfType<BonusCoin>().Where(c => c.GetComponent<Collider2D>().enabled))
+            put(coin.transform.localPosition, 'c');
         foreach (BomberManPhoton man in men)
             put(man.transform.localPosition, man.isMine && !man.isAIMan ? '@' : (char)('1' + (int)man.playerNo));
         return "\n[board] " + string.Join("\n[board] ", rows.Select(r => new string(r)));
