@@ -1,5 +1,6 @@
-// The scene's part for Wi-Fi (LAN) matches: the top bar's contents in TopBarContent order (off until shown), the older
-// hero screen's upgrade buttons, a match's time before the walls close in, blank sound clips.
+// The scene's part for Wi-Fi (LAN) matches: the top bar's contents in TopBarContent order (off until shown), the crown
+// holder's name in its box, the older hero screen's upgrade buttons, a match's time before the walls close in, blank
+// sound clips.
 using System.Linq;
 using UnityEngine;
 
@@ -17,6 +18,7 @@ public static partial class Scene
             Engine.FillUnsetReferences(menu, runtime);
             bar.topBarContents = new[] { menu, bar.bonusRoundBar.gameObject, bar.gameJoiningTopBarView.gameObject, bar.offlineGamePlayView.gameObject }.ToList();
         }
+        bar.offlineGamePlayView.textCrownHolder.transform.SetParent(bar.offlineGamePlayView.goCrownHolder.transform, false);
         foreach (var content in bar.topBarContents.Concat(new[] { bar.gamePlayTopBar.gameObject, bar.offlineJoiningViewTopBar.gameObject }))
             content.SetActive(false);
         var selection = Get<GUIManager>().selectionView;

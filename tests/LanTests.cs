@@ -35,6 +35,21 @@ public class LanTests
         game.Call("Bomberman.UI.RandomHeroSelectedView.OnStart");
     }
 
+    // A second start of the program, as Cleo, joins the listed hotspot with a spun hero; its output goes to the builder.
+    static Process Join(StringBuilder output)
+    {
+        var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
+        (start.Environment["UNITY_DATA"], start.Environment["UNITY_WIFI_DIR"], start.Environment["UNITY_FB_USER"]) = (Directory.CreateTempSubdirectory("bomberman-test").FullName, Wifi, "7:Cleo");
+        var joiner = Process.Start(start);
+        joiner.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+        joiner.BeginOutputReadLine();
+        joiner.StandardInput.Write(string.Join("\n", "wait 4", "call Bomberman.UI.LoginFbButton.OnLogin", "wait 2",
+            "call Bomberman.UI.MultiplayerView.OnJoinRoom", "wait 0.5", "call Bomberman.UI.RandomSlotView.OnSpin", "wait 6.5",
+            "call Bomberman.UI.RandomHeroSelectedView.OnStart", "wait 3", "call Bomberman.UI.WifiListItem.OnConnect", "wait 30", ""));
+        joiner.StandardInput.Flush();
+        return joiner;
+    }
+
     [Fact]
     public void AHostAndAJoinerStartAMatch()
     {
@@ -47,16 +62,8 @@ public class LanTests
             Assert.True(File.Exists(Path.Combine(Wifi, "PB-GUEST-001000")));
 
             var client = new StringBuilder();
-            var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
-            (start.Environment["UNITY_DATA"], start.Environment["UNITY_WIFI_DIR"], start.Environment["UNITY_FB_USER"]) = (Directory.CreateTempSubdirectory("bomberman-test").FullName, Wifi, "7:Cleo");
-            using (var joiner = Process.Start(start))
+            using (var joiner = Join(client))
             {
-                joiner.OutputDataReceived += (s, e) => { lock (client) client.AppendLine(e.Data); };
-                joiner.BeginOutputReadLine();
-                joiner.StandardInput.Write(string.Join("\n", "wait 4", "call Bomberman.UI.LoginFbButton.OnLogin", "wait 2",
-                    "call Bomberman.UI.MultiplayerView.OnJoinRoom", "wait 0.5", "call Bomberman.UI.RandomSlotView.OnSpin", "wait 6.5",
-                    "call Bomberman.UI.RandomHeroSelectedView.OnStart", "wait 3", "call Bomberman.UI.WifiListItem.OnConnect", "wait 30", ""));
-                joiner.StandardInput.Flush();
                 try
                 {
                     var players = MultiPlayerGameManager.Instance;
@@ -83,6 +90,53 @@ public class LanTests
                     joiner.Kill();
                     if (Network.isServer)
                         NetworkManager.Instance.DisconnectFromNetwork();
+                }
+            }
+        }
+    }
+
+    // Team mode: the host's bomber is put on the crown in the middle, then on its team's home (its next move sends the
+    // spot to the other side); both sides see the team win, and the holder gets 10% of the pot on top of the team's 70%.
+    [Fact]
+    public void CarryingTheCrownHomeWinsTheTeamMatch()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            PickHero(game, "OnCreateRoomTeam");
+            game.Call("Bomberman.UI.TeamModeEntryFeeView.OnEntryFees", "100");
+            Until(() => Network.isServer && game.Live<OfflineGameTeamJoiningView>().gameObject.activeInHierarchy);
+            var client = new StringBuilder();
+            using (var joiner = Join(client))
+            {
+                try
+                {
+                    var players = MultiPlayerGameManager.Instance.networkConnectedPlayers;
+                    Until(() => players.Count == 2 && players.Values.All(p => p.isHeroSelected));
+                    game.Call("TeamPlayerItem.OnChangeTeam");
+                    Until(() => game.Live<OfflineGameTeamJoiningView>().gameStartButton.interactable);
+                    game.Call("OfflineGameTeamJoiningView.OnStartGameClick");
+                    Until(() => GameManager.Instance.isGameRunning);
+                    game.Call("Bomberman.UI.InputSettingView.OnInput", "0");
+                    var me = GameManager.Instance.connectedPlayers.First(b => b.isMine);
+                    var grid = GridGenerator.Instance;
+                    me.transform.position = grid.gamePlayCrown.transform.position;
+                    Engine.HoldKey(KeyCode.UpArrow, 0.1f);
+                    Until(() => me.HasCrown, 2);
+                    Assert.Equal("GUEST", GUIManager.Instance.topBarView.offlineGamePlayView.textCrownHolder.text);
+                    Engine.Run(2, true);
+                    me.transform.position = grid.homes.Single(h => h.activeSelf).transform.position;
+                    Engine.HoldKey(KeyCode.UpArrow, 0.1f);
+                    Until(() => !GameManager.Instance.isGameRunning, 2);
+                    string won = GameManager.Instance.localPlayerTeamId == 0 ? "TEAM ONE WIN THE GAME." : "TEAM TWO WIN THE GAME.";
+                    Assert.StartsWith(won, game.Live<Bomberman.UI.ConfirmationView>().messageText.text);
+                    Assert.Equal(100 + 160, PlayerData.Instance.PlayerProgress.Coins);
+                    Until(() => { lock (client) return client.ToString().Contains(won); });
+                }
+                finally
+                {
+                    joiner.Kill();
+                    game.Call("Bomberman.UI.OfflineGamePlayTopBar.GoToMainMenu");
                 }
             }
         }

@@ -9,6 +9,9 @@ public class OnlineTests
 {
     static readonly string RestData = Directory.CreateTempSubdirectory("bomberman-rest").FullName;
     static readonly int Port = StartRest();
+    static readonly string Rooms = Directory.CreateTempSubdirectory("bomberman-photon").FullName;
+
+    public OnlineTests() => Environment.SetEnvironmentVariable("UNITY_PHOTON_DIR", Rooms);
 
     static int StartRest()
     {
@@ -157,6 +160,23 @@ public class OnlineTests
             StartMatch(game);
             Assert.Equal(2, GameManager.Instance.connectedPlayers.Count);
             Assert.Equal(1, GameManager.Instance.connectedPlayers.Count(b => b.isMine));
+        });
+    }
+
+    [Fact]
+    public void ASecondPlayerInTheRoomStartsTheCountdownAndTheMasterStartsTheMatchAtZero()
+    {
+        Play(game =>
+        {
+            game.Call("BetSelectionView.OnBet", "0");
+            game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
+            PhotonNetwork.TestRemoteRoom(PhotonNetwork.room.name, null, RemotePlayer());
+            var counter = GUIManager.Instance.topBarView.gameJoiningTopBarView.gameStartTimeCounter_Text;
+            game.RunUntil(() => counter.text == "14 SECONDS.");
+            Assert.Equal("CONNECTED PLAYERS (2)", GUIManager.Instance.gameJoiningView.connectedPlayers_Text.text);
+            game.RunUntil(() => GUIManager.Instance.gamePlayView.gameObject.activeSelf);
+            Assert.Equal("0 SECONDS.", counter.text);
+            Assert.Equal(2, GameManager.Instance.connectedPlayers.Count);
         });
     }
 

@@ -1,7 +1,10 @@
-// Stand-in for Photon PUN classic's PhotonNetwork (no Photon server here): one process is one client, the server (lobby, rooms) is an in-process registry, callbacks reach active MonoBehaviours by name on a later frame.
+// Stand-in for Photon PUN classic's PhotonNetwork (no Photon server here): one process is one client; the server's rooms are files in the folder UNITY_PHOTON_DIR (default /tmp/unity-photon) that this machine's processes share, a room's RPCs a log of JSON lines each client reads on; callbacks reach active MonoBehaviours by name on a later frame.
 using System;
-using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 
 public enum PeerState
@@ -21,14 +24,21 @@ public class NetworkingPeer
 
 public static class PhotonNetwork
 {
-    static readonly Dictionary<string, Room> rooms = new Dictionary<string, Room>();
     static PeerState state = PeerState.PeerCreated;
+    static string seen;
+    static long read;
 
     public static bool autoJoinLobby = true;
     public static bool automaticallySyncScene;
     public static readonly ServerSettings PhotonServerSettings = new ServerSettings();
     public static readonly NetworkingPeer networkingPeer = new NetworkingPeer();
     public static readonly PhotonPlayer player = new PhotonPlayer(true);
+
+    static PhotonNetwork()
+    {
+        Engine.Frame += Poll;
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (room != null) Leave(room); };
+    }
 
     public static Room room { get; private set; }
     public static PeerState connectionStateDetailed { get { return state; } }
@@ -38,8 +48,8 @@ public static class PhotonNetwork
     public static string playerName { get { return player.name; } set { player.name = value ?? string.Empty; } }
     public static bool isMasterClient { get { return room != null && room.masterId == player.ID; } }
     public static PhotonPlayer[] playerList { get { return room != null ? room.players.ToArray() : new[] { player }; } }
-    public static int countOfRooms { get { return rooms.Count; } }
-    public static int countOfPlayers { get { return rooms.Values.Sum(r => r.players.Count) + (connected && room == null ? 1 : 0); } }
+    public static int countOfRooms { get { return Rooms().Length; } }
+    public static int countOfPlayers { get { return Rooms().Sum(r => r.players.Count) + (connected && room == null ? 1 : 0); } }
 
     public static bool ConnectUsingSettings(string gameVersion)
     {
@@ -72,7 +82,7 @@ public static class PhotonNetwork
 
     public static RoomInfo[] GetRoomList()
     {
-        return connected ? rooms.Values.Where(r => r.visible).Select(r => r.ForLobby()).ToArray() : new RoomInfo[0];
+        return connected ? Rooms().Where(r => r.visible).Select(r => r.ForLobby()).ToArray() : new RoomInfo[0];
     }
 
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
@@ -80,10 +90,13 @@ public static class PhotonNetwork
         return RoomOperation("CreateRoom", () =>
         {
             string name = string.IsNullOrEmpty(roomName) ? Guid.NewGuid().ToString() : roomName;
-            if (rooms.ContainsKey(name))
-                return "OnPhotonCreateRoomFailed";
-            rooms[name] = new Room(name, roomOptions ?? new RoomOptions());
-            Enter(rooms[name]);
+            using (Lock())
+            {
+                if (Load(PathOf(name, ".json")) != null)
+                    return "OnPhotonCreateRoomFailed";
+                File.WriteAllText(PathOf(name, ".log"), "");
+                Enter(new Room(name, roomOptions ?? new RoomOptions()));
+            }
             Engine.Broadcast("OnCreatedRoom");
             return "OnJoinedRoom";
         });
@@ -93,10 +106,13 @@ public static class PhotonNetwork
     {
         return RoomOperation("JoinRoom", () =>
         {
-            Room r;
-            if (roomName == null || !rooms.TryGetValue(roomName, out r) || !r.open || (r.maxPlayers > 0 && r.playerCount >= r.maxPlayers))
-                return "OnPhotonJoinRoomFailed";
-            Enter(r);
+            using (Lock())
+            {
+                Room r = roomName == null ? null : Load(PathOf(roomName, ".json"));
+                if (r == null || !r.open || (r.maxPlayers > 0 && r.playerCount >= r.maxPlayers))
+                    return "OnPhotonJoinRoomFailed";
+                Enter(r);
+            }
             return "OnJoinedRoom";
         });
     }
@@ -120,14 +136,22 @@ public static class PhotonNetwork
         return true;
     }
 
-    // Another client's room (one process is one client here), for tests: one remote player with the given properties.
+    // For tests: another client, with the given properties and no process behind it, creates the room or joins it.
     public static void TestRemoteRoom(string roomName, RoomOptions roomOptions, ExitGames.Client.Photon.Hashtable playerProperties)
     {
-        Room r = rooms[roomName] = new Room(roomName, roomOptions);
-        PhotonPlayer other = new PhotonPlayer(false) { ID = ++r.lastActorId, name = "Remote" + r.lastActorId };
-        other.SetCustomProperties(playerProperties);
-        r.players.Add(other);
-        r.masterId = other.ID;
+        using (Lock())
+        {
+            Room r = Load(PathOf(roomName, ".json")) ?? new Room(roomName, roomOptions);
+            PhotonPlayer other = new PhotonPlayer(false) { ID = ++r.lastActorId, name = "Remote" + r.lastActorId };
+            other.SetCustomProperties(playerProperties);
+            r.players.Add(other);
+            if (r.players.Count == 1)
+            {
+                r.masterId = other.ID;
+                File.WriteAllText(PathOf(roomName, ".log"), "");
+            }
+            Save(r);
+        }
     }
 
     static bool RoomOperation(string operation, Func<string> run)
@@ -149,21 +173,42 @@ public static class PhotonNetwork
         return true;
     }
 
+    // Under the folder's lock: the room read from its file, with this player added.
     static void Enter(Room r)
     {
         player.ID = ++r.lastActorId;
         r.players.Add(player);
         if (r.players.Count == 1)
             r.masterId = player.ID;
+        Save(r);
         room = r;
+        seen = null;
+        read = new FileInfo(PathOf(r.name, ".log")).Length;
         state = PeerState.Joined;
     }
 
+    // The last one out removes the room; a leaving master hands over to the player who joined first after it.
     static void Leave(Room r)
     {
-        r.players.Remove(player);
-        if (r.players.Count == 0)
-            rooms.Remove(r.name);
+        using (Lock())
+        {
+            Room now = Load(PathOf(r.name, ".json"));
+            if (now != null)
+            {
+                now.players.RemoveAll(p => p.ID == player.ID);
+                if (now.players.Count == 0)
+                {
+                    File.Delete(PathOf(r.name, ".json"));
+                    File.Delete(PathOf(r.name, ".log"));
+                }
+                else
+                {
+                    if (now.masterId == player.ID)
+                        now.masterId = now.players[0].ID;
+                    Save(now);
+                }
+            }
+        }
         room = null;
         player.ID = -1;
     }
@@ -181,4 +226,130 @@ public static class PhotonNetwork
         Engine.Broadcast("OnReceivedRoomListUpdate");
     }
 
+    // A change to the current room, made in its file under the folder's lock.
+    internal static void Change(Action<Room> change)
+    {
+        using (Lock())
+        {
+            Room now = Load(PathOf(room.name, ".json"));
+            if (now != null)
+            {
+                change(now);
+                Save(now);
+            }
+        }
+    }
+
+    // An RPC for the others in the room: to 0 is everyone else, -1 the master client, else that player's ID.
+    internal static void Send(string view, string method, int to, object[] args)
+    {
+        JObject m = new JObject { ["from"] = player.ID, ["to"] = to, ["view"] = view, ["method"] = method, ["args"] = new JArray(args.Select(Network.Pack)) };
+        File.AppendAllText(PathOf(room.name, ".log"), m.ToString(Newtonsoft.Json.Formatting.None) + "\n");
+    }
+
+    // Each frame in a room: the room's file against what this client last saw (players come and go, the master
+    // changes), then the RPCs the others appended to the room's log since the last read.
+    static void Poll()
+    {
+        if (state != PeerState.Joined)
+            return;
+        string text = Read(PathOf(room.name, ".json"));
+        if (text != null && text != seen)
+            Sync(Room.FromJson(JObject.Parse(seen = text)));
+        byte[] bytes;
+        using (FileStream log = new FileStream(PathOf(room.name, ".log"), FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete))
+        {
+            log.Seek(read, SeekOrigin.Begin);
+            bytes = new byte[log.Length - read];
+            log.ReadExactly(bytes);
+        }
+        int end = Array.LastIndexOf(bytes, (byte)'\n') + 1;
+        read += end;
+        foreach (string line in Encoding.UTF8.GetString(bytes, 0, end).Split('\n', StringSplitOptions.RemoveEmptyEntries))
+        {
+            JObject m = JObject.Parse(line);
+            int from = (int)m["from"], to = (int)m["to"];
+            if (state == PeerState.Joined && from != player.ID && (to == 0 || to == player.ID || (to == -1 && isMasterClient)))
+                PhotonView.Receive((string)m["view"], (string)m["method"], m["args"].Select(Network.Unpack).ToArray(),
+                    room.players.FirstOrDefault(p => p.ID == from) ?? new PhotonPlayer(false) { ID = from });
+        }
+    }
+
+    static void Sync(Room now)
+    {
+        PhotonPlayer[] gone = room.players.Where(p => now.players.All(q => q.ID != p.ID)).ToArray();
+        PhotonPlayer[] players = now.players.Select(q => q.ID == player.ID ? player : room.players.FirstOrDefault(p => p.ID == q.ID)?.Set(q.customProperties) ?? q).ToArray();
+        PhotonPlayer[] came = players.Where(p => !room.players.Contains(p)).ToArray();
+        int master = room.masterId;
+        room.players.Clear();
+        room.players.AddRange(players);
+        room.Take(now);
+        foreach (PhotonPlayer p in gone)
+            Engine.Broadcast("OnPhotonPlayerDisconnected", p);
+        foreach (PhotonPlayer p in came)
+            Engine.Broadcast("OnPhotonPlayerConnected", p);
+        if (room != null && room.masterId != master)
+            Engine.Broadcast("OnMasterClientSwitched", room.players.First(p => p.ID == room.masterId));
+    }
+
+    static string Dir
+    {
+        get
+        {
+            string dir = Environment.GetEnvironmentVariable("UNITY_PHOTON_DIR") ?? Path.Combine(Path.GetTempPath(), "unity-photon");
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+    }
+
+    static string PathOf(string roomName, string extension)
+    {
+        return Path.Combine(Dir, Uri.EscapeDataString(roomName) + extension);
+    }
+
+    static Room[] Rooms()
+    {
+        return Directory.GetFiles(Dir, "*.json").Select(Load).Where(r => r != null).ToArray();
+    }
+
+    static Room Load(string path)
+    {
+        string text = Read(path);
+        return text == null ? null : Room.FromJson(JObject.Parse(text));
+    }
+
+    static string Read(string path)
+    {
+        try
+        {
+            return File.ReadAllText(path);
+        }
+        catch (FileNotFoundException)
+        {
+            return null;
+        }
+    }
+
+    // Written whole to a temporary file and renamed over the room's file, so readers never see half of it.
+    static void Save(Room r)
+    {
+        string path = PathOf(r.name, ".json"), temp = path + "." + Environment.ProcessId + ".tmp";
+        File.WriteAllText(temp, r.ToJson().ToString());
+        File.Move(temp, path, true);
+    }
+
+    // The folder's lock: the lock file held open for this process alone, around every read-modify-write of a room.
+    static FileStream Lock()
+    {
+        for (;; Thread.Sleep(1))
+        {
+            try
+            {
+                return new FileStream(Path.Combine(Dir, "lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.None);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Photon PUN classic's PhotonView, PunRPC, PhotonTargets, PhotonMessageInfo, PhotonStream, Photon.MonoBehaviour and InRoomChat (no Photon server here): RPCs run the [PunRPC] methods of the view's object for the targets present in this process.
+// Stand-in for Photon PUN classic's PhotonView, PunRPC, PhotonTargets, PhotonMessageInfo, PhotonStream, Photon.MonoBehaviour and InRoomChat (no Photon server here): an RPC runs the [PunRPC] methods of the view's object here when this client is a target and goes to the room's log for the others, whose same view (found by its object's path, both build the same scene) runs it.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -33,14 +33,44 @@ public class PhotonView : UnityEngine.MonoBehaviour
 {
     public void RPC(string methodName, PhotonTargets target, params object[] parameters)
     {
-        if (InRoom(methodName) && (target == PhotonTargets.All || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient)))
-            Execute(methodName, parameters);
+        if (!InRoom(methodName))
+            return;
+        bool here = target == PhotonTargets.All || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient);
+        if (here)
+            Execute(methodName, parameters, PhotonNetwork.player);
+        if (target != PhotonTargets.MasterClient || !here)
+            PhotonNetwork.Send(Path, methodName, target == PhotonTargets.MasterClient ? -1 : 0, parameters);
     }
 
     public void RPC(string methodName, PhotonPlayer targetPlayer, params object[] parameters)
     {
-        if (InRoom(methodName) && targetPlayer == PhotonNetwork.player)
-            Execute(methodName, parameters);
+        if (!InRoom(methodName))
+            return;
+        if (targetPlayer == PhotonNetwork.player)
+            Execute(methodName, parameters, PhotonNetwork.player);
+        else
+            PhotonNetwork.Send(Path, methodName, targetPlayer.ID, parameters);
+    }
+
+    string Path
+    {
+        get
+        {
+            string path = gameObject.name;
+            for (Transform t = transform.parent; t != null; t = t.parent)
+                path = t.gameObject.name + "/" + path;
+            return path;
+        }
+    }
+
+    // An RPC from another client's log, run by the view with the same path here.
+    internal static void Receive(string path, string methodName, object[] parameters, PhotonPlayer sender)
+    {
+        PhotonView view = FindObjectsOfType<PhotonView>().FirstOrDefault(v => v.Path == path);
+        if (view)
+            Engine.Guard(() => view.Execute(methodName, parameters, sender));
+        else
+            Debug.LogError("Received RPC \"" + methodName + "\" for view " + path + " that does not exist here.");
     }
 
     static bool InRoom(string methodName)
@@ -50,9 +80,9 @@ public class PhotonView : UnityEngine.MonoBehaviour
         return PhotonNetwork.room != null;
     }
 
-    void Execute(string methodName, object[] parameters)
+    void Execute(string methodName, object[] parameters, PhotonPlayer sender)
     {
-        object[] withInfo = parameters.Concat(new object[] { new PhotonMessageInfo(PhotonNetwork.player) }).ToArray();
+        object[] withInfo = parameters.Concat(new object[] { new PhotonMessageInfo(sender) }).ToArray();
         bool found = false;
         foreach (UnityEngine.MonoBehaviour mb in GetComponents<UnityEngine.MonoBehaviour>())
         {

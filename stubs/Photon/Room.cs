@@ -1,7 +1,8 @@
-// Stand-in for Photon PUN classic's RoomInfo, Room, RoomOptions, TypedLobby and PhotonPlayer (no Photon server here): rooms live in PhotonNetwork's in-process registry.
+// Stand-in for Photon PUN classic's RoomInfo, Room, RoomOptions, TypedLobby and PhotonPlayer (no Photon server here): a room is a JSON file in PhotonNetwork's shared folder (name, open, visible, max players, properties, lobby keys, players, master).
 using System.Collections.Generic;
 using System.Linq;
 using ExitGames.Client.Photon;
+using Newtonsoft.Json.Linq;
 
 public class TypedLobby
 {
@@ -52,8 +53,29 @@ public class Room : RoomInfo
         lobbyKeys = options.customRoomPropertiesForLobby ?? new string[0];
     }
 
-    public new bool open { get { return isOpen; } set { isOpen = value; } }
+    // Any client in the room may open or close it: the change goes to the room's file.
+    public new bool open
+    {
+        get { return isOpen; }
+        set
+        {
+            if (isOpen != value && this == PhotonNetwork.room)
+                PhotonNetwork.Change(r => r.isOpen = value);
+            isOpen = value;
+        }
+    }
+
     public override int playerCount { get { return players.Count; } }
+
+    // What the room's file now says, but for the players.
+    internal void Take(Room now)
+    {
+        isOpen = now.isOpen;
+        masterId = now.masterId;
+        lastActorId = now.lastActorId;
+        customProperties.Clear();
+        PhotonPlayer.Merge(customProperties, now.customProperties);
+    }
 
     internal RoomInfo ForLobby()
     {
@@ -61,6 +83,29 @@ public class Room : RoomInfo
         foreach (string key in lobbyKeys.Where(k => customProperties.ContainsKey(k)))
             listed[key] = customProperties[key];
         return new RoomInfo(name, isOpen, maxPlayers, players.Count, listed);
+    }
+
+    // What the room's file holds.
+    internal JObject ToJson()
+    {
+        return new JObject
+        {
+            ["name"] = name, ["open"] = isOpen, ["visible"] = visible, ["maxPlayers"] = maxPlayers, ["properties"] = PhotonPlayer.ToJson(customProperties),
+            ["lobbyKeys"] = new JArray(lobbyKeys), ["master"] = masterId, ["lastActor"] = lastActorId,
+            ["players"] = new JArray(players.Select(p => new JObject { ["id"] = p.ID, ["name"] = p.name, ["properties"] = PhotonPlayer.ToJson(p.customProperties) })),
+        };
+    }
+
+    internal static Room FromJson(JObject o)
+    {
+        Room r = new Room((string)o["name"], new RoomOptions
+        {
+            isOpen = (bool)o["open"], isVisible = (bool)o["visible"], maxPlayers = (byte)(int)o["maxPlayers"],
+            customRoomProperties = PhotonPlayer.FromJson(o["properties"]), customRoomPropertiesForLobby = o["lobbyKeys"].ToObject<string[]>(),
+        }) { masterId = (int)o["master"], lastActorId = (int)o["lastActor"] };
+        foreach (JToken p in o["players"])
+            r.players.Add(new PhotonPlayer(false) { ID = (int)p["id"], name = (string)p["name"] }.Set(PhotonPlayer.FromJson(p["properties"])));
+        return r;
     }
 }
 
@@ -79,9 +124,19 @@ public class PhotonPlayer
     public bool isLocal { get; private set; }
     public Hashtable customProperties { get; private set; }
 
+    // The local player's properties also go to the room's file, for the others in the room.
     public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
     {
         Merge(customProperties, propertiesToSet);
+        if (isLocal && PhotonNetwork.room != null)
+            PhotonNetwork.Change(r => r.players.Where(p => p.ID == ID).ToList().ForEach(p => Merge(p.customProperties, propertiesToSet)));
+    }
+
+    internal PhotonPlayer Set(Hashtable properties)
+    {
+        customProperties.Clear();
+        Merge(customProperties, properties);
+        return this;
     }
 
     internal static Hashtable Merge(Hashtable target, Hashtable changes)
@@ -96,6 +151,20 @@ public class PhotonPlayer
                 target[pair.Key] = pair.Value;
         }
         return target;
+    }
+
+    // Properties as [key, value] pairs, each in the typed form the legacy Network stand-in gives RPC arguments.
+    internal static JArray ToJson(Hashtable table)
+    {
+        return new JArray(table.Select(pair => new JArray(UnityEngine.Network.Pack(pair.Key), UnityEngine.Network.Pack(pair.Value))));
+    }
+
+    internal static Hashtable FromJson(JToken pairs)
+    {
+        Hashtable table = new Hashtable();
+        foreach (JToken pair in pairs)
+            table[UnityEngine.Network.Unpack(pair[0])] = UnityEngine.Network.Unpack(pair[1]);
+        return table;
     }
 
     public override string ToString()

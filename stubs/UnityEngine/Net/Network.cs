@@ -286,7 +286,7 @@ namespace UnityEngine
                 Debug.LogError($"RPC call failed because the function '{name}' does not exist in any script attached to '{path}'");
         }
 
-        static JArray Pack(object a)
+        internal static JArray Pack(object a)
         {
             switch (a)
             {
@@ -301,7 +301,7 @@ namespace UnityEngine
             throw new ArgumentException("RPC argument of unsupported type " + a?.GetType());
         }
 
-        static object Unpack(JToken t)
+        internal static object Unpack(JToken t)
         {
             var a = (JArray)t;
             switch ((string)a[0])
