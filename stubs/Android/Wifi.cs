@@ -18,15 +18,7 @@ namespace AndroidDevice
             AppDomain.CurrentDomain.ProcessExit += (s, e) => StopHotspot();
         }
 
-        static string Dir
-        {
-            get
-            {
-                var dir = Environment.GetEnvironmentVariable("UNITY_WIFI_DIR") ?? Path.Combine(Path.GetTempPath(), "unity-wifi");
-                Directory.CreateDirectory(dir);
-                return dir;
-            }
-        }
+        static string Dir => Engine.Folder("UNITY_WIFI_DIR", Path.Combine(Path.GetTempPath(), "unity-wifi"));
 
         internal static bool HotspotOn => hotspot != null && File.Exists(Path.Combine(Dir, hotspot));
 

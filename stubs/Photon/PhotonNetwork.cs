@@ -294,12 +294,7 @@ public static class PhotonNetwork
 
     static string Dir
     {
-        get
-        {
-            string dir = Environment.GetEnvironmentVariable("UNITY_PHOTON_DIR") ?? Path.Combine(Path.GetTempPath(), "unity-photon");
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
+        get { return Engine.Folder("UNITY_PHOTON_DIR", Path.Combine(Path.GetTempPath(), "unity-photon")); }
     }
 
     static string PathOf(string roomName, string extension)

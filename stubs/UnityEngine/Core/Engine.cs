@@ -15,14 +15,14 @@ namespace UnityEngine
         public static event Action Frame;
         public static Action SceneBuilder;
         public static bool Quit;
-        public static string DataPath
+        public static string DataPath => Folder("UNITY_DATA", "unity-data");
+
+        // The folder that a setting names (else the fallback), created on demand.
+        public static string Folder(string setting, string fallback)
         {
-            get
-            {
-                var dir = System.IO.Path.GetFullPath(Environment.GetEnvironmentVariable("UNITY_DATA") ?? "unity-data");
-                System.IO.Directory.CreateDirectory(dir);
-                return dir;
-            }
+            var dir = System.IO.Path.GetFullPath(Environment.GetEnvironmentVariable(setting) ?? fallback);
+            System.IO.Directory.CreateDirectory(dir);
+            return dir;
         }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
