@@ -1,6 +1,8 @@
 // Drives the game as the start does: the scene comes from the start's own Scene code, in a data folder of its own.
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -38,4 +40,20 @@ public sealed class Game : IDisposable
     public void Boot() => RunUntil(() => PlayerData.Instance.PlayerProgress != null && !Live<Bomberman.UI.LoadingView>().gameObject.activeInHierarchy);
 
     public void Dispose() => Engine.Reset();
+
+    // A second start of the program, in a data folder of its own with the given settings (NAME=value), fed the commands;
+    // its output goes to the builder.
+    public static Process StartOther(StringBuilder output, string[] settings, params string[] commands)
+    {
+        var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
+        start.Environment["UNITY_DATA"] = Directory.CreateTempSubdirectory("bomberman-test").FullName;
+        foreach (string setting in settings)
+            start.Environment[setting.Substring(0, setting.IndexOf('='))] = setting.Substring(setting.IndexOf('=') + 1);
+        var other = Process.Start(start);
+        other.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+        other.BeginOutputReadLine();
+        other.StandardInput.Write(string.Join("\n", commands) + "\n");
+        other.StandardInput.Flush();
+        return other;
+    }
 }

@@ -38,16 +38,9 @@ public class LanTests
     // A second start of the program, as Cleo, joins the listed hotspot with a spun hero; its output goes to the builder.
     static Process Join(StringBuilder output)
     {
-        var start = new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location) { RedirectStandardInput = true, RedirectStandardOutput = true };
-        (start.Environment["UNITY_DATA"], start.Environment["UNITY_WIFI_DIR"], start.Environment["UNITY_FB_USER"]) = (Directory.CreateTempSubdirectory("bomberman-test").FullName, Wifi, "7:Cleo");
-        var joiner = Process.Start(start);
-        joiner.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-        joiner.BeginOutputReadLine();
-        joiner.StandardInput.Write(string.Join("\n", "wait 4", "call Bomberman.UI.LoginFbButton.OnLogin", "wait 2",
+        return Game.StartOther(output, new[] { "UNITY_WIFI_DIR=" + Wifi, "UNITY_FB_USER=7:Cleo" }, "wait 4", "call Bomberman.UI.LoginFbButton.OnLogin", "wait 2",
             "call Bomberman.UI.MultiplayerView.OnJoinRoom", "wait 0.5", "call Bomberman.UI.RandomSlotView.OnSpin", "wait 6.5",
-            "call Bomberman.UI.RandomHeroSelectedView.OnStart", "wait 3", "call Bomberman.UI.WifiListItem.OnConnect", "wait 30", ""));
-        joiner.StandardInput.Flush();
-        return joiner;
+            "call Bomberman.UI.RandomHeroSelectedView.OnStart", "wait 3", "call Bomberman.UI.WifiListItem.OnConnect", "wait 30");
     }
 
     [Fact]

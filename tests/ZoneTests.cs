@@ -120,8 +120,7 @@ public class ZoneTests
             var me = GameManager.Instance.connectedPlayers[0];
             me.OnBombPlaceCommand();
             game.RunUntil(() => Shown<ReviveView>(game), 5);
-            game.Call("Bomberman.UI.ReviveView.OnClickNo");
-            game.RunUntil(() => Shown<GameLostView>(game), 10);
+            NoEndsTheOfferAtOnce<ReviveView>(game);
             Assert.Equal(level, PlayerPrefs.GetString("LastFailedLevel"));
             game.Run(3);
             game.Call("Bomberman.UI.GameLostView.OnClickReplay");
@@ -143,8 +142,23 @@ public class ZoneTests
             foreach (var ai in GameManager.Instance.aiPlayers)
                 ai.GetComponent<BomberManAI>().enabled = false;
             game.RunUntil(() => Shown<TimeOverView>(game), 130);
-            game.RunUntil(() => Shown<GameLostView>(game), 10);
+            NoEndsTheOfferAtOnce<TimeOverView>(game);
         }
+    }
+
+    // No on an offer: the lost view comes at once with the skulls and XP saved, and the countdown doesn't run on behind it.
+    static void NoEndsTheOfferAtOnce<T>(Game game) where T : Object
+    {
+        var progress = PlayerData.Instance.PlayerProgress;
+        int xp = progress.XP;
+        game.Call(typeof(T).FullName + ".OnClickNo");
+        Assert.True(Shown<GameLostView>(game) && progress.XP > xp);
+        Assert.Equal(1, Time.timeScale);
+        (int skulls, xp) = (progress.Skulls, progress.XP);
+        game.Run(7);
+        Assert.False(Shown<T>(game));
+        Assert.Equal((skulls, xp), (progress.Skulls, progress.XP));
+        Assert.Equal((skulls, xp), ((int)Saved(game)["Skulls"], (int)Saved(game)["XP"]));
     }
 
     [Fact]

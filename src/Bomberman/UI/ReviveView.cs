@@ -168,6 +168,11 @@ namespace Bomberman.UI
                 yield return null;
             }
 
+            EndOffer();
+        }
+
+        private void EndOffer()
+        {
             GoToLostView();
             if (reviveNo != null)
             {
@@ -182,6 +187,8 @@ namespace Bomberman.UI
         #region ON_CLICK
         public void OnClickNo()
         {
+            StopAllCoroutines();
+            EndOffer();
         }
         public void OnClickYesAd()
         {

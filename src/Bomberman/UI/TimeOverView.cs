@@ -113,6 +113,11 @@ namespace Bomberman.UI
                 }
                 yield return null;
             }
+            EndOffer();
+        }
+
+        private void EndOffer()
+        {
             GameManager.Instance.isGameRunning = false;
             GoToLostView();
             UIManager.Instance.messageView.HideView();
@@ -151,7 +156,8 @@ namespace Bomberman.UI
 
         public void OnClickNo()
         {
-
+            StopAllCoroutines();
+            EndOffer();
         }
 
         public void OnClickYesAd()

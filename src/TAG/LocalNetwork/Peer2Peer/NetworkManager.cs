@@ -288,7 +288,7 @@ namespace TAG.LocalNetwork.Peer2Peer
             {
                 receiveBytes = c.EndReceive(ar, ref e);
             }
-            catch (ObjectDisposedException)
+            catch (Exception ex) when (ex is ObjectDisposedException || ex is SocketException)
             {
                 // The listener was closed (a refresh or a disconnect): nothing more comes.
                 return;
@@ -388,7 +388,7 @@ namespace TAG.LocalNetwork.Peer2Peer
             {
                 receiveBytes = c.EndReceive(ar, ref e);
             }
-            catch (ObjectDisposedException)
+            catch (Exception ex) when (ex is ObjectDisposedException || ex is SocketException)
             {
                 // The listener was closed (a refresh or a disconnect): nothing more comes.
                 return;
