@@ -1,5 +1,5 @@
 // The start: plays Unity's part. Builds the scene (Scene.Build), runs the player loop paced to the wall clock and
-// takes one command a line from standard input: wait S | call Type.Method [args] | press Text | key Name S | show.
+// takes one command a line from standard input: wait S | call Type.Method [args] | press Text | key Name S | type Field Text | show.
 // `Host rest PORT` runs the REST backend stand-in instead.
 using System;
 using System.Linq;
@@ -36,6 +36,7 @@ public static class Program
                 case "key": Engine.HoldKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1]), Parse<float>(parts[2])); break;
                 case "call": if (Call(parts[1], parts.Skip(2).ToArray()) is object result) Console.WriteLine("[call] " + result); break;
                 case "press": Press(string.Join(" ", parts.Skip(1))); break;
+                case "type": TypeText(parts[1], string.Join(" ", parts.Skip(2))); break;
                 case "show": Console.WriteLine(Show()); break;
                 default: Console.WriteLine("unknown command: " + parts[0]); break;
             }
@@ -74,6 +75,14 @@ public static class Program
     {
         UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.isActiveAndEnabled
             && b.GetComponentsInChildren<UnityEngine.UI.Text>().Any(t => t.gameObject.activeInHierarchy && t.text == text)).onClick.Invoke();
+    }
+
+    // Types the text into the active input field that a player taps: the one of that name in the scene, or the one at
+    // that place (from 0) among the active ones.
+    public static void TypeText(string field, string text)
+    {
+        var fields = UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.InputField>().Where(f => f.isActiveAndEnabled).ToList();
+        (int.TryParse(field, out int place) ? fields[place] : fields.First(f => f.name == field)).text = text;
     }
 
     public static Type FindType(string name)
