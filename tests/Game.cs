@@ -23,14 +23,24 @@ public sealed class Game : IDisposable
 
     public void Run(float seconds) => Engine.Run(seconds, false);
 
-    // Runs until the condition holds, or fails after the given seconds of game time.
-    public void RunUntil(Func<bool> condition, float seconds = 30)
+    // Runs until the condition holds, or fails after the given seconds of game time; paced to the wall clock where
+    // another start and the sockets must keep up.
+    public void RunUntil(Func<bool> condition, float seconds = 40, bool paced = false)
     {
-        for (float t = 0; !condition(); t += Engine.FrameTime)
+        float step = paced ? 0.2f : Engine.FrameTime;
+        for (float t = 0; !condition(); t += step)
         {
             Assert.True(t < seconds, "timed out");
-            Engine.Step();
+            Engine.Run(step, paced);
         }
+    }
+
+    // Hero spin → start, as a player taps them.
+    public void SpinAndStart()
+    {
+        Call("Bomberman.UI.RandomSlotView.OnSpin");
+        RunUntil(() => Live<Bomberman.UI.RandomHeroSelectedView>().gameObject.activeInHierarchy);
+        Call("Bomberman.UI.RandomHeroSelectedView.OnStart");
     }
 
     public object Call(string target, params string[] args) => Program.Call(target, args);

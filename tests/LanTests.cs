@@ -15,24 +15,12 @@ public class LanTests
 
     public LanTests() => Environment.SetEnvironmentVariable("UNITY_WIFI_DIR", Wifi);
 
-    // Runs paced to the wall clock (the other start and the sockets keep up) until the condition holds.
-    static void Until(Func<bool> condition, float seconds = 40)
-    {
-        for (float t = 0; !condition(); t += 0.2f)
-        {
-            Assert.True(t < seconds, "timed out");
-            Engine.Run(0.2f, true);
-        }
-    }
-
     // Multiplayer → hero spin → start: the hero is picked and the entry-fee view is up (or the join starts).
     static void PickHero(Game game, string room)
     {
         game.Call("Bomberman.UI.MultiplayerView." + room);
         game.Run(0.5f);
-        game.Call("Bomberman.UI.RandomSlotView.OnSpin");
-        game.RunUntil(() => game.Live<RandomHeroSelectedView>().gameObject.activeInHierarchy);
-        game.Call("Bomberman.UI.RandomHeroSelectedView.OnStart");
+        game.SpinAndStart();
     }
 
     // A second start of the program, as Cleo, joins the listed hotspot with a spun hero; its output goes to the builder.
@@ -51,7 +39,7 @@ public class LanTests
             game.Boot();
             PickHero(game, "OnCreateRoomIndividual");
             game.Call("Bomberman.UI.OfflineEntryFeeView.OnEntryFees", "100");
-            Until(() => Network.isServer && game.Live<OfflineGameJoiningView>().gameObject.activeInHierarchy);
+            game.RunUntil(() => Network.isServer && game.Live<OfflineGameJoiningView>().gameObject.activeInHierarchy, paced: true);
             Assert.True(File.Exists(Path.Combine(Wifi, "PB-GUEST-001000")));
 
             var client = new StringBuilder();
@@ -60,20 +48,20 @@ public class LanTests
                 try
                 {
                     var players = MultiPlayerGameManager.Instance;
-                    Until(() => players.networkConnectedPlayers.Count == 2 && players.networkConnectedPlayers.Values.All(p => p.isHeroSelected));
+                    game.RunUntil(() => players.networkConnectedPlayers.Count == 2 && players.networkConnectedPlayers.Values.All(p => p.isHeroSelected), paced: true);
                     Assert.Equal(new[] { "GUEST", "Cleo" }, players.networkConnectedPlayers.Values.Select(p => p.playerName));
                     Assert.True(game.Live<OfflineGameJoiningView>().gameStartButton.interactable);
 
                     game.Call("OfflineGameJoiningView.OnStartGameClick");
-                    Until(() => GameManager.Instance.isGameRunning);
+                    game.RunUntil(() => GameManager.Instance.isGameRunning, paced: true);
                     Assert.Equal(2, GameManager.Instance.connectedPlayers.Count);
                     Assert.Equal(100, PlayerData.Instance.PlayerProgress.Coins);
                     Assert.Equal(100, (int)ZoneTests.Saved(game)["Coins"]);
-                    Until(() => { lock (client) return client.ToString().Contains("OFFLINE_GAMEPLAY_VIEW"); });
+                    game.RunUntil(() => { lock (client) return client.ToString().Contains("OFFLINE_GAMEPLAY_VIEW"); }, paced: true);
                     Assert.Contains("Server Found PB-GUEST-001000", client.ToString());
 
                     game.Call("Bomberman.UI.OfflineGamePlayTopBar.GoToMainMenu");
-                    Until(() => { lock (client) return client.ToString().Contains("Disconnected from server."); });
+                    game.RunUntil(() => { lock (client) return client.ToString().Contains("Disconnected from server."); }, paced: true);
                     Assert.False(Network.isServer);
                     Assert.False(File.Exists(Path.Combine(Wifi, "PB-GUEST-001000")));
                     Assert.True(game.Live<HomeView>().gameObject.activeInHierarchy);
@@ -98,39 +86,74 @@ public class LanTests
             game.Boot();
             PickHero(game, "OnCreateRoomTeam");
             game.Call("Bomberman.UI.TeamModeEntryFeeView.OnEntryFees", "100");
-            Until(() => Network.isServer && game.Live<OfflineGameTeamJoiningView>().gameObject.activeInHierarchy);
+            game.RunUntil(() => Network.isServer && game.Live<OfflineGameTeamJoiningView>().gameObject.activeInHierarchy, paced: true);
             var client = new StringBuilder();
             using (var joiner = Join(client))
             {
                 try
                 {
                     var players = MultiPlayerGameManager.Instance.networkConnectedPlayers;
-                    Until(() => players.Count == 2 && players.Values.All(p => p.isHeroSelected));
+                    game.RunUntil(() => players.Count == 2 && players.Values.All(p => p.isHeroSelected), paced: true);
                     game.Call("TeamPlayerItem.OnChangeTeam");
-                    Until(() => game.Live<OfflineGameTeamJoiningView>().gameStartButton.interactable);
+                    game.RunUntil(() => game.Live<OfflineGameTeamJoiningView>().gameStartButton.interactable, paced: true);
                     game.Call("OfflineGameTeamJoiningView.OnStartGameClick");
-                    Until(() => GameManager.Instance.isGameRunning);
+                    game.RunUntil(() => GameManager.Instance.isGameRunning, paced: true);
                     game.Call("Bomberman.UI.InputSettingView.OnInput", "0");
                     var me = GameManager.Instance.connectedPlayers.First(b => b.isMine);
                     var grid = GridGenerator.Instance;
                     me.transform.position = grid.gamePlayCrown.transform.position;
                     Engine.HoldKey(KeyCode.UpArrow, 0.1f);
-                    Until(() => me.HasCrown, 2);
+                    game.RunUntil(() => me.HasCrown, 2, paced: true);
                     Assert.Equal("GUEST", GUIManager.Instance.topBarView.offlineGamePlayView.textCrownHolder.text);
                     Engine.Run(2, true);
                     me.transform.position = grid.homes.Single(h => h.activeSelf).transform.position;
                     Engine.HoldKey(KeyCode.UpArrow, 0.1f);
-                    Until(() => !GameManager.Instance.isGameRunning, 2);
+                    game.RunUntil(() => !GameManager.Instance.isGameRunning, 2, paced: true);
                     string won = GameManager.Instance.localPlayerTeamId == 0 ? "TEAM ONE WIN THE GAME." : "TEAM TWO WIN THE GAME.";
                     Assert.StartsWith(won, game.Live<Bomberman.UI.ConfirmationView>().messageText.text);
                     Assert.Equal(100 + 160, PlayerData.Instance.PlayerProgress.Coins);
-                    Until(() => { lock (client) return client.ToString().Contains(won); });
+                    game.RunUntil(() => { lock (client) return client.ToString().Contains(won); }, paced: true);
                 }
                 finally
                 {
                     joiner.Kill();
                     game.Call("Bomberman.UI.OfflineGamePlayTopBar.GoToMainMenu");
                 }
+            }
+        }
+    }
+
+    // The older LAN screens: the options' host goes through the hero pick and an upgrade bought with souls (a dearer one
+    // is refused) to the joining view, where the host stands with that hero and level.
+    [Fact]
+    public void TheOlderScreensPickAHeroAndAnUpgradeThenHost()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            DataManager.NoOfSouls = 4;
+            game.Call("MainView.OnOfflinePlay");
+            Assert.True(game.Live<OfflineGameOptionsView>().gameObject.activeInHierarchy);
+            game.Call("PlayerSelectionView.ShowSelection", "False");
+            game.Run(0.5f);
+            var hero = UnityEngine.Object.FindObjectsOfType<PlayerSelectionItem>().First(i => !i.playerSelectedImage.activeSelf);
+            hero.OnPlayerSelect();
+            Assert.True(hero.playerSelectedImage.activeSelf);
+            game.Call("PlayerSelectionView.OnSelectionNext");
+            game.Call("PlayerSelectionView.OnUpgarde", "2");
+            Assert.Equal("Not enought souls", game.Live<MessageView>().messageText.text);
+            game.Call("PlayerSelectionView.OnUpgarde", "1");
+            Assert.Equal(1, DataManager.NoOfSouls);
+            game.Call("PlayerSelectionView.OnNext");
+            try
+            {
+                game.RunUntil(() => game.Live<OfflineGameJoiningView>().gameObject.activeInHierarchy, 10, paced: true);
+                var me = MultiPlayerGameManager.Instance.networkConnectedPlayers.Values.Single();
+                Assert.Equal(((PlayerType)hero.characterID, 2), (me.playerType, me.upgradeLevel));
+            }
+            finally
+            {
+                NetworkManager.Instance.DisconnectFromNetwork();
             }
         }
     }
@@ -198,7 +221,7 @@ public class LanTests
             {
                 NetworkManager.Instance.InitializeServer("PB-Host-001000", 14, 25000, 15000);
                 NetworkManager.Instance.RefreshServers(15001);
-                Until(() => found > 0, 5);
+                game.RunUntil(() => found > 0, 5, paced: true);
                 Engine.Run(1, true);
                 Assert.Equal(1, found);
             }

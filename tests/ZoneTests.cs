@@ -7,17 +7,17 @@ using Xunit;
 // Zone play from Home, as a player presses it.
 public class ZoneTests
 {
-    // Home → hero spin → start: the zone's level with its AI bombers; returns the started game.
-    public static Game Play(Game game)
+    // Home → hero spin → start: the zone's level with its AI bombers, played with the control scheme chosen (the keys, or
+    // none to keep the saved one); returns the started game.
+    public static Game Play(Game game, string input = "0")
     {
         game.Boot();
         game.Call("Bomberman.UI.HomeView.OnPlay");
         game.Run(1);
-        game.Call("Bomberman.UI.RandomSlotView.OnSpin");
-        game.RunUntil(() => game.Live<RandomHeroSelectedView>().gameObject.activeInHierarchy);
-        game.Call("Bomberman.UI.RandomHeroSelectedView.OnStart");
+        game.SpinAndStart();
         game.RunUntil(() => GameManager.Instance.isGameRunning);
-        game.Call("Bomberman.UI.InputSettingView.OnInput", "0");
+        if (input != null)
+            game.Call("Bomberman.UI.InputSettingView.OnInput", input);
         game.Run(0.5f);
         return game;
     }
@@ -125,9 +125,7 @@ public class ZoneTests
             game.Run(3);
             game.Call("Bomberman.UI.GameLostView.OnClickReplay");
             game.Run(1);
-            game.Call("Bomberman.UI.RandomSlotView.OnSpin");
-            game.RunUntil(() => Shown<RandomHeroSelectedView>(game));
-            game.Call("Bomberman.UI.RandomHeroSelectedView.OnStart");
+            game.SpinAndStart();
             game.RunUntil(() => GameManager.Instance.isGameRunning);
             Assert.Equal(level, PlayerPrefs.GetString("LastFailedLevel"));
             Assert.Equal(Newtonsoft.Json.JsonConvert.DeserializeObject<LevelConfig>(level).gridConfigs.dynamicWallPercentages, LevelManager.Instance.currentRunningLevel.gridConfigs.dynamicWallPercentages);
@@ -159,6 +157,36 @@ public class ZoneTests
         Assert.False(Shown<T>(game));
         Assert.Equal((skulls, xp), (progress.Skulls, progress.XP));
         Assert.Equal((skulls, xp), ((int)Saved(game)["Skulls"], (int)Saved(game)["XP"]));
+    }
+
+    // The left-hand arrows chosen in a level move the bomber with their buttons and no longer with the keys; the choice is
+    // saved, and the next level starts with it.
+    [Fact]
+    public void TheChosenControlsMoveThePlayerInThisLevelAndTheNext()
+    {
+        using (var game = Play(new Game(), "1"))
+        {
+            for (int level = 0; level < 2; level++)
+            {
+                if (level > 0)
+                {
+                    game.Call("Bomberman.UI.ZoneGamePlayView.OnMainMenu");
+                    game.Call("Bomberman.UI.ConfirmationView.OnYes");
+                    Play(game, null);
+                }
+                var me = GameManager.Instance.connectedPlayers[0];
+                Vector3 start = me.myCell;
+                Engine.HoldKey(KeyCode.RightArrow, 0.3f);
+                game.Run(0.5f);
+                Assert.Equal(start, me.myCell);
+                game.Call("ArrowInput.OnLeftAndRigth", "1");
+                game.Run(0.3f);
+                game.Call("ArrowInput.OnLeftAndRigth", "0");
+                game.Run(0.2f);
+                Assert.Equal(start + Vector3.right * 8, me.myCell);
+                Assert.Equal(1, PlayerPrefs.GetInt("InputMode"));
+            }
+        }
     }
 
     [Fact]
