@@ -28,11 +28,6 @@ public class SpawnPool : MonoBehaviour
         }
     }
 
-    public Transform Spawn(string prefabName, Vector3 pos, Quaternion rot)
-    {
-        return Spawn(prefabs.Find(p => p.name == prefabName), pos, rot);
-    }
-
     public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot)
     {
         spawned.RemoveAll(e => e.Value == null);

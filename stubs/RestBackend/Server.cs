@@ -33,11 +33,6 @@ namespace RestBackend
             return server;
         }
 
-        public void Stop()
-        {
-            listener.Close();
-        }
-
         private async Task Serve()
         {
             while (listener.IsListening)

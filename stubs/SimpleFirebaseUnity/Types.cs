@@ -168,6 +168,5 @@ namespace SimpleFirebaseUnity.MiniJSON
     public static class Json
     {
         public static object Deserialize(string json) { return global::MiniJSON.Json.Deserialize(json); }
-        public static string Serialize(object obj) { return global::MiniJSON.Json.Serialize(obj); }
     }
 }

@@ -14,31 +14,21 @@ namespace Soomla.Store
 {
     public interface IStoreAssets
     {
-        int GetVersion();
-        VirtualCurrency[] GetCurrencies();
         VirtualGood[] GetGoods();
-        VirtualCurrencyPack[] GetCurrencyPacks();
-        VirtualCategory[] GetCategories();
     }
 
     public abstract class PurchaseType { }
 
     public class PurchaseWithMarket : PurchaseType
     {
-        public string ProductId;
-        public double Price;
-
         public PurchaseWithMarket(string productId, double price)
         {
-            ProductId = productId;
-            Price = price;
         }
     }
 
     public class PurchasableVirtualItem
     {
-        public string Name, Description, ItemId;
-        public PurchaseType PurchaseType;
+        public string ItemId;
     }
 
     public class VirtualGood : PurchasableVirtualItem { }
@@ -52,10 +42,7 @@ namespace Soomla.Store
     {
         public SingleUseVG(string name, string description, string itemId, PurchaseType purchaseType)
         {
-            Name = name;
-            Description = description;
             ItemId = itemId;
-            PurchaseType = purchaseType;
         }
     }
 

@@ -149,7 +149,6 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         public static void LoadScene(int index) => Engine.LoadScene();
-        public static void LoadScene(string name) => Engine.LoadScene();
     }
 }
 

@@ -277,7 +277,7 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
                 return null;
             }
-            var c = new Coroutine { owner = owner, root = routine, method = method };
+            var c = new Coroutine { owner = owner, method = method };
             c.stack.Push(routine);
             coroutines.Add(c);
             Advance(c);

@@ -13,8 +13,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position, deltaPosition;
+        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 

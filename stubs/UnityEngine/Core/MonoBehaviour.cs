@@ -26,7 +26,6 @@ namespace UnityEngine
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value });
             return Engine.StartCoroutine(this, routine, methodName);
         }
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.root == routine);
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.method == methodName);
         public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
@@ -39,7 +38,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string method;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;

@@ -15,7 +15,6 @@ namespace UnityEngine
         string objName;
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => $"{name} ({GetType().FullName})";
         public override int GetHashCode() => id;
         public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
@@ -30,7 +29,6 @@ namespace UnityEngine
         public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object obj) { }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type t) => FindObjectsOfType(t).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
         public static Object[] FindObjectsOfType(Type t) => FindObjectsOfType(t, false);
@@ -62,7 +60,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
     [AttributeUsage(AttributeTargets.Method)] public class ContextMenu : Attribute { public ContextMenu(string item) { } }
     [AttributeUsage(AttributeTargets.Class)]

@@ -40,8 +40,7 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point, normal;
-        public float distance, fraction;
+        public float distance;
         public Transform transform => collider ? collider.transform : null;
         public static implicit operator bool(RaycastHit2D h) => h.collider;
     }
@@ -99,7 +98,7 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float t = RayBox(origin, d, c.Bounds);
                 if (t <= distance && t < best.distance)
-                    best = new RaycastHit2D { collider = c, distance = t, point = origin + d * t, fraction = float.IsInfinity(distance) ? 0 : t / distance, normal = -d };
+                    best = new RaycastHit2D { collider = c, distance = t };
             }
             return best.collider ? best : default;
         }

@@ -94,17 +94,14 @@ namespace UnityEngine
         public Vector3 lossyScale => par == null ? localScale : Vector3.Scale(par.lossyScale, localScale);
         public Vector3 up => rotation * Vector3.up;
         public Vector3 right => rotation * Vector3.right;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public void Translate(Vector3 v, Space space = Space.Self) => position += space == Space.Self ? rotation * v : v;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
         public void Rotate(Vector3 euler, Space space = Space.Self)
         {
             var q = Quaternion.Euler(euler);
             if (space == Space.Self) localRotation = localRotation * q;
             else rotation = q * rotation;
         }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
     }
 
     public class RectTransform : Transform

@@ -1,16 +1,14 @@
-// Stand-in for Unity's Animator (no engine here): keeps its speed and the last trigger set. No clips play; the event a clip
+// Stand-in for Unity's Animator (no engine here): keeps its speed. No clips play; the event a clip
 // would fire is scene data (clipEvents: the trigger that plays the clip, the message), sent to the object on the next frame.
 namespace UnityEngine
 {
     public class Animator : Behaviour
     {
-        string trigger;
         public float speed = 1;
         public (string trigger, string message)[] clipEvents = { };
 
         public void SetTrigger(string name)
         {
-            trigger = name;
             foreach (var e in clipEvents)
                 if (e.trigger == name)
                     Engine.Post(() => { if (this) SendMessage(e.message, SendMessageOptions.DontRequireReceiver); });

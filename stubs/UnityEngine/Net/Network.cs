@@ -27,8 +27,6 @@ namespace UnityEngine
         public override string ToString() => index.ToString();
         public override bool Equals(object o) => o is NetworkPlayer p && p.index == index;
         public override int GetHashCode() => index;
-        public static bool operator ==(NetworkPlayer a, NetworkPlayer b) => a.index == b.index;
-        public static bool operator !=(NetworkPlayer a, NetworkPlayer b) => a.index != b.index;
     }
 
     // Views are told apart across processes by their object's path in the hierarchy (both sides build the same scene).

@@ -16,16 +16,13 @@ namespace UnityEngine.EventSystems
     }
 
     public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { }
+    public interface IPointerUpHandler : IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { }
+    public interface IDragHandler : IEventSystemHandler { }
 }
 
 namespace UnityEngine
 {
-    public interface ICanvasRaycastFilter
-    {
-        bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
-    }
+    public interface ICanvasRaycastFilter { }
 }
