@@ -1,7 +1,7 @@
 // Stand-in for Photon PUN classic's PhotonView, PunRPC, PhotonTargets, PhotonMessageInfo, PhotonStream, Photon.MonoBehaviour and InRoomChat (no Photon server here): an RPC runs the [PunRPC] methods of the view's object here when this client is a target and goes to the room's log for the others, whose same view (found by its object's path, both build the same scene) runs it.
 using System;
+using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 [AttributeUsage(AttributeTargets.Method)]
@@ -52,17 +52,6 @@ public class PhotonView : UnityEngine.MonoBehaviour
             PhotonNetwork.Send(Path, methodName, targetPlayer.ID, parameters);
     }
 
-    string Path
-    {
-        get
-        {
-            string path = gameObject.name;
-            for (Transform t = transform.parent; t != null; t = t.parent)
-                path = t.gameObject.name + "/" + path;
-            return path;
-        }
-    }
-
     // An RPC from another client's log, run by the view with the same path here.
     internal static void Receive(string path, string methodName, object[] parameters, PhotonPlayer sender)
     {
@@ -82,29 +71,10 @@ public class PhotonView : UnityEngine.MonoBehaviour
 
     void Execute(string methodName, object[] parameters, PhotonPlayer sender)
     {
-        object[] withInfo = parameters.Concat(new object[] { new PhotonMessageInfo(sender) }).ToArray();
-        bool found = false;
-        foreach (UnityEngine.MonoBehaviour mb in GetComponents<UnityEngine.MonoBehaviour>())
-        {
-            foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                if (m.Name != methodName || !m.IsDefined(typeof(PunRPC), true))
-                    continue;
-                object[] args = Fits(m, parameters) ? parameters : Fits(m, withInfo) ? withInfo : null;
-                if (args == null)
-                    continue;
-                m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, args, null);
-                found = true;
-            }
-        }
-        if (!found)
+        List<Action> calls = Engine.Rpcs(gameObject, methodName, typeof(PunRPC), parameters, parameters.Concat(new object[] { new PhotonMessageInfo(sender) }).ToArray());
+        calls.ForEach(call => call());
+        if (calls.Count == 0)
             Debug.LogError("PhotonView on " + name + " has no [PunRPC] method \"" + methodName + "\" taking " + parameters.Length + " argument(s) of the types sent.");
-    }
-
-    static bool Fits(MethodInfo m, object[] args)
-    {
-        ParameterInfo[] ps = m.GetParameters();
-        return ps.Length == args.Length && ps.Select((p, i) => args[i] == null ? !p.ParameterType.IsValueType : p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok);
     }
 }
 

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -66,11 +65,7 @@ namespace RestBackend
             {
                 if (path.EndsWith("/bomberman/user/get_powerup_packs"))
                 {
-                    var assembly = typeof(Server).Assembly;
-                    using (var reader = new StreamReader(assembly.GetManifestResourceStream(assembly.GetManifestResourceNames().First(n => n.EndsWith("PowerUpPacks.json")))))
-                    {
-                        return Reply("success", JArray.Parse(reader.ReadToEnd()));
-                    }
+                    return Reply("success", JArray.Parse(UnityEngine.Engine.Embedded("PowerUpPacks.json")));
                 }
                 if (!path.EndsWith("/bomberman/user/get_details") && !path.EndsWith("/bomberman/user/update_details"))
                 {

@@ -97,11 +97,7 @@ namespace SimpleFirebaseUnity
             {
                 return (JObject)global::MiniJSON.Json.Parse(File.ReadAllText(FilePath));
             }
-            var assembly = typeof(Database).Assembly;
-            using (var reader = new StreamReader(assembly.GetManifestResourceStream(assembly.GetManifestResourceNames().First(n => n.EndsWith("Seed.json")))))
-            {
-                return (JObject)global::MiniJSON.Json.Parse(reader.ReadToEnd());
-            }
+            return (JObject)global::MiniJSON.Json.Parse(Engine.Embedded("Seed.json"));
         }
 
         // The server value {".sv": "timestamp"} becomes the server's time in milliseconds.

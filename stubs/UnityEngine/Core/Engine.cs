@@ -17,6 +17,14 @@ namespace UnityEngine
         public static bool Quit;
         public static string DataPath => Folder("UNITY_DATA", "unity-data");
 
+        // A data file built into this library (an EmbeddedResource of Stubs.csproj).
+        internal static string Embedded(string fileName)
+        {
+            var assembly = typeof(Engine).Assembly;
+            using (var reader = new System.IO.StreamReader(assembly.GetManifestResourceStream(assembly.GetManifestResourceNames().First(n => n.EndsWith(fileName)))))
+                return reader.ReadToEnd();
+        }
+
         // The folder that a setting names (else the fallback), created on demand.
         public static string Folder(string setting, string fallback)
         {
@@ -184,6 +192,20 @@ namespace UnityEngine
                         found |= Call(c, name, arg, arg != null);
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {name} has no receiver!");
+        }
+
+        // The RPC methods (named name, marked with the attribute) of g's behaviours, each to run with the first argument list its parameters take.
+        internal static List<Action> Rpcs(GameObject g, string name, Type attribute, params object[][] argLists) =>
+            (from c in g.GetComponents<MonoBehaviour>()
+             from m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+             where m.Name == name && m.IsDefined(attribute, true)
+             let args = argLists.FirstOrDefault(a => Fits(m, a))
+             where args != null
+             select (Action)(() => m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null))).ToList();
+        static bool Fits(MethodInfo m, object[] args)
+        {
+            var ps = m.GetParameters();
+            return ps.Length == args.Length && ps.Select((p, i) => args[i] == null ? !p.ParameterType.IsValueType : p.ParameterType.IsInstanceOfType(args[i])).All(ok => ok);
         }
 
         // Sends a message (e.g. OnApplicationPause) to every behaviour on an active object.

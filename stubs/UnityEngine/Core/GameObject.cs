@@ -118,6 +118,17 @@ namespace UnityEngine
         public T[] GetComponents<T>() => go.GetComponents<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+        // The object's path in the hierarchy, by which network views are told apart across processes.
+        internal string Path
+        {
+            get
+            {
+                var path = gameObject.name;
+                for (var t = transform.parent; t != null; t = t.parent)
+                    path = t.gameObject.name + "/" + path;
+                return path;
+            }
+        }
         public void SendMessage(string method, SendMessageOptions options) => go.SendMessage(method, options);
     }
 

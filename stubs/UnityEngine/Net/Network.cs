@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -35,16 +34,6 @@ namespace UnityEngine
         internal static readonly List<NetworkView> live = new List<NetworkView>();
         void Awake() => live.Add(this);
         void OnDestroy() => live.Remove(this);
-        internal string Path
-        {
-            get
-            {
-                var path = gameObject.name;
-                for (var t = transform.parent; t != null; t = t.parent)
-                    path = t.gameObject.name + "/" + path;
-                return path;
-            }
-        }
 
         public void RPC(string name, RPCMode mode, params object[] args) => Network.Send(this, name, (int)mode, -1, args);
         public void RPC(string name, NetworkPlayer target, params object[] args) => Network.Send(this, name, -1, target.index, args);
@@ -268,19 +257,10 @@ namespace UnityEngine
         {
             string path = (string)m["v"], name = (string)m["m"];
             var view = NetworkView.live.FirstOrDefault(v => v && v.Path == path);
-            var args = m["a"].Select(Unpack).ToArray();
-            var found = false;
-            if (view)
-                foreach (var c in view.GetComponents<MonoBehaviour>())
-                {
-                    var method = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                        .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == args.Length && x.IsDefined(typeof(RPCAttribute)));
-                    if (method == null)
-                        continue;
-                    found = true;
-                    Engine.Guard(() => method.Invoke(c, args));
-                }
-            if (!found)
+            var calls = view ? Engine.Rpcs(view.gameObject, name, typeof(RPCAttribute), m["a"].Select(Unpack).ToArray()) : new List<Action>();
+            foreach (var call in calls)
+                Engine.Guard(call);
+            if (calls.Count == 0)
                 Debug.LogError($"RPC call failed because the function '{name}' does not exist in any script attached to '{path}'");
         }
 
