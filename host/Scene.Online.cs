@@ -1,7 +1,7 @@
 // The older menu's part of the scene (GUIManager's screens): the create-game button's image and stake, the lobby's
 // power-up buttons and player rows, the profile's pack bars, one achievement row a type, the shop's upgrade tiles, the
-// lifetime pack row, the GoogleAnalyticsV4 object that AnalyticsManager looks for, and the spin wheel, gift boxes and
-// higher/lower game with their prizes.
+// lifetime pack row, the number of levels shipped for level selection, the GoogleAnalyticsV4 object that AnalyticsManager
+// looks for, and the spin wheel, gift boxes and higher/lower game with their prizes.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -26,6 +26,7 @@ public static partial class Scene
         gifts.prize = wheel.prize.Take(3).ToList();
         Parts<Gift>(gifts.transform, "Gift", 3).ToList().ForEach(g => Engine.FillUnsetReferences(g.gameObject, runtime));
         Get<UpSideDown>().maxNumber = 10;
+        Get<LevelManager>().totalLevels = Enumerable.Range(1, 99).TakeWhile(i => Resources.Load<Level>("Levels/Level" + i) != null).Count();
         var gui = Get<GUIManager>();
         gui.mainView.createGame_Button.gameObject.AddComponent<Image>();
         gui.createGameView.batAmount_Text.text = "100";

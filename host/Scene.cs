@@ -39,7 +39,7 @@ public static partial class Scene
         (typeof(PlayerSelectionView), "characterItem", new[] { typeof(PlayerSelectionItem) }),
         (typeof(OfflineGameTeamJoiningView), "teamPlayerItem", new[] { typeof(TeamPlayerItem) }),
         (typeof(OfflineGameJoiningView), "playerItem", new[] { typeof(PlayerItem) }),
-        (typeof(LevelSelectionView), "levelItem_GameObject", new[] { typeof(ZoneItemView) }),
+        (typeof(LevelSelectionView), "levelItem_GameObject", new[] { typeof(LevelItemView) }),
         (typeof(GameListView), "gameItem", new[] { typeof(GameItem) }),
         (typeof(LifePackShopView), "packItem", new[] { typeof(LifeTimePackItem) }),
         (typeof(ScrollableList), "itemPrefab", new[] { typeof(RectTransform) }),

@@ -114,6 +114,10 @@ public class GameJoiningView : BaseView
 
 	private int GetBetAmount()
 	{
+		if(PhotonNetwork.room.customProperties != null && PhotonNetwork.room.customProperties.ContainsKey("BatAmount"))
+		{
+			return (int)PhotonNetwork.room.customProperties["BatAmount"];
+		}
 		if(PhotonNetwork.room.customProperties != null && PhotonNetwork.room.customProperties.ContainsKey("RoomType"))
 		{
 			string betAmount = PhotonNetwork.room.customProperties["RoomType"].ToString();

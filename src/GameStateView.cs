@@ -128,6 +128,8 @@ public class GameStateView : BaseView
                 if (player == PhotonNetwork.player)
                 {
                     DataManager.Instance.UserData.UserCoins += winnerTotalMount;
+                    DataManager.Instance.UserData.CoinsWon += winnerTotalMount;
+                    DataManager.Instance.UserData.TotalGamesWon++;
                 }
             }
 		}

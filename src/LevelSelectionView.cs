@@ -17,6 +17,7 @@ public class LevelSelectionView : BaseView
 	/// </summary>
 	void Start ()
 	{
+		SetLevelItems ();
 	}
 
     /// <summary>

@@ -168,6 +168,9 @@ public class MainView : BaseView
         GUIManager.Instance.loaderView.HideView();
         GUIManager.Instance.messageView.ShowView("Profile Loaded Succefully");
         SetCoins();
+        SetPlayerProperties();
+        GUIManager.Instance.topBarView.ShowView(TopBarContent.MAIN_MENU);
+        GUIManager.Instance.bottomBarView.ShowView();
     }
 
     #endregion Fire base User Data Database
@@ -182,6 +185,7 @@ public class MainView : BaseView
     }
 
     public void OnLevelsPlay() {
+        GUIManager.Instance.levelSelectionView.ShowView();
     }
 
     public void OnBonusRound() {
@@ -189,6 +193,7 @@ public class MainView : BaseView
             GameManager.Instance.gamePlay.SetActive(true);
         }
         GridGenerator.Instance.GenerateBonusLevel();
+        InputManager.Instance.SetDefaultInput();
         GUIManager.Instance.bottomBarView.HideView();
         GUIManager.Instance.topBarView.HideView();
         GUIManager.Instance.topBarView.ShowView(TopBarContent.BONUS_ROUND);

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using ExitGames.Client.Photon;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
@@ -9,9 +9,6 @@ public class OnlineTests
 {
     static readonly string RestData = Directory.CreateTempSubdirectory("bomberman-rest").FullName;
     static readonly int Port = StartRest();
-    static readonly string Rooms = Directory.CreateTempSubdirectory("bomberman-photon").FullName;
-
-    public OnlineTests() => Environment.SetEnvironmentVariable("UNITY_PHOTON_DIR", Rooms);
 
     static int StartRest()
     {
@@ -23,10 +20,16 @@ public class OnlineTests
         return port;
     }
 
-    // Boots, opens the start screen, connects to Photon, then plays as a guest or signs in with the login's name.
-    static void Play(Action<Game> test, bool guest = false, string data = null)
+    // Boots, opens the start screen, connects to Photon, then plays as a guest or signs in with the login's name. Each
+    // other player is a second start of the program (with Photon rooms of this test alone) that signs in by a name of
+    // its own on the start screen and goes on with its commands.
+    static void Play(Action<Game> test, bool guest = false, string data = null, params string[][] others)
     {
         Environment.SetEnvironmentVariable("UNITY_HOSTS", "game-services.example=127.0.0.1:" + Port);
+        Environment.SetEnvironmentVariable("UNITY_PHOTON_DIR", Directory.CreateTempSubdirectory("bomberman-photon").FullName);
+        var starts = others.Select(commands => Game.StartOther(new StringBuilder(), new string[0], new[] { "wait 4", "call InitialView.ShowView",
+            "call InitialView.ConnectToPhotonNetwork", "wait 2", "call InitialView.OnFBLogin", "type idText Other" + Guid.NewGuid().ToString("N").Substring(0, 8),
+            "call LoginView.StartGame", "wait 3" }.Concat(commands).ToArray())).ToList();
         var game = new Game(data);
         try
         {
@@ -53,6 +56,17 @@ public class OnlineTests
         {
             PhotonNetwork.Disconnect();
             game.Dispose();
+            starts.ForEach(s => s.Kill());
+        }
+    }
+
+    // Runs paced to the wall clock (the other starts keep up) until the condition holds.
+    static void Until(Func<bool> condition, float seconds = 60)
+    {
+        for (float t = 0; !condition(); t += 0.2f)
+        {
+            Assert.True(t < seconds, "timed out");
+            Engine.Run(0.2f, true);
         }
     }
 
@@ -63,8 +77,6 @@ public class OnlineTests
         var reply = new System.Net.Http.HttpClient().PostAsync("http://127.0.0.1:" + Port + "/bomberman/user/get_details", form).Result.Content.ReadAsStringAsync().Result;
         return Newtonsoft.Json.JsonConvert.DeserializeObject<UserData>((string)Newtonsoft.Json.Linq.JObject.Parse(reply)["data"]["JSONData"]);
     }
-
-    static Hashtable RemotePlayer() => new Hashtable { ["UserID"] = "remote", ["TotalGamesWon"] = 1, ["TotalGamesPlayed"] = 2 };
 
     static void StartMatch(Game game)
     {
@@ -98,6 +110,8 @@ public class OnlineTests
             Assert.Equal("Player" + Path.GetFileName(data), id);
             Assert.Equal("1000", GUIManager.Instance.mainView.totalCoinsText.text);
             Assert.Equal("Profile Loaded Succefully", GUIManager.Instance.messageView.messageText.text);
+            Assert.True(GUIManager.Instance.topBarView.gameObject.activeSelf && GUIManager.Instance.bottomBarView.gameObject.activeSelf);
+            Assert.Equal(FacebookManager.Instance.user.profilePictureLink, PhotonNetwork.player.customProperties["Profile_Picture_URL"]);
             Assert.Equal(1000, Saved(id).UserCoins);
         });
         Play(game =>
@@ -145,68 +159,61 @@ public class OnlineTests
         });
     }
 
+    // The other player quick-bets the same bet after this one: it joins this room, the master counts down and starts.
     [Fact]
-    public void QuickBetJoinsAnOpenRoomOfThatBetAndTheMatchHasEveryPlayer()
+    public void AQuickBetOfTheSameBetJoinsTheOpenRoomAndTheMasterStartsTheMatchAtZero()
     {
         Play(game =>
         {
-            PhotonNetwork.TestRemoteRoom("other-1000", new RoomOptions { customRoomProperties = new Hashtable { ["RoomType"] = "BET-1000" }, customRoomPropertiesForLobby = new[] { "RoomType" } }, RemotePlayer());
-            PhotonNetwork.TestRemoteRoom("other-500", new RoomOptions { customRoomProperties = new Hashtable { ["RoomType"] = "BET-500" }, customRoomPropertiesForLobby = new[] { "RoomType" } }, RemotePlayer());
+            game.Call("MainView.OnPlay");
             game.Call("BetSelectionView.OnBet", "1");
             game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
-            Assert.Equal("other-500", PhotonNetwork.room.name);
+            var counter = GUIManager.Instance.topBarView.gameJoiningTopBarView.gameStartTimeCounter_Text;
+            Until(() => counter.text == "14 SECONDS.");
+            Assert.Equal("BET-500", PhotonNetwork.room.customProperties["RoomType"]);
             Assert.Equal("CONNECTED PLAYERS (2)", GUIManager.Instance.gameJoiningView.connectedPlayers_Text.text);
             Assert.Equal(2, GUIManager.Instance.gameJoiningView.scrollableList.transform.childCount);
-            StartMatch(game);
-            Assert.Equal(2, GameManager.Instance.connectedPlayers.Count);
-            Assert.Equal(1, GameManager.Instance.connectedPlayers.Count(b => b.isMine));
-        });
-    }
-
-    [Fact]
-    public void ASecondPlayerInTheRoomStartsTheCountdownAndTheMasterStartsTheMatchAtZero()
-    {
-        Play(game =>
-        {
-            game.Call("BetSelectionView.OnBet", "0");
-            game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
-            PhotonNetwork.TestRemoteRoom(PhotonNetwork.room.name, null, RemotePlayer());
-            var counter = GUIManager.Instance.topBarView.gameJoiningTopBarView.gameStartTimeCounter_Text;
-            game.RunUntil(() => counter.text == "14 SECONDS.");
-            Assert.Equal("CONNECTED PLAYERS (2)", GUIManager.Instance.gameJoiningView.connectedPlayers_Text.text);
-            game.RunUntil(() => GUIManager.Instance.gamePlayView.gameObject.activeSelf);
+            Until(() => GUIManager.Instance.gamePlayView.gameObject.activeSelf);
             Assert.Equal("0 SECONDS.", counter.text);
             Assert.Equal(2, GameManager.Instance.connectedPlayers.Count);
-        });
+            Assert.Equal(1, GameManager.Instance.connectedPlayers.Count(b => b.isMine));
+        }, others: new[] { new[] { "wait 8", "call MainView.OnPlay", "call BetSelectionView.OnBet 1", "wait 60" } });
     }
 
+    // One other player creates a game, another holds a quick-bet room open: the list shows the created game alone, with
+    // its bet, and joining it shows and charges that bet.
     [Fact]
-    public void ACreatedGameIsListedWithItsBetAndListedGamesAreJoinedWhenCoinsSuffice()
+    public void ACreatedGameIsListedWithItsBetBesideAQuickBetRoomAndJoinedWhenCoinsSufficeForItsBet()
     {
         Play(game =>
         {
-            game.Call("MainView.OnCreateGame");
-            game.Call("CreateGameView.OnMaxPlayerValueEditComplete");
-            game.Call("CreateGameView.OnCreateGame");
-            game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
-            Assert.Equal(100, PhotonNetwork.GetRoomList().Single(r => r.name == PhotonNetwork.room.name).customProperties["BatAmount"]);
-            game.Call("GameJoiningView.OnClose");
-            game.RunUntil(() => PhotonNetwork.connectionStateDetailed == PeerState.JoinedLobby);
-
-            PhotonNetwork.TestRemoteRoom("rich", new RoomOptions { maxPlayers = 4, customRoomProperties = new Hashtable { ["BatAmount"] = 5000 }, customRoomPropertiesForLobby = new[] { "BatAmount" } }, RemotePlayer());
-            PhotonNetwork.TestRemoteRoom("cheap", new RoomOptions { maxPlayers = 2, customRoomProperties = new Hashtable { ["BatAmount"] = 100 }, customRoomPropertiesForLobby = new[] { "BatAmount" } }, RemotePlayer());
+            Until(() => PhotonNetwork.GetRoomList().Length == 2);
             game.Call("MainView.OnJoinGame");
             game.Run(0.1f);
-            var items = GUIManager.Instance.gameListView.content_RectTransform.GetComponentsInChildren<GameItem>().ToDictionary(i => i.name);
-            Assert.Equal(new[] { "1/4", "5000" }, new[] { items["rich"].playerCounter_Text.text, items["rich"].batAmount_Text.text });
-            items["rich"].OnJoinGame();
-            Assert.Equal("Not Eougth Coins To \n Join This Room.", GUIManager.Instance.messageView.messageText.text);
-            GUIManager.Instance.gameListView.OnRoomPlayerFilterSelect(2);
+            var list = GUIManager.Instance.gameListView;
+            var item = Assert.Single(list.content_RectTransform.GetComponentsInChildren<GameItem>());
+            Assert.Equal(new[] { "BobsGame", "1/4", "100" }, new[] { item.name, item.playerCounter_Text.text, item.batAmount_Text.text });
+            list.OnRoomPlayerFilterSelect(2);
             game.Run(0.1f);
-            Assert.Equal(new[] { "cheap" }, GUIManager.Instance.gameListView.content_RectTransform.GetComponentsInChildren<GameItem>().Select(g => g.name));
-            items["cheap"].OnJoinGame();
+            Assert.Empty(list.content_RectTransform.GetComponentsInChildren<GameItem>());
+            list.OnRoomPlayerFilterSelect(4);
+            game.Run(0.1f);
+            item = Assert.Single(list.content_RectTransform.GetComponentsInChildren<GameItem>());
+            DataManager.Instance.UserData.UserCoins = 99;
+            item.OnJoinGame();
+            Assert.Equal("Not Eougth Coins To \n Join This Room.", GUIManager.Instance.messageView.messageText.text);
+            DataManager.Instance.UserData.UserCoins = 1000;
+            item.OnJoinGame();
             game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
-            Assert.Equal("cheap", PhotonNetwork.room.name);
+            Assert.Equal("BobsGame", PhotonNetwork.room.name);
+            Assert.Equal("YOUR BET AMOUNT : 100", GUIManager.Instance.gameJoiningView.betAmount_Text.text);
+            StartMatch(game);
+            Assert.Equal(800, DataManager.Instance.UserData.UserCoins);
+            game.RunUntil(() => Saved(DataManager.Instance.UserID).UserCoins == 800, 300);
+        }, others: new[]
+        {
+            new[] { "call MainView.OnCreateGame", "type gameNameInput BobsGame", "type maxPlayerInput 4", "call CreateGameView.OnMaxPlayerValueEditComplete", "call CreateGameView.OnCreateGame", "wait 60" },
+            new[] { "call MainView.OnPlay", "call BetSelectionView.OnBet 0", "wait 60" },
         });
     }
 
@@ -233,6 +240,31 @@ public class OnlineTests
             var row = GUIManager.Instance.achievementsView.items.Single(i => i.type == AchievementsType.BRICKS);
             Assert.Equal("" + bricks, row.value_Text.text);
         });
+    }
+
+    // The other player joins with the keys chosen and bombs itself when the match starts: this one wins, and its profile
+    // counts the game won and the coins won.
+    [Fact]
+    public void TheWinnerOfAMatchHasTheGameWonAndTheCoinsWonInItsProfile()
+    {
+        Play(game =>
+        {
+            game.Call("MainView.OnPlay");
+            game.Call("BetSelectionView.OnBet", "0");
+            game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
+            Until(() => PhotonNetwork.room.playerCount == 2);
+            Engine.HoldKey(KeyCode.P, 0.1f);
+            var results = GUIManager.Instance.gameStateView;
+            Until(() => results.gameObject.activeSelf);
+            Assert.Equal("The Winner : " + PhotonNetwork.playerName, results.winnerHead_Text.text);
+            game.Call("GameStateView.OnQuit");
+            game.Call("BottomBarView.OnProfile");
+            var profile = GUIManager.Instance.playerProfileView;
+            game.RunUntil(() => profile.noOfCoins_Text.text == "850", 300);
+            Assert.Equal(new[] { "1", "1", "100 %", "150" }, new[] { profile.gamesPlayed_Text.text, profile.gamesWon_Text.text, profile.winningPercentage_Text.text, profile.noOfCoinsWon_Text.text });
+            game.RunUntil(() => Saved(DataManager.Instance.UserID) is var saved && saved.TotalGamesWon == 1 && saved.CoinsWon == 150, 300);
+        }, others: new[] { new[] { "call InputSettingView.OnInput 0", "wait 8", "call MainView.OnPlay", "call BetSelectionView.OnBet 0" }
+            .Concat(Enumerable.Repeat(new[] { "key Space 0.1", "wait 1" }, 40).SelectMany(c => c)).ToArray() });
     }
 
     [Fact]
@@ -265,46 +297,67 @@ public class OnlineTests
         });
     }
 
+    // The keys are chosen in the input settings at one start; at the next, the bonus round plays with them.
     [Fact]
-    public void BonusRoundBuildsABrickGridForThreeMinutesThenBackToTheMenu()
+    public void BonusRoundPlaysWithTheSavedControlOnABrickGridForThreeMinutesThenBackToTheMenu()
     {
+        string data = null;
+        Play(game =>
+        {
+            data = game.Data;
+            game.Call("InputSettingView.OnInput", "0");
+        });
         Play(game =>
         {
             game.Call("MainView.OnBonusRound");
             var bar = GUIManager.Instance.topBarView.bonusRoundBar;
             Assert.True(bar.gameObject.activeInHierarchy && GameManager.Instance.isBonusRound && GameManager.Instance.isGameRunning);
             Assert.NotEmpty(GridGenerator.Instance.generatedDynamicWalls);
-            game.Run(1.1f);
+            var grid = GridGenerator.Instance;
+            var man = grid.gamePlayObjectParent.GetComponentInChildren<BomberManPhoton>();
+            Engine.HoldKey(KeyCode.RightArrow, 0.3f);
+            game.Run(0.3f);
+            Assert.Equal(new[] { 1, 2 }, grid.GetRowColumn(man.transform.localPosition));
+            Engine.HoldKey(KeyCode.Space, 0.1f);
+            game.Run(0.1f);
+            Assert.True(grid.cellInfos[1, 2].IsBombCell);
+            Engine.HoldKey(KeyCode.LeftArrow, 0.3f);
+            game.Run(0.3f);
+            Engine.HoldKey(KeyCode.DownArrow, 0.3f);
+            game.Run(0.5f);
+            Assert.Equal(new[] { 2, 1 }, grid.GetRowColumn(man.transform.localPosition));
             Assert.Equal("2:59", bar.bonusRoundTimeText.text);
             game.RunUntil(() => !GameManager.Instance.isGameRunning, 200);
             Assert.Equal("0:0", bar.bonusRoundTimeText.text);
             game.Call("TopBarView.OnBonusRoundBack");
             Assert.True(GUIManager.Instance.mainView.gameObject.activeSelf);
             Assert.False(GameManager.Instance.isBonusRound);
-        });
+        }, data: data);
     }
 
     [Fact]
-    public void LevelSelectionPlaysTheLevelDataThenNextAndRestart()
+    public void TheLevelsButtonListsTheLevelsAndATapPlaysTheOneChosenThenNextAndRestart()
     {
-        using (var game = new Game())
+        Play(game =>
         {
-            game.Boot();
-            game.Call("LevelSelectionView.ShowView");
-            game.Call("LevelSelectionView.OnSelectLevel", "0");
+            game.Call("MainView.OnLevelsPlay");
+            game.Run(0.1f);
+            var items = GUIManager.Instance.levelSelectionView.levelItemParent.GetComponentsInChildren<LevelItemView>();
+            Assert.Equal(new[] { "1", "2", "3" }, items.Select(i => i.levelNo_Text.text));
+            items[1].OnSelectLevel();
             game.Run(1);
             var status = GUIManager.Instance.levelStatusView;
             Assert.False(GUIManager.Instance.levelSelectionView.gameObject.activeSelf);
-            Assert.Equal("LEVEL : 1", status.levelTitel_Text.text);
-            Assert.Equal("Killed = <color=red>0/1</color>", status.noOfKilled_Text.text);
+            Assert.Equal("LEVEL : 2", status.levelTitel_Text.text);
+            Assert.Equal((11, 13, 2), (LevelManager.Instance.currentRunningLevel.gridConfigs.rows, LevelManager.Instance.currentRunningLevel.gridConfigs.columns, GameManager.Instance.connectedPlayers.Count(b => b.isAIMan)));
             game.Call("LevelManager.LoadNextLevel");
             game.Run(1);
-            Assert.Equal((11, 13, 2), (LevelManager.Instance.currentRunningLevel.gridConfigs.rows, LevelManager.Instance.currentRunningLevel.gridConfigs.columns, GameManager.Instance.connectedPlayers.Count(b => b.isAIMan)));
+            Assert.Equal("LEVEL : 3", status.levelTitel_Text.text);
             game.Call("LevelManager.RestartCurrentLevel");
             game.Run(0.5f);
-            Assert.Equal("LEVEL : 2", status.levelTitel_Text.text);
-            Assert.Equal("Time = <color=red>2 : 29</color>", status.levelTime_Text.text);
-        }
+            Assert.Equal("LEVEL : 3", status.levelTitel_Text.text);
+            Assert.Equal("Time = <color=red>2 : 59</color>", status.levelTime_Text.text);
+        }, guest: true);
     }
 
     [Fact]

@@ -136,24 +136,6 @@ public static class PhotonNetwork
         return true;
     }
 
-    // For tests: another client, with the given properties and no process behind it, creates the room or joins it.
-    public static void TestRemoteRoom(string roomName, RoomOptions roomOptions, ExitGames.Client.Photon.Hashtable playerProperties)
-    {
-        using (Lock())
-        {
-            Room r = Load(PathOf(roomName, ".json")) ?? new Room(roomName, roomOptions);
-            PhotonPlayer other = new PhotonPlayer(false) { ID = ++r.lastActorId, name = "Remote" + r.lastActorId };
-            other.SetCustomProperties(playerProperties);
-            r.players.Add(other);
-            if (r.players.Count == 1)
-            {
-                r.masterId = other.ID;
-                File.WriteAllText(PathOf(roomName, ".log"), "");
-            }
-            Save(r);
-        }
-    }
-
     static bool RoomOperation(string operation, Func<string> run)
     {
         if (state != PeerState.ConnectedToMaster && state != PeerState.JoinedLobby)
