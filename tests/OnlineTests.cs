@@ -314,7 +314,7 @@ public class OnlineTests
             Assert.True(bar.gameObject.activeInHierarchy && GameManager.Instance.isBonusRound && GameManager.Instance.isGameRunning);
             Assert.NotEmpty(GridGenerator.Instance.generatedDynamicWalls);
             var grid = GridGenerator.Instance;
-            var man = grid.gamePlayObjectParent.GetComponentInChildren<BomberManPhoton>();
+            var man = grid.gamePlayObjectParent.GetComponentsInChildren<BomberManPhoton>().Single();
             Engine.HoldKey(KeyCode.RightArrow, 0.3f);
             game.Run(0.3f);
             Assert.Equal(new[] { 1, 2 }, grid.GetRowColumn(man.transform.localPosition));

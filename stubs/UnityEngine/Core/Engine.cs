@@ -61,7 +61,6 @@ namespace UnityEngine
         // An asset that Resources.Load finds by its path: one holding prefabs, which a data file can't.
         public static void Asset(string path, Object asset) => Resources.assets[path] = asset;
         public static void HoldKey(KeyCode key, float seconds) => Input.Hold(key, seconds);
-        public static void SetTouches(params Touch[] touches) => Input.SetTouches(touches);
 
         public static void Reset()
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input (no engine here): keys, axes and touches fed by Engine.HoldKey/Engine.SetTouches from the start or a test.
+// Stand-in for Unity's Input (no engine here): keys and axes fed by Engine.HoldKey from the start or a test; no touches.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -21,11 +21,10 @@ namespace UnityEngine
     {
         static readonly Dictionary<KeyCode, float> held = new Dictionary<KeyCode, float>();
         static HashSet<KeyCode> now = new HashSet<KeyCode>(), before = new HashSet<KeyCode>();
-        static Touch[] touches = new Touch[0];
+        static readonly Touch[] touches = new Touch[0];
 
         internal static void Hold(KeyCode key, float seconds) => held[key] = Time.unscaledTime + seconds;
-        internal static void SetTouches(Touch[] t) => touches = t;
-        internal static void Clear() { held.Clear(); now.Clear(); before.Clear(); touches = new Touch[0]; }
+        internal static void Clear() { held.Clear(); now.Clear(); before.Clear(); }
 
         // Called once per frame: a key counts as down while its hold lasts.
         internal static void Advance()
