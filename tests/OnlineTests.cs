@@ -60,16 +60,6 @@ public class OnlineTests
         }
     }
 
-    // Runs paced to the wall clock (the other starts keep up) until the condition holds.
-    static void Until(Func<bool> condition, float seconds = 60)
-    {
-        for (float t = 0; !condition(); t += 0.2f)
-        {
-            Assert.True(t < seconds, "timed out");
-            Engine.Run(0.2f, true);
-        }
-    }
-
     // The player as the backend keeps it.
     static UserData Saved(string id)
     {
@@ -169,11 +159,11 @@ public class OnlineTests
             game.Call("BetSelectionView.OnBet", "1");
             game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
             var counter = GUIManager.Instance.topBarView.gameJoiningTopBarView.gameStartTimeCounter_Text;
-            Until(() => counter.text == "14 SECONDS.");
+            game.RunUntil(() => counter.text == "14 SECONDS.", 60, true);
             Assert.Equal("BET-500", PhotonNetwork.room.customProperties["RoomType"]);
             Assert.Equal("CONNECTED PLAYERS (2)", GUIManager.Instance.gameJoiningView.connectedPlayers_Text.text);
             Assert.Equal(2, GUIManager.Instance.gameJoiningView.scrollableList.transform.childCount);
-            Until(() => GUIManager.Instance.gamePlayView.gameObject.activeSelf);
+            game.RunUntil(() => GUIManager.Instance.gamePlayView.gameObject.activeSelf, 60, true);
             Assert.Equal("0 SECONDS.", counter.text);
             Assert.Equal(2, GameManager.Instance.connectedPlayers.Count);
             Assert.Equal(1, GameManager.Instance.connectedPlayers.Count(b => b.isMine));
@@ -187,7 +177,7 @@ public class OnlineTests
     {
         Play(game =>
         {
-            Until(() => PhotonNetwork.GetRoomList().Length == 2);
+            game.RunUntil(() => PhotonNetwork.GetRoomList().Length == 2, 60, true);
             game.Call("MainView.OnJoinGame");
             game.Run(0.1f);
             var list = GUIManager.Instance.gameListView;
@@ -252,10 +242,10 @@ public class OnlineTests
             game.Call("MainView.OnPlay");
             game.Call("BetSelectionView.OnBet", "0");
             game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
-            Until(() => PhotonNetwork.room.playerCount == 2);
+            game.RunUntil(() => PhotonNetwork.room.playerCount == 2, 60, true);
             Engine.HoldKey(KeyCode.P, 0.1f);
             var results = GUIManager.Instance.gameStateView;
-            Until(() => results.gameObject.activeSelf);
+            game.RunUntil(() => results.gameObject.activeSelf, 60, true);
             Assert.Equal("The Winner : " + PhotonNetwork.playerName, results.winnerHead_Text.text);
             game.Call("GameStateView.OnQuit");
             game.Call("BottomBarView.OnProfile");
