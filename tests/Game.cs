@@ -25,7 +25,7 @@ public sealed class Game : IDisposable
 
     // Runs until the condition holds, or fails after the given seconds of game time; paced to the wall clock where
     // another start and the sockets must keep up.
-    public void RunUntil(Func<bool> condition, float seconds = 40, bool paced = false)
+    public void RunUntil(Func<bool> condition, float seconds = 30, bool paced = false)
     {
         float step = paced ? 0.2f : Engine.FrameTime;
         for (float t = 0; !condition(); t += step)

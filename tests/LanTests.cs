@@ -39,7 +39,7 @@ public class LanTests
             game.Boot();
             PickHero(game, "OnCreateRoomIndividual");
             game.Call("Bomberman.UI.OfflineEntryFeeView.OnEntryFees", "100");
-            game.RunUntil(() => Network.isServer && game.Live<OfflineGameJoiningView>().gameObject.activeInHierarchy, paced: true);
+            game.RunUntil(() => Network.isServer && game.Live<OfflineGameJoiningView>().gameObject.activeInHierarchy, 40, paced: true);
             Assert.True(File.Exists(Path.Combine(Wifi, "PB-GUEST-001000")));
 
             var client = new StringBuilder();
@@ -48,20 +48,20 @@ public class LanTests
                 try
                 {
                     var players = MultiPlayerGameManager.Instance;
-                    game.RunUntil(() => players.networkConnectedPlayers.Count == 2 && players.networkConnectedPlayers.Values.All(p => p.isHeroSelected), paced: true);
+                    game.RunUntil(() => players.networkConnectedPlayers.Count == 2 && players.networkConnectedPlayers.Values.All(p => p.isHeroSelected), 40, paced: true);
                     Assert.Equal(new[] { "GUEST", "Cleo" }, players.networkConnectedPlayers.Values.Select(p => p.playerName));
                     Assert.True(game.Live<OfflineGameJoiningView>().gameStartButton.interactable);
 
                     game.Call("OfflineGameJoiningView.OnStartGameClick");
-                    game.RunUntil(() => GameManager.Instance.isGameRunning, paced: true);
+                    game.RunUntil(() => GameManager.Instance.isGameRunning, 40, paced: true);
                     Assert.Equal(2, GameManager.Instance.connectedPlayers.Count);
                     Assert.Equal(100, PlayerData.Instance.PlayerProgress.Coins);
                     Assert.Equal(100, (int)ZoneTests.Saved(game)["Coins"]);
-                    game.RunUntil(() => { lock (client) return client.ToString().Contains("OFFLINE_GAMEPLAY_VIEW"); }, paced: true);
+                    game.RunUntil(() => { lock (client) return client.ToString().Contains("OFFLINE_GAMEPLAY_VIEW"); }, 40, paced: true);
                     Assert.Contains("Server Found PB-GUEST-001000", client.ToString());
 
                     game.Call("Bomberman.UI.OfflineGamePlayTopBar.GoToMainMenu");
-                    game.RunUntil(() => { lock (client) return client.ToString().Contains("Disconnected from server."); }, paced: true);
+                    game.RunUntil(() => { lock (client) return client.ToString().Contains("Disconnected from server."); }, 40, paced: true);
                     Assert.False(Network.isServer);
                     Assert.False(File.Exists(Path.Combine(Wifi, "PB-GUEST-001000")));
                     Assert.True(game.Live<HomeView>().gameObject.activeInHierarchy);
@@ -86,18 +86,18 @@ public class LanTests
             game.Boot();
             PickHero(game, "OnCreateRoomTeam");
             game.Call("Bomberman.UI.TeamModeEntryFeeView.OnEntryFees", "100");
-            game.RunUntil(() => Network.isServer && game.Live<OfflineGameTeamJoiningView>().gameObject.activeInHierarchy, paced: true);
+            game.RunUntil(() => Network.isServer && game.Live<OfflineGameTeamJoiningView>().gameObject.activeInHierarchy, 40, paced: true);
             var client = new StringBuilder();
             using (var joiner = Join(client))
             {
                 try
                 {
                     var players = MultiPlayerGameManager.Instance.networkConnectedPlayers;
-                    game.RunUntil(() => players.Count == 2 && players.Values.All(p => p.isHeroSelected), paced: true);
+                    game.RunUntil(() => players.Count == 2 && players.Values.All(p => p.isHeroSelected), 40, paced: true);
                     game.Call("TeamPlayerItem.OnChangeTeam");
-                    game.RunUntil(() => game.Live<OfflineGameTeamJoiningView>().gameStartButton.interactable, paced: true);
+                    game.RunUntil(() => game.Live<OfflineGameTeamJoiningView>().gameStartButton.interactable, 40, paced: true);
                     game.Call("OfflineGameTeamJoiningView.OnStartGameClick");
-                    game.RunUntil(() => GameManager.Instance.isGameRunning, paced: true);
+                    game.RunUntil(() => GameManager.Instance.isGameRunning, 40, paced: true);
                     game.Call("Bomberman.UI.InputSettingView.OnInput", "0");
                     var me = GameManager.Instance.connectedPlayers.First(b => b.isMine);
                     var grid = GridGenerator.Instance;
@@ -112,7 +112,7 @@ public class LanTests
                     string won = GameManager.Instance.localPlayerTeamId == 0 ? "TEAM ONE WIN THE GAME." : "TEAM TWO WIN THE GAME.";
                     Assert.StartsWith(won, game.Live<Bomberman.UI.ConfirmationView>().messageText.text);
                     Assert.Equal(100 + 160, PlayerData.Instance.PlayerProgress.Coins);
-                    game.RunUntil(() => { lock (client) return client.ToString().Contains(won); }, paced: true);
+                    game.RunUntil(() => { lock (client) return client.ToString().Contains(won); }, 40, paced: true);
                 }
                 finally
                 {
