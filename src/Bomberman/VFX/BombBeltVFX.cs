@@ -74,6 +74,12 @@ public class BombBeltVFX : BaseVFX {
 	public override void Update () {
 		base.Update ();
 	}
+
+	public void OnDestroy () {
+		if (this.vfx != null) {
+			this.vfx.onReload -= OnReload;
+		}
+	}
 	#endregion
 
 	#region PRIVATE_METHODS

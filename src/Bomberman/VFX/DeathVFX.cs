@@ -83,6 +83,12 @@ public class DeathVFX : BaseVFX {
 
 		this.thisSpriteRenderer = this.GetComponent<SpriteRenderer> ();
 	}
+
+	public void OnDestroy () {
+		if (this.vfx != null) {
+			this.vfx.onReload -= OnReload;
+		}
+	}
 	#endregion
 
 	#region PRIVATE_METHODS

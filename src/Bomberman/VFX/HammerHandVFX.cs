@@ -67,6 +67,12 @@ public class HammerHandVFX : BaseVFX {
 			this.config.SetConfigs (this.bMan.lastSide);
 		}
 	}
+
+	public void OnDestroy () {
+		if (this.vfx != null) {
+			this.vfx.onReload -= OnReload;
+		}
+	}
 	#endregion
 
 	#region PRIVATE_METHODS

@@ -85,6 +85,12 @@ public class IcemanVFX : BaseVFX {
 
 		this.thisSpriteRenderer = this.GetComponent<SpriteRenderer> ();
 	}
+
+	public void OnDestroy () {
+		if (this.vfx != null) {
+			this.vfx.onReload -= OnReload;
+		}
+	}
 	#endregion
 
 	#region PRIVATE_METHODS

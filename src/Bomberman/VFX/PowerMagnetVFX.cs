@@ -70,6 +70,12 @@ public class PowerMagnetVFX : BaseVFX {
 	public override void Update () {
 		base.Update ();	
 	}
+
+	public void OnDestroy () {
+		if (this.vfx != null) {
+			this.vfx.onReload -= OnReload;
+		}
+	}
 	#endregion
 
 	#region PRIVATE_METHODS

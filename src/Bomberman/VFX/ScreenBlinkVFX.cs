@@ -77,6 +77,12 @@ public class ScreenBlinkVFX : BaseVFX {
 			this.vfx.onReload += OnReload;
 		}
 	}
+
+	public void OnDestroy () {
+		if (this.vfx != null) {
+			this.vfx.onReload -= OnReload;
+		}
+	}
 	#endregion
 
 	#region PRIVATE_METHODS

@@ -64,6 +64,12 @@ public class ShieldVFX : BaseVFX {
 		base.Update ();
 	}
 
+	public void OnDestroy () {
+		if (this.vfx != null) {
+			this.vfx.onReload -= OnReload;
+		}
+	}
+
 	#endregion
 
 	#region PRIVATE_METHODS

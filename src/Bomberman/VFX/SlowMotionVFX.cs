@@ -64,6 +64,11 @@ namespace Bomberman.VFX {
             base.Update();
         }
 
+        public void OnDestroy() {
+            if (vfx != null)
+                vfx.onReload -= OnReload;
+        }
+
         private void SetVFXConfig(int index) {
 
         }

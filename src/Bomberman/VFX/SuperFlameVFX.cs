@@ -97,6 +97,12 @@ namespace Bomberman.VFX
             }
         }
 
+        public void OnDestroy()
+        {
+            if (vfx != null)
+                vfx.onReload -= OnReload;
+        }
+
         private void SetVFXConfig(int index)
         {
 

@@ -94,6 +94,12 @@ namespace Bomberman.VFX
             base.Update();
         }
 
+        public void OnDestroy()
+        {
+            if (vfx != null)
+                vfx.onReload -= OnReload;
+        }
+
         private void SetVFXConfig(int index, Color c)
         {
             for (int i = 0; i < particleSystems[index].Length; i++)

@@ -116,6 +116,12 @@ namespace Bomberman.VFX
             
         }
 
+        public void OnDestroy()
+        {
+            if (vfx != null)
+                vfx.onReload -= OnReload;
+        }
+
         private void SetVFXConfig(int index)
         {
             for (int i = 0; i < particleSystems[index].Length; i++)
