@@ -103,6 +103,7 @@ public class SoundManager : MonoBehaviour {
 		
 	public void PlayWinMusic()
 	{
+		StopCurrentMusicSetCoRoutine();
 		// Calling FadeMusic without a clip only fades out and stops bgMusic. The win clip plays
 		// separately on powerCollectSound at volume scale 5. The int overload of Random.Range
 		// excludes its upper bound, so every index from 0 to Length - 1 can be picked.
@@ -113,6 +114,7 @@ public class SoundManager : MonoBehaviour {
 		
 	public void PlayLoseMusic()
 	{
+		StopCurrentMusicSetCoRoutine();
 		StartCoroutine(FadeMusic(bgMusic));
 
 		powerCollectSound.PlayOneShot(loseScreenClips[UnityEngine.Random.Range(0, loseScreenClips.Length)], 10);
@@ -120,13 +122,15 @@ public class SoundManager : MonoBehaviour {
 
     public void PlayMenuMusic()
     {
+     	StopCurrentMusicSetCoRoutine();
      	// Fades out whatever bgMusic is playing, then swaps in the menu clip and fades it in.
      	StartCoroutine(FadeMusic(bgMusic, mainMenuClip));
 	}
 
     public void PlayGameplayMusic()
     {
-        StartCoroutine(PlayMusicSet(10f));
+        StopCurrentMusicSetCoRoutine();
+        musicSetCoroutine = StartCoroutine(PlayMusicSet(10f));
     }
 
     public void PlayGamePlayMusicNormalTempo()
