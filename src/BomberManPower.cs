@@ -124,7 +124,7 @@ public class BomberManPower : MonoBehaviour
 			yield return 0;
 		}
 		
-		while (specialPowerPickParticles.isPlaying) {
+		while (specialPowerPickParticles.isPlaying || powerPickParticles.isPlaying) {
 			yield return 0;
 		}
 		Destroy (gameObject);
