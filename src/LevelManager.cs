@@ -80,6 +80,7 @@ public class LevelManager : MonoBehaviour
 		GameManager.onAIKilled += GameManager_onAIKilled;
 		GameManager.onBombPlace += GameManager_onBombPlace;
 		LevelManager.onLevelOver += LevelManager_onLevelOver;
+		LevelManager.onTimeOver += LevelManager_onTimeOver;
 
 		FirebaseManager.onZoneDataReceived += FirebaseManager_onZoneDataReceived;
 	}
@@ -98,6 +99,7 @@ public class LevelManager : MonoBehaviour
 		GameManager.onAIKilled -= GameManager_onAIKilled;
 		GameManager.onBombPlace -= GameManager_onBombPlace;
 		LevelManager.onLevelOver -= LevelManager_onLevelOver;
+		LevelManager.onTimeOver -= LevelManager_onTimeOver;
 		FirebaseManager.onZoneDataReceived -= FirebaseManager_onZoneDataReceived;
 	}
 
@@ -158,6 +160,11 @@ public class LevelManager : MonoBehaviour
 
 	void LevelManager_onTimeOver()
 	{
+		// Zone play answers its time over with its own TimeOverView.
+		if( Bomberman.UI.UIManager.Instance.zoneGamePlayView.gameObject.activeInHierarchy )
+		{
+			return;
+		}
 		GameManager.Instance.isGameRunning = false;
 		Bomberman.UI.UIManager.Instance.confirmationView.ShowView( "Sorry ! TimeOver. \n Do u wan to play again ?", Instance.RestartCurrentLevel, GUIManager.Instance.messageView.RestartScene );
 		StartCoroutine( "WaitAndSetTimeScale" );

@@ -140,7 +140,27 @@ public class ZoneTests
             foreach (var ai in GameManager.Instance.aiPlayers)
                 ai.GetComponent<BomberManAI>().enabled = false;
             game.RunUntil(() => Shown<TimeOverView>(game), 130);
+            Assert.False(Shown<Bomberman.UI.ConfirmationView>(game));
             NoEndsTheOfferAtOnce<TimeOverView>(game);
+        }
+    }
+
+    // An older level's time over stops it and asks to play again; yes plays it again.
+    [Fact]
+    public void AnOlderLevelsTimeOverAsksToPlayAgain()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            game.Call("LevelManager.StartLevel", "0");
+            game.Run(1);
+            foreach (var ai in GameManager.Instance.aiPlayers)
+                ai.GetComponent<BomberManAI>().enabled = false;
+            game.RunUntil(() => Shown<Bomberman.UI.ConfirmationView>(game), 130);
+            Assert.False(GameManager.Instance.isGameRunning);
+            game.Call("Bomberman.UI.ConfirmationView.OnYes");
+            game.Run(1);
+            Assert.True(GameManager.Instance.isGameRunning);
         }
     }
 
