@@ -177,12 +177,15 @@ public class BomberMan : MonoBehaviour {
     }
 
     void UpdatePosition(float x,float y,bool isForX=false,bool isForY=false ) {
+        // The steps are per frame at 30 frames a second; scaled by the frame's time they keep one speed at any frame rate.
+        x *= Time.deltaTime * 30f;
+        y *= Time.deltaTime * 30f;
         var pos = transform.position;
         if(isForX) {
             pos.y += y;
             if(pos.x % cellModular!=0) {
                 var roundedXVal = Mathf.Round(pos.x / cellModular) * cellModular;
-                if(roundedXVal - pos.x > x) {
+                if(Mathf.Abs(roundedXVal - pos.x) > Mathf.Abs(x)) {
                     pos.x += x;
                 } else {
                     pos.x += roundedXVal - pos.x;
@@ -193,7 +196,7 @@ public class BomberMan : MonoBehaviour {
             pos.x += x;
             if(pos.y % cellModular!=0) {
                 var roundedYVal = Mathf.Round(pos.y / cellModular) * cellModular;
-                if(roundedYVal - pos.y > y) {
+                if(Mathf.Abs(roundedYVal - pos.y) > Mathf.Abs(y)) {
                     pos.y += y;
                 } else {
                     pos.y += roundedYVal - pos.y;

@@ -41,6 +41,28 @@ public class RulesTests
         }
     }
 
+    // The older LAN bomber, walking up or right off its grid line, slides a quarter unit a frame onto the nearer line,
+    // below as above.
+    [Fact]
+    public void TheOlderBomberSlidesOntoTheNearerGridLine()
+    {
+        using (var game = ZoneTests.Play(new Game()))
+        {
+            var go = new GameObject("BomberMan");
+            go.SetActive(false);
+            var man = go.AddComponent<BomberMan>();
+            (man.bomberManAnimationController, man.movementSpeed) = (GameManager.Instance.connectedPlayers[0].bomberManAnimationController, 0.5f);
+            go.SetActive(true);
+            foreach (var (up, from, to) in new[] { (true, new Vector3(11, 0), new Vector3(10.75f, 0.5f)), (true, new Vector3(5, 0), new Vector3(5.25f, 0.5f)), (false, new Vector3(0, 11), new Vector3(0.5f, 10.75f)) })
+            {
+                go.transform.position = from;
+                if (up) man.OnUP(); else man.OnRigth();
+                game.Run(Engine.FrameTime);
+                Assert.Equal(to, go.transform.position);
+            }
+        }
+    }
+
     [Fact]
     public void ABombBreaksWhatItReachesKillsAndChains()
     {
