@@ -185,7 +185,7 @@ public class BomberManAI : MonoBehaviour {
     {
         Debug.Log("LowConfig");
             aiConfigs.smartNessPercentages = oldSmartNess / 2;
-            aiConfigs.dumbMistakesPercentages = oldSmartNess * 2;
+            aiConfigs.dumbMistakesPercentages = dumbMistakePer * 2;
             aiConfigs.selfProtectionPercentages = oldSelftProtectPercentages / 2;
         
         

@@ -1058,12 +1058,12 @@ public class BomberManPhoton : MonoBehaviour
         StartCoroutine(WaitAndToggleCollider());
         isKilled = true;
         var bp = killer.GetComponent<BlastParticles>();
-        var personWhoHitMe = bp.associatedMan;
-        if(personWhoHitMe.playerNo != this.playerNo)
+        var personWhoHitMe = bp != null ? bp.associatedMan : null;
+        if(personWhoHitMe != null && personWhoHitMe.playerNo != this.playerNo)
         {
             personWhoHitMe.playerKilledByMe++;
         }
-        MultiPlayerGameManager.Instance.SendBomberManKilled(transform.position, playerNo , personWhoHitMe.playerNo);
+        MultiPlayerGameManager.Instance.SendBomberManKilled(transform.position, playerNo , personWhoHitMe != null ? personWhoHitMe.playerNo : PlayerNo.WALLKILLER);
         GameManager.RaiseOnPlayerDie();
         SoundManager.Instance.PlayPlayerDie();
         Vector3 pos = transform.position;
@@ -1620,7 +1620,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         Vector3 nextCell = GetNextMovingCell(side);
         float distance = Vector3.Distance(transform.localPosition, nextCell);
-        if (IsNextCellHasBomb(distance) && !canMoveBombThrough || IsNextCellHasWall(distance , nextCell))
+        if (IsNextCellHasBomb(distance, nextCell) && !canMoveBombThrough || IsNextCellHasWall(distance , nextCell))
         {
             return false;
         }
@@ -1632,7 +1632,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         var nextCell = GetNextMovingCell(side, fromCell);
         float distance = Vector3.Distance(transform.localPosition, nextCell);
-        if (GridGenerator.Instance.IsBombCell(nextCell) && !canMoveWallThrough || GridGenerator.Instance.IsStaticCell(nextCell) || (GridGenerator.Instance.IsDynamicWallCell(nextCell) && !canMoveWallThrough))
+        if (GridGenerator.Instance.IsBombCell(nextCell) && !canMoveBombThrough || GridGenerator.Instance.IsStaticCell(nextCell) || (GridGenerator.Instance.IsDynamicWallCell(nextCell) && !canMoveWallThrough))
         {
             return false;
         }
@@ -1669,16 +1669,15 @@ public class BomberManPhoton : MonoBehaviour
     {
         var nextCell = GetMyNextMovingCell();
         float distance = Vector3.Distance(transform.localPosition, nextCell);
-        if (IsNextCellHasBomb(distance) && !canMoveWallThrough || IsNextCellHasWall(distance))
+        if (IsNextCellHasBomb(distance, nextCell) && !canMoveBombThrough || IsNextCellHasWall(distance))
         {
             return false;
         }
         return true;
     }
 
-    bool IsNextCellHasBomb(float distance)
+    bool IsNextCellHasBomb(float distance, Vector3 nextCell)
     {
-        var nextCell = GetMyNextMovingCell();
         float thresHold = isAIMan ? cellModular : (cellModular + 1f);
         if (GridGenerator.Instance.IsBombCell(nextCell))
         {
@@ -2122,13 +2121,13 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (playerNo == pNo)
         {
-            lastSide = side;
+            previousSide = side;
 
             transform.position = pPos;
             Vector3 dir = direction;
             GameObject lazer = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity) as GameObject;
             lazer.GetComponent<Laser_Bullet>().targetScaleFactor = brickStrength - 1;
-            lazer.GetComponent<Laser_Bullet>().side = lastSide;
+            lazer.GetComponent<Laser_Bullet>().side = previousSide;
             BreakWallsWithLaser();
         }
     }

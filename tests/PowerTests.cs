@@ -122,6 +122,24 @@ public class PowerTests
         }
     }
 
+    // The other peer's bomber, standing still, fires a laser: its copy here fires that way and stays where it stands.
+    [Fact]
+    public void ALaserFromTheOtherPeerLeavesItsStillBomberStill()
+    {
+        using (var game = Level(PlayerType.NORMAL, true))
+        {
+            var ai = GameManager.Instance.aiPlayers[0];
+            ai.GetComponent<BomberManAI>().enabled = false;
+            var side = GridGenerator.Instance.IsEmptyCell(ai.GetNextMovingCell(MovementSide.LEFT)) ? MovementSide.LEFT : MovementSide.RIGTH;
+            Vector3 at = ai.transform.position;
+            MultiPlayerGameManager.RaiseOnNetworkPositionAndSide(at, MovementSide.NONE, ai.playerNo);
+            MultiPlayerGameManager.RaiseOnNetworkLaserBullet(ai.GetDirectionBasedOnMovementSide(side), ai.playerNo, at, side);
+            Assert.Equal(side, Object.FindObjectsOfType<Laser_Bullet>().Single().side);
+            game.Run(0.5f);
+            Assert.Equal(at, ai.transform.position);
+        }
+    }
+
     // Waits for the tutorial's message with that text, then taps its OK.
     static void Step(Game game, MessageView message, string text)
     {

@@ -63,6 +63,27 @@ public class RulesTests
         }
     }
 
+    // In a respawn-mode match a closing wall kills the bomber that touches it, which then waits to respawn.
+    [Fact]
+    public void AKillerWallKillsInRespawnModeAndTheRespawnWaitStarts()
+    {
+        using (var game = ZoneTests.Play(new Game()))
+        {
+            foreach (var ai in GameManager.Instance.aiPlayers)
+                ai.GetComponent<BomberManAI>().enabled = false;
+            (GameManager.Instance.gameMode, GameManager.Instance.multiplayerGameMode) = (GameMode.ONLINE, MultiplayerGameMode.RESPAWN_MODE);
+            MultiPlayerGameManager.Instance.SetNetwork(true);
+            int wait = 0;
+            GameManager.OnRespwanThreadStart started = s => wait = s;
+            GameManager.onRespwanThreadStart += started;
+            var me = GameManager.Instance.connectedPlayers[0];
+            Object.Instantiate(GridGenerator.Instance.staticKillerWall, me.transform.position, Quaternion.identity);
+            game.Run(0.2f);
+            GameManager.onRespwanThreadStart -= started;
+            Assert.InRange(wait, 10, 14);
+        }
+    }
+
     [Fact]
     public void ABombBreaksWhatItReachesKillsAndChains()
     {
