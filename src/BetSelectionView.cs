@@ -127,7 +127,7 @@ public class BetSelectionView : BaseView
 
         customRoomsProperties.Add("RoomType", roomType);
 
-        RoomOptions roomOptions = new RoomOptions() { isVisible = true, isOpen = true, customRoomProperties = customRoomsProperties, customRoomPropertiesForLobby = new string[] { "RoomType" } };
+        RoomOptions roomOptions = new RoomOptions() { isVisible = true, isOpen = true, maxPlayers = (byte)noOfPlayer, customRoomProperties = customRoomsProperties, customRoomPropertiesForLobby = new string[] { "RoomType" } };
 
         // An empty name lets the Photon server assign a unique room name. The return value only
         // says whether the request was sent; the real result arrives later through OnCreatedRoom

@@ -47,7 +47,7 @@ public class GameJoiningView : BaseView
 
 	private void Update()
 	{
-		if(Input.GetKeyDown(KeyCode.P))
+		if(PhotonNetwork.isMasterClient && !chat_InputField.isFocused && Input.GetKeyDown(KeyCode.P))
 			OnStartGame();
 	}
 

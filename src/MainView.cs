@@ -280,7 +280,7 @@ public class MainView : BaseView
         customRoomProperties.Add(1, 1);
         customRoomProperties.Add("RoomType", roomType);
 
-        RoomOptions roomOp = new RoomOptions() { isVisible = true, isOpen = true, customRoomProperties = customRoomProperties, customRoomPropertiesForLobby = new string[] { "RoomType" } };
+        RoomOptions roomOp = new RoomOptions() { isVisible = true, isOpen = true, maxPlayers = (byte)noOfPlayer, customRoomProperties = customRoomProperties, customRoomPropertiesForLobby = new string[] { "RoomType" } };
 
         if (PhotonNetwork.CreateRoom(string.Empty, roomOp, TypedLobby.Default)) {
             GUIManager.Instance.loaderView.ShowView("Joining Game. \n Please Wait...");

@@ -54,7 +54,10 @@ public class PlayerItem : MonoBehaviour
                 gamesPlayed_Text.text = "PLAYED : " + ((int)property["TotalGamesPlayed"]);
             }
 
-            gamesWinPer_Text.text = "WIN % : " + ((int)property["TotalGamesWon"] * 100f / (int)property["TotalGamesPlayed"]);
+            if (property.ContainsKey("TotalGamesWon") && property.ContainsKey("TotalGamesPlayed") && (int)property["TotalGamesPlayed"] > 0)
+                gamesWinPer_Text.text = "WIN % : " + ((int)property["TotalGamesWon"] * 100f / (int)property["TotalGamesPlayed"]);
+            else
+                gamesWinPer_Text.text = "WIN % : N/A";
         }
         else
         {

@@ -80,8 +80,11 @@ public class TeamPlayerItem : MonoBehaviour
                 gamesPlayed_Text.text = "PLAYED : " + (int)property["TotalGamesPlayed"];
             }
             // The count is multiplied as a float before dividing, so 3 won out of 4 played shows
-            // WIN % : 75.
-            gamesWinPer_Text.text = "WIN % : "+((int)property["TotalGamesWon"]*100.0f)/(int)property["TotalGamesPlayed"];
+            // WIN % : 75; with no game played, or a count missing, it shows N/A.
+            if (property.ContainsKey("TotalGamesWon") && property.ContainsKey("TotalGamesPlayed") && (int)property["TotalGamesPlayed"] > 0)
+                gamesWinPer_Text.text = "WIN % : "+((int)property["TotalGamesWon"]*100.0f)/(int)property["TotalGamesPlayed"];
+            else
+                gamesWinPer_Text.text = "WIN % : N/A";
         }
         else
         {

@@ -124,13 +124,20 @@ public class OnlineTests
             var lobby = GUIManager.Instance.gameJoiningView;
             game.RunUntil(() => lobby.gameObject.activeSelf);
             Assert.Equal("BET-200", PhotonNetwork.room.customProperties["RoomType"]);
+            Assert.Equal(14, PhotonNetwork.room.maxPlayers);
             Assert.Equal("YOUR BET AMOUNT : 200", lobby.betAmount_Text.text);
             Assert.Equal(1, lobby.scrollableList.transform.childCount);
+            Assert.Equal("WIN % : N/A", lobby.scrollableList.GetComponentsInChildren<PlayerItem>()[0].gamesWinPer_Text.text);
             lobby.chat_InputField.text = "hello";
             game.Call("GameJoiningView.OnChat");
             Assert.EndsWith("Me : </color></b>\n      hello", lobby.chatHistory_Text.text);
             game.Call("GameJoiningView.OnShieldPurchase");
             Assert.Equal("YOUR BET AMOUNT : 215", lobby.betAmount_Text.text);
+            lobby.chat_InputField.isFocused = true; // a P typed into the chat starts nothing
+            Engine.HoldKey(KeyCode.P, 0.1f);
+            game.Run(0.5f);
+            Assert.False(GUIManager.Instance.gamePlayView.gameObject.activeSelf);
+            lobby.chat_InputField.isFocused = false;
 
             StartMatch(game);
             Assert.False(PhotonNetwork.room.open);
@@ -197,7 +204,10 @@ public class OnlineTests
             game.RunUntil(() => GUIManager.Instance.gameJoiningView.gameObject.activeSelf);
             Assert.Equal("BobsGame", PhotonNetwork.room.name);
             Assert.Equal("YOUR BET AMOUNT : 100", GUIManager.Instance.gameJoiningView.betAmount_Text.text);
-            StartMatch(game);
+            Engine.HoldKey(KeyCode.P, 0.1f); // only the master starts early; this player waits for its countdown
+            game.Run(0.5f);
+            Assert.False(GUIManager.Instance.gamePlayView.gameObject.activeSelf);
+            game.RunUntil(() => GUIManager.Instance.gamePlayView.gameObject.activeSelf, 60, true);
             Assert.Equal(800, DataManager.Instance.UserData.UserCoins);
             game.RunUntil(() => Saved(DataManager.Instance.UserID).UserCoins == 800, 300);
         }, others: new[]

@@ -51,5 +51,6 @@ namespace UnityEngine.UI
     public class InputField : Selectable
     {
         public string text = "";
+        public bool isFocused;
     }
 }
