@@ -20,7 +20,7 @@ public class WifiCallbacks : MonoBehaviour
         if (onWifiScanResult != null)
         {
             List<object> ssids = Json.Deserialize(data) as List<object>;
-            if (ssids != null && ssids.Count>1)
+            if (ssids != null && ssids.Count>0)
             {
                 onWifiScanResult(ssids.ConvertAll<string>(x=>x.ToString()),null,null);
             }

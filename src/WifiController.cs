@@ -36,6 +36,12 @@ public class WifiController : MonoBehaviour
         buttonWidth = width / 4;
     }
 
+    void OnDestroy()
+    {
+        WifiCallbacks.onWifiScanResult -= OnWifiScanResult;
+        WifiCallbacks.onConnectedToWifiNetwork -= OnConnectedToWifiNetwork;
+    }
+
     void OnConnectedToWifiNetwork(string SSID)
     {
        Debug.Log("CallBack SSIS : " + SSID);

@@ -158,6 +158,30 @@ public class LanTests
         }
     }
 
+    // The older Wi-Fi screen: once the hotspot chosen from the list is joined, the screen closes and the join goes on.
+    [Fact]
+    public void TheOlderWifiScreenClosesWhenTheChosenHotspotIsJoined()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            string hotspot = Path.Combine(Wifi, "PB-Host-001000");
+            File.WriteAllText(hotspot, "");
+            try
+            {
+                game.Call("Bomberman.UI.MultiplayerView.OnOffLinePlay");
+                game.Run(0.5f);
+                WifiListView.RaiseOnJoinWIFI("PB-Host-001000");
+                game.RunUntil(() => !game.Live<WifiStarterView>().gameObject.activeSelf, 5);
+            }
+            finally
+            {
+                File.Delete(hotspot);
+                NetworkManager.Instance.clientUDP?.Close();
+            }
+        }
+    }
+
     [Fact]
     public void AnEntryFeeAboveTheCoinsIsRefused()
     {

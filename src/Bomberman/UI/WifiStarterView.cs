@@ -34,6 +34,14 @@ namespace Bomberman.UI
             PermissionCallbacks.permissionRequestCallback += PermissionCallbacks_permissionRequestCallback;
         }
 
+        void OnDestroy()
+        {
+            WifiListView.joinWifi -= JoinSpecifiedWifi;
+            WifiCallbacks.onConnectedToWifiNetwork -= OnConnectedToWifiNetwork;
+            WifiCallbacks.onFailToConnectToHotSpot -= WifiCallbacks_onFailToConnectToHotSpot;
+            PermissionCallbacks.permissionRequestCallback -= PermissionCallbacks_permissionRequestCallback;
+        }
+
         public override void OnEnable()
         {
             base.OnEnable();
@@ -148,12 +156,13 @@ namespace Bomberman.UI
         private void JoinSpecifiedWifi(string ssid)
         {
             UIManager.Instance.loaderView.ShowView("Configuring Game Please wait..");
-
+            isSearching = true;
 
             if (!wifiController.Call<bool>("isWifiOn"))
             {
                 wifiController.Call("enableWifi", true);
             }
+            StopCoroutine("WifiConnectorRoutine");
             StartCoroutine("WifiConnectorRoutine", ssid);
             Debug.Log("After call join wifi last : " + gameObject.activeInHierarchy);
 
