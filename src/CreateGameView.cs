@@ -23,6 +23,12 @@ public class CreateGameView : BaseView
 		PhotonNetworkManager.onPhotonCreateRoomFailed+=OnPhotonCreateRoomFailed;
 	}
 
+	void OnDisable()
+	{
+		PhotonNetworkManager.onCreatedRoom -= OnCreatedRoom;
+		PhotonNetworkManager.onPhotonCreateRoomFailed-=OnPhotonCreateRoomFailed;
+	}
+
 	void OnPhotonCreateRoomFailed()
 	{
 		GUIManager.Instance.loaderView.HideView();

@@ -110,7 +110,8 @@ public class OfflineGameOptionsView : BaseView
     }
 
     public void OnNoOfPlayerInputChange() {
-        int playerCount = noOfPlayers_InputFieds.text == string.Empty ? 2 : int.Parse(noOfPlayers_InputFieds.text);
+        int playerCount;
+        int.TryParse(noOfPlayers_InputFieds.text, out playerCount);
         playerCount = Mathf.Clamp(playerCount, 2, 14);
         noOfPlayers_InputFieds.text = playerCount.ToString();
     }

@@ -190,8 +190,8 @@ public class PhotonConnectionView:MonoBehaviour
         GUILayout.Space(105);
         GUILayout.Label("MaxPlayers:", GUILayout.Width(100));
         // The field is rebuilt from maxPlayer on every draw and parsed back, so the typed text
-        // becomes the stored value.
-        maxPlayer = int.Parse(GUILayout.TextField("" + maxPlayer));
+        // becomes the stored value; text that is no number, such as a cleared field, stores 0.
+        int.TryParse(GUILayout.TextField("" + maxPlayer), out maxPlayer);
         if (GUILayout.Button("Create Room", GUILayout.Width(100)))
         {
             // The byte cast keeps the low eight bits, so 300 becomes 44. Success comes back
@@ -340,7 +340,7 @@ public class PhotonConnectionView:MonoBehaviour
         GUILayout.BeginHorizontal();
         GUILayout.Space(105);
         GUILayout.Label("MaxPlayers:", GUILayout.Width(100));
-        maxPlayer = int.Parse(GUILayout.TextField("" + maxPlayer));
+        int.TryParse(GUILayout.TextField("" + maxPlayer), out maxPlayer);
 
         if (GUILayout.Button("Create Room", GUILayout.Width(100)))
         {
@@ -355,13 +355,13 @@ public class PhotonConnectionView:MonoBehaviour
         GUILayout.BeginHorizontal();
         GUILayout.Space(105);
         GUILayout.Label("Port No:", GUILayout.Width(100));
-        portNo = int.Parse(GUILayout.TextField(("" + portNo)));
+        int.TryParse(GUILayout.TextField(("" + portNo)), out portNo);
         GUILayout.EndHorizontal();
 
         GUILayout.BeginHorizontal();
         GUILayout.Space(105);
         GUILayout.Label("Listening Port No:", GUILayout.Width(100));
-        listeningPortNo = int.Parse(GUILayout.TextField(("" + listeningPortNo)));
+        int.TryParse(GUILayout.TextField(("" + listeningPortNo)), out listeningPortNo);
         GUILayout.EndHorizontal();
 
         GUILayout.BeginHorizontal();

@@ -190,10 +190,13 @@ namespace TAG.LocalNetwork.Peer2Peer
             if (isNewServerFound)
             {
                 isNewServerFound = false;
-                for (int i = 0; i < localServers.Count; i++)
+                lock (localServers)
                 {
-                    if (onServerFound != null)
-                        onServerFound(localServers[i]);
+                    for (int i = 0; i < localServers.Count; i++)
+                    {
+                        if (onServerFound != null)
+                            onServerFound(localServers[i]);
+                    }
                 }
 
 
@@ -479,8 +482,11 @@ namespace TAG.LocalNetwork.Peer2Peer
 
         void AddLocalServer(string n, string a, int port)
         {
-            localServers.Add(new Server(n, a, port));
-            displayLocalServers = localServers.Select(x => x.name).ToArray();
+            lock (localServers)
+            {
+                localServers.Add(new Server(n, a, port));
+                displayLocalServers = localServers.Select(x => x.name).ToArray();
+            }
             isNewServerFound = true;
 
         }
