@@ -31,7 +31,7 @@ public class GameItem : MonoBehaviour
         {
             if (GUIManager.Instance.gameListView.maxPlayerFilterForRoom == 0 || GUIManager.Instance.gameListView.maxPlayerFilterForRoom == item.maxPlayers)
             {
-                if (this.gameObject.name.Equals(item.name))
+                if (item.open && this.gameObject.name.Equals(item.name))
                 {
                     return true;
                 }

@@ -69,7 +69,7 @@ public class GameListView : BaseView
 
 	private void AddGameItem(RoomInfo info)
 	{
-		if (!info.customProperties.ContainsKey("BatAmount"))
+		if (!info.open || !info.customProperties.ContainsKey("BatAmount"))
 			return;
 		GameObject gameObj = GameObject.Instantiate(gameItem);
 		gameObj.GetComponent<GameItem>().SetGameInfo(info.name, info.playerCount, info.maxPlayers, (int )info.customProperties["BatAmount"]);

@@ -177,14 +177,14 @@ public class OnlineTests
         }, others: new[] { new[] { "wait 8", "call MainView.OnPlay", "call BetSelectionView.OnBet 1", "wait 60" } });
     }
 
-    // One other player creates a game, another holds a quick-bet room open: the list shows the created game alone, with
-    // its bet, and joining it shows and charges that bet.
+    // One other player creates a game, another holds a quick-bet room open, a third plays its created game: the list shows
+    // the open created game alone, with its bet, and joining it shows and charges that bet.
     [Fact]
     public void ACreatedGameIsListedWithItsBetBesideAQuickBetRoomAndJoinedWhenCoinsSufficeForItsBet()
     {
         Play(game =>
         {
-            game.RunUntil(() => PhotonNetwork.GetRoomList().Length == 2, 60, true);
+            game.RunUntil(() => PhotonNetwork.GetRoomList().Length == 3 && PhotonNetwork.GetRoomList().Any(r => !r.open), 60, true);
             game.Call("MainView.OnJoinGame");
             game.Run(0.1f);
             var list = GUIManager.Instance.gameListView;
@@ -214,6 +214,7 @@ public class OnlineTests
         {
             new[] { "call MainView.OnCreateGame", "type gameNameInput BobsGame", "type maxPlayerInput 4", "call CreateGameView.OnMaxPlayerValueEditComplete", "call CreateGameView.OnCreateGame", "wait 60" },
             new[] { "call MainView.OnPlay", "call BetSelectionView.OnBet 0", "wait 60" },
+            new[] { "call MainView.OnCreateGame", "type gameNameInput AnnsGame", "type maxPlayerInput 4", "call CreateGameView.OnMaxPlayerValueEditComplete", "call CreateGameView.OnCreateGame", "wait 2", "key P 0.1", "wait 60" },
         });
     }
 
