@@ -187,7 +187,7 @@ public class FirebaseManager : MonoBehaviour
 
         uploader.OnGetFailed += (x, y) => {
             Debug.Log("1 Hello 4");
-            ClearPlayerKeyOnGetFailed();
+            RaiseOnUserGetFail();
         };
 
         switch (loginType)
@@ -234,7 +234,7 @@ public class FirebaseManager : MonoBehaviour
 
         uploader.OnGetFailed += (x, y) => {
             Debug.Log("Hello 4");
-            ClearPlayerKeyOnGetFailed();
+            RaiseOnUserGetFail();
         };
 
         uploader.GetValue(FirebaseParam.Empty.PrintPretty());        
@@ -595,6 +595,8 @@ public class FirebaseManager : MonoBehaviour
     void PushOKHandler(Firebase sender, DataSnapshot snapshot)
     {
         DoDebug("[OK] Push from key: <" + sender.FullKey + ">");
+        if (sender.FullKey != PLAYER_DATA_ROOT)
+            return; // children of other nodes inherit this handler; only a push to Players adds a player
 
         Dictionary<string, object> dict = snapshot.Value<Dictionary<string, object>>();
 
@@ -612,6 +614,8 @@ public class FirebaseManager : MonoBehaviour
     void PushFailHandler(Firebase sender, FirebaseError err)
     {
         DoDebug("[ERR] Push from key: <" + sender.FullKey + ">, " + err.Message + " (" + (int)err.Status + ")");
+        if (sender.FullKey == PLAYER_DATA_ROOT)
+            RaiseOnUserAddFail();
     }
 
     void GetRulesOKHandler(Firebase sender, DataSnapshot snapshot)

@@ -17,6 +17,9 @@ public class AccountTests
             game.Boot();
             key = FirebaseManager.PlayerUniqueKey;
             Assert.NotEmpty(key);
+            FirebaseManager.Instance.AddPlayerCapsuleData(key); // a push to another node leaves the player's key
+            game.Run(1);
+            Assert.Equal(key, FirebaseManager.PlayerUniqueKey);
             Assert.Equal("GUEST", PlayerData.Instance.UserName);
             Assert.True(game.Live<HomeView>().gameObject.activeInHierarchy);
             Assert.Equal(PlayerData.Instance.PlayerProgress.Coins.ToString(), game.Live<HeaderView>().coinsText.text);
@@ -61,6 +64,44 @@ public class AccountTests
             Assert.False(view.gameObject.activeInHierarchy);
             game.Call("Bomberman.UI.NoConnectionView.OnQuit");
             Assert.True(Engine.Quit);
+        }
+    }
+
+    [Fact]
+    public void ADatabaseLostLaterInTheBootShowsNoConnectionAndRetryKeepsThePlayer()
+    {
+        string data = Directory.CreateTempSubdirectory("bomberman-test").FullName, offline = Path.Combine(data, "firebase-offline");
+        string cut = null, key = "";
+        FirebaseManager.OnGlobalConfigReceived config = json => { if (cut == "config") File.WriteAllText(offline, ""); };
+        FirebaseManager.OnServerTimeStamp time = stamp => { if (cut == "time") File.WriteAllText(offline, ""); };
+        FirebaseManager.onGlobalConfigReceived += config;
+        FirebaseManager.onServerTimeStamp += time;
+        try
+        {
+            // Down after the time stamp (the new guest's push fails), after the config (the time stamp fails), after the
+            // time stamp again (the player's get fails).
+            foreach (string step in new[] { "time", "config", "time" })
+            {
+                cut = step;
+                using (var game = Start(data))
+                {
+                    var view = game.Live<NoConnectionView>();
+                    game.RunUntil(() => !view.gameObject.activeInHierarchy); // shown at load, it hides itself
+                    game.RunUntil(() => view.gameObject.activeInHierarchy);
+                    Assert.Equal(key, FirebaseManager.PlayerUniqueKey);
+                    cut = null;
+                    File.Delete(offline);
+                    game.Call("Bomberman.UI.NoConnectionView.OnRetry");
+                    game.Boot();
+                    key = FirebaseManager.PlayerUniqueKey;
+                }
+            }
+            Assert.Single(Players(data));
+        }
+        finally
+        {
+            FirebaseManager.onGlobalConfigReceived -= config;
+            FirebaseManager.onServerTimeStamp -= time;
         }
     }
 

@@ -173,6 +173,7 @@ namespace Bomberman.UI
         void FirebaseManager_onServerTimeStampFailed()
         {
             Debug.Log("FirebaseManager_onServerTimeStampFailed");
+            UIManager.Instance.noConnectionView.ShowView();
         }
 
         void FirebaseManager_onUserGetSuccess()
@@ -185,7 +186,15 @@ namespace Bomberman.UI
         void FirebaseManager_onUserGetFail()
         {
             Debug.Log("FirebaseManager_onUserGetFail");
-            CreateGuestUser();
+            // A player that is not found loses its key; a kept key means the database could not be reached.
+            if (FirebaseManager.PlayerUniqueKey != string.Empty)
+            {
+                UIManager.Instance.noConnectionView.ShowView();
+            }
+            else
+            {
+                CreateGuestUser();
+            }
         }
 
         void FirebaseManager_onUserAddSuccess()
@@ -197,6 +206,7 @@ namespace Bomberman.UI
         void FirebaseManager_onUserAddFail()
         {
             Debug.Log("FirebaseManager_onUserAddFail");
+            UIManager.Instance.noConnectionView.ShowView();
         }
         #endregion
 
