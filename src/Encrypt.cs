@@ -7,7 +7,8 @@ using System.Security.Cryptography;
 public static class Encrypt
 {
 	
-	const string initVector = "vebgpil9";
+	// One block (16 bytes), the IV size of the 128-bit block cipher
+	const string initVector = "vebgpil9vebgpil9";
 	// This constant is used to determine the keysize of the encryption algorithm
 	const int keysize = 128;
 	public static string EncryptString (string plainText, string passPhrase)
@@ -41,7 +42,10 @@ public static class Encrypt
 		MemoryStream memoryStream = new MemoryStream (cipherTextBytes);
 		CryptoStream cryptoStream = new CryptoStream (memoryStream, decryptor, CryptoStreamMode.Read);
 		byte[] plainTextBytes = new byte[cipherTextBytes.Length];
-		int decryptedByteCount = cryptoStream.Read (plainTextBytes, 0, plainTextBytes.Length);
+		// A read may give fewer bytes than are left, so read until the stream ends
+		int decryptedByteCount = 0, readCount;
+		while ((readCount = cryptoStream.Read (plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
+			decryptedByteCount += readCount;
 		memoryStream.Close ();
 		cryptoStream.Close ();
 		return Encoding.UTF8.GetString (plainTextBytes, 0, decryptedByteCount);

@@ -144,6 +144,13 @@ public class AccountTests
     }
 
     [Fact]
+    public void EncryptReadsBackWhatItWrote()
+    {
+        string text = "A message longer than one block of the cipher.";
+        Assert.Equal(text, Encrypt.DecryptString(Encrypt.EncryptString(text, "pass phrase"), "pass phrase"));
+    }
+
+    [Fact]
     public void GooglePlayLinksTheGuestAndLogsOutAndWithoutAUserNothingChanges()
     {
         Link("Bomberman.UI.LoginGpgButton.OnLogin", "UNITY_GPG_USER", "GPlusID", () => PlayerData.Instance.GPlusID);
