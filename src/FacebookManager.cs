@@ -570,7 +570,7 @@ public class FacebookManager : MonoBehaviour
 	{
 		if(FB.IsLoggedIn)
 		{
-			FB.LogOut();
+			Logout();
 		}
 	}
 
@@ -624,6 +624,10 @@ public class FacebookManager : MonoBehaviour
             {
                 FireOnFacebookLoginEnvent(true);
                 GetUserDetails();
+                // The requests that started this login go on now
+                if (isPostScreenRequested) PostScreenShotOnFB();
+                if (friendsRequested) GetFacebookFriends();
+                if (requestFriends) GetLeaderbordFriends();
             }
             else
             {
@@ -705,7 +709,7 @@ public class FacebookManager : MonoBehaviour
 		
 		FB.AppRequest(
 			message: this.FriendSelectorMessage,
-			filters: null,
+			filters: filters,
 			excludeIds: excludelist,
 			maxRecipients: maxRecipients,
 			data: this.FriendSelectorData,

@@ -140,7 +140,18 @@ public class AccountTests
     [Fact]
     public void FacebookLinksTheGuestAndLogsOutAndWithoutAUserNothingChanges()
     {
-        Link("Bomberman.UI.LoginFbButton.OnLogin", "UNITY_FB_USER", "FBID", () => PlayerData.Instance.FBID);
+        bool loggedOut = false;
+        FacebookManager.OnFacebookLogout onLogout = state => loggedOut = state;
+        FacebookManager.onFacebookLogout += onLogout;
+        try
+        {
+            Link("Bomberman.UI.LoginFbButton.OnLogin", "UNITY_FB_USER", "FBID", () => PlayerData.Instance.FBID);
+        }
+        finally
+        {
+            FacebookManager.onFacebookLogout -= onLogout;
+        }
+        Assert.True(loggedOut);
     }
 
     [Fact]
