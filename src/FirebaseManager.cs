@@ -764,10 +764,12 @@ public class FirebaseManager : MonoBehaviour
 
     IEnumerator CurrentTimerThread()
     {
+        float lastTime = Time.realtimeSinceStartup;
         while(true)
         {
-            yield return new WaitForSeconds(1);
-            currentDateTime = currentDateTime.AddSeconds(1);
+            yield return new WaitForSecondsRealtime(1);
+            currentDateTime = currentDateTime.AddSeconds(Time.realtimeSinceStartup - lastTime);
+            lastTime = Time.realtimeSinceStartup;
         }
     }
 
