@@ -278,7 +278,7 @@ public class GlobalConfig
         var ordered = Instance.RequiredXPForPlayerLevel.OrderBy(entry => entry.Value);
         foreach (var entry in ordered)
         {            
-            if (entry.Value >= playerXP)
+            if (entry.Value > playerXP)
             {
                 return (int)entry.Key-1 ;
             }
@@ -475,13 +475,21 @@ public class GlobalConfig
     public static bool IsForceUpdateRequired()
     {
         string version = Application.version;
+#if UNITY_IOS
+        return Instance.IosForceUpdateVersions.Contains(version);
+#else
         return Instance.AndroidForceUpdateVersions.Contains(version);
+#endif
     }
 
     public static bool IsUpdateRequiredForMultiplayer()
     {
         string version = Application.version;
+#if UNITY_IOS
+        return Instance.IosMultiplayerUpdateVersions.Contains(version);
+#else
         return Instance.AndroidMultiplayerUpdateVersions.Contains(version);
+#endif
     }
 }
 
