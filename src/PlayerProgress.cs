@@ -216,6 +216,8 @@ public class PlayerProgress
             if (XMans[i].PlayerType == playerType)
             {
                 XMans[i].Instances = Mathf.Clamp(XMans[i].Instances - instances, 0, int.MaxValue);
+                if (!XMans[i].IsUnlocked)
+                    XMans[i].IsUnlocked = true;
             }
         }
     }
