@@ -41,7 +41,7 @@ public class EconomyTests
             Assert.False(slot.chestContentGO.activeSelf);
             TapChest(game);
             Assert.InRange(Progress.Coins - coins, 10, 20);
-            Assert.InRange(Progress.XMans.Sum(x => x.Instances) - cards, 1, 2);
+            Assert.InRange(Progress.XMans.Sum(x => x.Instances) - cards, 1, 3);
             Assert.Equal((coins = Progress.Coins).ToString(), game.Live<HeaderView>().coinsText.text);
             using (var again = new Game(game.Data))
             {
@@ -74,6 +74,65 @@ public class EconomyTests
             Assert.Equal(1, Progress.Souls);
             Assert.Null(slot.playerCapsule);
             TapChest(game);
+            // The chest's time runs out with its preview open: opening it now is free.
+            game.Call("Bomberman.UI.ChestAreaView.AddNewCapsule", "LEVEL_CAPSULE_1");
+            game.Call("Bomberman.UI.ChestSlotView.UnlockCapsule");
+            game.Call("Bomberman.UI.ChestSlotView.OnProgressCapsule");
+            slot.playerCapsule.OpenTime = slot.playerCapsule.OpenTime.AddHours(-1);
+            game.Run(2);
+            game.Call("Bomberman.UI.ChestPreviewView.OpenNow");
+            Assert.Equal(1, Progress.Souls);
+            TapChest(game);
+        }
+    }
+
+    // A chest gives up to its most cards; a chest box loaded again opens again and shows its cards to the end.
+    [Fact]
+    public void AChestGivesUpToItsMostCardsAndItsBoxLoadedAgainOpensToTheEnd()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            var capsule = GlobalConfig.GetCapsule(CapsuleType.LEVEL_CAPSULE_1);
+            (capsule.PrivateCardInstancesPercentages, capsule.CommandoCardInstancesPercentages, capsule.MercenaryCardInstancesPercentages) = (100, 0, 0);
+            var cards = GlobalConfig.GetCapsuleReward(CapsuleType.LEVEL_CAPSULE_1, 0).CardInstances;
+            (cards.MinValue, cards.MaxValue) = (0, 1);
+            game.Call("Bomberman.UI.ChestAreaView.AddNewCapsule", "LEVEL_CAPSULE_1");
+            game.Call("Bomberman.UI.ChestSlotView.OpenCapsule");
+            game.Run(1);
+            var box = game.Live<ChestBoxView>();
+            for (int round = 0; round < 2; round++)
+            {
+                int had = Progress.XMans.Sum(x => x.Instances);
+                for (int loads = 0; Progress.XMans.Sum(x => x.Instances) == had; loads++)
+                {
+                    Assert.True(loads < 20);
+                    box.Load(CapsuleType.LEVEL_CAPSULE_1, 0);
+                }
+                for (int taps = 0; !box.isRewardOver; taps++)
+                {
+                    Assert.True(taps < 20);
+                    box.OnChestClick();
+                    game.Run(0.5f);
+                }
+            }
+        }
+    }
+
+    // A spin that rolls a rarity of which no hero is unlocked still gives a hero to play.
+    [Fact]
+    public void ASpinRollingARarityWithNoHeroUnlockedStillGivesAHero()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            Progress.XMans.Where(x => GlobalConfig.GetPlayerCardType(x.PlayerType) == CardType.MERCENARY).ToList().ForEach(x => x.IsUnlocked = false);
+            foreach (var template in GlobalConfig.Instance.RandomHeroData.AllSlotData.Values)
+                template.EpicPercentage = 100000;
+            game.Call("Bomberman.UI.HomeView.OnPlay");
+            game.Run(1);
+            game.SpinAndStart();
+            game.RunUntil(() => GameManager.Instance.isGameRunning);
         }
     }
 
@@ -169,6 +228,12 @@ public class EconomyTests
             Program.Press("3500");
             Assert.Equal("Not enough souls", game.Live<MessageDialogView>().messageText.text);
             Assert.False(game.Live<Bomberman.UI.ConfirmationView>().gameObject.activeSelf);
+            var confirm = game.Live<Bomberman.UI.ConfirmationView>(); // a prompt with one action drops the No of the one before
+            int noes = 0;
+            confirm.ShowView("Rematch?", null, () => noes++);
+            confirm.ShowViewWithAction("Leave?");
+            confirm.OnNo();
+            Assert.Equal(0, noes);
             int souls = Progress.Souls;
             Soomla.Store.SoomlaStore.TestMarketAnswersPaid = true;
             try

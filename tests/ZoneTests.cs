@@ -120,6 +120,12 @@ public class ZoneTests
             var me = GameManager.Instance.connectedPlayers[0];
             me.OnBombPlaceCommand();
             game.RunUntil(() => Shown<ReviveView>(game), 5);
+            game.Run(5.5f); // a revive for souls with less than the view's hide delay left on the countdown
+            game.Call("Bomberman.UI.ReviveView.OnClickYesSoul");
+            game.Run(2);
+            Assert.True(GameManager.Instance.isGameRunning && !Shown<GameLostView>(game));
+            GameManager.Instance.connectedPlayers[0].OnBombPlaceCommand();
+            game.RunUntil(() => Shown<ReviveView>(game), 10);
             NoEndsTheOfferAtOnce<ReviveView>(game);
             Assert.Equal(level, PlayerPrefs.GetString("LastFailedLevel"));
             game.Run(3);

@@ -63,6 +63,8 @@ namespace Bomberman.UI
 
             rewardSequence = 0;
             isRewardOver = false;
+            isSetOpenTrigger = false;
+            cardInstanceCounter = 0;
 
             animator.SetTrigger("Load");
             SoundManager.Instance.PlayChestLoad();
@@ -213,7 +215,7 @@ namespace Bomberman.UI
         {
             if (PlayerData.Instance.PlayerProgress.GetPlayerCount(true) > 0)
             {
-                int randomCardInstances = Random.Range(capsuleReward.CardInstances.MinValue, capsuleReward.CardInstances.MaxValue);
+                int randomCardInstances = Random.Range(capsuleReward.CardInstances.MinValue, capsuleReward.CardInstances.MaxValue + 1);
 
                 Debug.Log("UnlockedCardInstances totle : " + randomCardInstances);
 

@@ -66,6 +66,8 @@ namespace Bomberman.UI
         {
             if (chestSlotView.playerCapsule.CapsuleStatus == CapsuleStatus.IN_PROGRESS)
                 return Mathf.Clamp((int)(chestSlotView.remainingTimeInSec / 600), 0, 5000000);
+            else if (chestSlotView.playerCapsule.CapsuleStatus == CapsuleStatus.OPEN)
+                return 0;
             else
             {
                 int openingTime = CapsuleManager.Instance.GetCapsuleOpenTimeInMinutes(chestSlotView.playerCapsule.CapsuleType) * 60;

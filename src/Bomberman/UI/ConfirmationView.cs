@@ -20,6 +20,7 @@ namespace Bomberman.UI
         public void ShowViewWithAction(string message, System.Action action = null)
         {
             positiveAction = action;
+            negativeAction = null;
             messageText.text = message;
             base.ShowView(message);
         }

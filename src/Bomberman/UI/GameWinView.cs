@@ -115,7 +115,7 @@ namespace Bomberman.UI
                 chestNameText.text = CapsuleManager.Instance.GetCapsuleName(capsuleType);
             }
             UIManager.Instance.chestAreaView.AddNewCapsule(capsuleType);
-            if (CapsuleManager.Instance.IsThereEmptyCapsuleSlot())
+            if (capsuleType != CapsuleType.NONE)
             {
                 if (PlayerData.Instance.PlayerProgress.ChestCycleIndex < GlobalConfig.Instance.CapsuleRewardCycle.Count - 1)
                 {

@@ -92,7 +92,7 @@ namespace Bomberman.UI
             int tempTotal = nextLevelXp - prevLevelXP;
             int levelTemp = nextLevelXp - value;
             levelTemp = tempTotal - levelTemp;
-            xpSlider.value = levelTemp / (float)tempTotal;
+            xpSlider.value = tempTotal > 0 ? levelTemp / (float)tempTotal : 1;
         }
 
         private int GetLevelBasedOnXP()

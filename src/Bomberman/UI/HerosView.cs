@@ -119,7 +119,7 @@ namespace Bomberman.UI
         void SortHeroes()
         {
             List<HeroItemView> l1 = heroItemViews.ToList ();
-            var sortHeroes = l1.OrderBy (x => !x.isUnlocked).OrderByDescending (x => x.upgradeIndex).ThenByDescending (x => x.instance).ToList();
+            var sortHeroes = l1.OrderBy (x => !x.isUnlocked).ThenByDescending (x => x.upgradeIndex).ThenByDescending (x => x.instance).ToList();
 
             var defaultH = sortHeroes.Find (x => x.heroType == PlayerType.NORMAL);
             sortHeroes.Remove (defaultH);

@@ -188,6 +188,7 @@ namespace Bomberman.UI
             CardType cardTypeToSelect = randomCardCalculator.GetRandomCard();
             Debug.Log("Random cardType = " + cardTypeToSelect);
             List<RandomSlotItemTemplate> tempList = slotItems.FindAll(x => x.cardType == cardTypeToSelect);
+            if (tempList.Count == 0) { tempList = slotItems; }
             playerTypeToSelect = tempList[UnityEngine.Random.Range(0, tempList.Count)].playerType;
             Debug.Log("Random playerType = " + playerTypeToSelect);
         }

@@ -213,6 +213,7 @@ namespace Bomberman.UI
                 AnalyticsManager.Instance.LogEvent("Revive", "Revive_with_soul", "" + (LevelManager.Instance.GetZoneByTrophies() + 1), 1);
                 PlayerData.Instance.PlayerProgress.Souls -= GameManager.Instance.currentZoneReviveTemplate.SoulForDeathRevive[GameManager.Instance.currentDeathReviveCounter];
                 GameManager.Instance.currentDeathReviveCounter++;
+                StopAllCoroutines();
                 ResumeGame();
             }
             else
