@@ -48,9 +48,9 @@ public class BlinkingView : MonoBehaviour
     {
         gameObject.SetActive(true);
 
-        // Started by method name with seconds as the only argument, which Blink receives as a
-        // float.
-        StartCoroutine("Blink", seconds);
+        // Started by method name with seconds as the only argument, passed as the float that
+        // Blink takes.
+        StartCoroutine("Blink", (float)seconds);
     }
 
     IEnumerator Blink(float time)

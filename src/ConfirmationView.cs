@@ -26,9 +26,10 @@ public class ConfirmationView : BaseView
 
     public void ShowViewWithAction(string message,Action action = null)
     {
-        // Sets only the positive action and keeps any earlier negative action. The message is
+        // Sets the positive action and clears any earlier negative action. The message is
         // shown without changing its case.
         positiveAction = action;
+        negativeAction = null;
         messageText.text = message;
         base.ShowView(message);
     }

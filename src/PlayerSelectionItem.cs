@@ -47,7 +47,8 @@ public class PlayerSelectionItem : MonoBehaviour
         }
 
         //log
-        AnalyticsManager.Instance.LogEvent("SlotUnlocked", string.Empty + PlayerSelectionView.CharacterSlots, string.Empty + PlayerSelectionView.CharacterSlots, 1);
+        if (slotID == PlayerSelectionView.CharacterSlots)
+            AnalyticsManager.Instance.LogEvent("SlotUnlocked", string.Empty + PlayerSelectionView.CharacterSlots, string.Empty + PlayerSelectionView.CharacterSlots, 1);
     }
 
     void OnDisable()

@@ -231,8 +231,8 @@ public class PlayerSelectionView : MonoBehaviour {
 			}
 		}
 
-		// The first drawn index is used directly as the selected hero ID.
-		SelectedPlayerID = randomCharacters [0];
+		// The first drawn index picks the selected hero among the shown heroes' configs.
+		SelectedPlayerID = (int)configs [randomCharacters [0]].specialPower;
 		OnPlayerSelect (SelectedPlayerID);
 
 		for (int i = 0; i < randomCharacters.Count; i++) {

@@ -52,6 +52,8 @@ public class SpinWheel : MonoBehaviour
     void OnDisable()
     {
         wheel.eulerAngles = Vector3.zero;
+        isSpinning = false;
+        spinButton.interactable = true;
     }
 
     public void SpinTheWheel()

@@ -67,6 +67,7 @@ public class TopBarView : BaseView
     public void OnBonusRoundBack()
     {
         GridGenerator.Instance.ClearLevelData();
+        GUIManager.Instance.bottomBarView.ShowView();
         GUIManager.Instance.mainView.ShowView();
         HideView();
         // HideView is called just before, and this call turns the bar back on with the main menu

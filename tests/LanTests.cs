@@ -136,6 +136,10 @@ public class LanTests
             Assert.True(game.Live<OfflineGameOptionsView>().gameObject.activeInHierarchy);
             game.Call("PlayerSelectionView.ShowSelection", "False");
             game.Run(0.5f);
+            var selection = game.Live<PlayerSelectionView>(); // the random pair: both shown, one of the heroes selected
+            selection.players = new[] { new GameObject("A"), new GameObject("B") };
+            selection.ActiveRandomCharactors();
+            Assert.True(selection.players.All(p => p.activeSelf) && selection.configs.Any(c => (int)c.specialPower == PlayerSelectionView.SelectedPlayerID));
             var hero = UnityEngine.Object.FindObjectsOfType<PlayerSelectionItem>().First(i => !i.playerSelectedImage.activeSelf);
             hero.OnPlayerSelect();
             Assert.True(hero.playerSelectedImage.activeSelf);

@@ -87,6 +87,11 @@ public class OnlineTests
             Assert.Equal("0", menu.totalCoinsText.text);
             Assert.False(menu.shopButton.activeSelf || menu.achievementButton.activeSelf || menu.createGame_Button.enabled);
             Assert.Equal(PhotonNetwork.playerName, menu.welcomeText.text.Substring(8));
+            var confirm = GUIManager.Instance.confirmationView; // a prompt with one action drops the No of the one before
+            confirm.ShowView("Leave?", null, () => menu.welcomeText.text = "");
+            confirm.ShowViewWithAction("Exit?");
+            confirm.OnClose();
+            Assert.NotEmpty(menu.welcomeText.text);
         }, guest: true);
     }
 
@@ -320,7 +325,7 @@ public class OnlineTests
             game.RunUntil(() => !GameManager.Instance.isGameRunning, 200);
             Assert.Equal("0:0", bar.bonusRoundTimeText.text);
             game.Call("TopBarView.OnBonusRoundBack");
-            Assert.True(GUIManager.Instance.mainView.gameObject.activeSelf);
+            Assert.True(GUIManager.Instance.mainView.gameObject.activeSelf && GUIManager.Instance.bottomBarView.gameObject.activeSelf);
             Assert.False(GameManager.Instance.isBonusRound);
         }, data: data);
     }
@@ -357,6 +362,10 @@ public class OnlineTests
         {
             game.Boot();
             var wheel = game.Live<SpinWheel>();
+            wheel.gameObject.SetActive(true);
+            wheel.SpinTheWheel();
+            wheel.gameObject.SetActive(false); // the panel closed mid-spin: the wheel spins again
+            wheel.gameObject.SetActive(true);
             wheel.SpinTheWheel();
             Assert.False(wheel.spinButton.interactable);
             game.RunUntil(() => wheel.spinButton.interactable);

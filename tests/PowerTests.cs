@@ -63,6 +63,20 @@ public class PowerTests
         }
     }
 
+    // Another bomber's screen blink fades this player's screen in for its seconds.
+    [Fact]
+    public void AScreenBlinkFadesTheScreen()
+    {
+        using (var game = new Game())
+        {
+            game.Boot();
+            var blinking = GUIManager.Instance.blinkingView;
+            blinking.StartBlinking(1);
+            game.Run(0.5f);
+            Assert.InRange(blinking.blinkImage.color.a, 0.2f, 0.8f);
+        }
+    }
+
     [Fact]
     public void AShieldPickUpTakesOneBlast()
     {
