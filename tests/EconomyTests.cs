@@ -126,9 +126,9 @@ public class EconomyTests
         using (var game = new Game())
         {
             game.Boot();
-            Progress.XMans.Where(x => GlobalConfig.GetPlayerCardType(x.PlayerType) == CardType.MERCENARY).ToList().ForEach(x => x.IsUnlocked = false);
+            Progress.XMans.Where(x => GlobalConfig.GetPlayerCardType(x.PlayerType) == CardType.COMMANDO).ToList().ForEach(x => x.IsUnlocked = false);
             foreach (var template in GlobalConfig.Instance.RandomHeroData.AllSlotData.Values)
-                template.EpicPercentage = 100000;
+                template.RarePercentage = 100000;
             game.Call("Bomberman.UI.HomeView.OnPlay");
             game.Run(1);
             game.SpinAndStart();
