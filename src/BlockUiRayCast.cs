@@ -4,7 +4,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public class BlockUIRaycast : MonoBehaviour, ICanvasRaycastFilter
+public class BlockUiRayCast : MonoBehaviour, ICanvasRaycastFilter
 {
     public bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera)
     {
