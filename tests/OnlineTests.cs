@@ -217,7 +217,7 @@ public class OnlineTests
             game.RunUntil(() => Saved(DataManager.Instance.UserID).UserCoins == 800, 300);
         }, others: new[]
         {
-            new[] { "call MainView.OnCreateGame", "type gameNameInput BobsGame", "type maxPlayerInput 4", "call CreateGameView.OnMaxPlayerValueEditComplete", "call CreateGameView.OnCreateGame", "wait 60" },
+            new[] { "call MainView.OnCreateGame", "type gameNameInput BobsGame", "type maxPlayerInput 4", "call CreateGameView.OnMaxPlayerValueEditComplete", "call CreateGameView.OnCreateGame", "wait 180" },
             new[] { "call MainView.OnPlay", "call BetSelectionView.OnBet 0", "wait 60" },
             new[] { "call MainView.OnCreateGame", "type gameNameInput AnnsGame", "type maxPlayerInput 4", "call CreateGameView.OnMaxPlayerValueEditComplete", "call CreateGameView.OnCreateGame", "wait 2", "key P 0.1", "wait 60" },
         });
