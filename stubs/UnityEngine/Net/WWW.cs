@@ -16,7 +16,8 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction
     {
-        static readonly HttpClient http = new HttpClient();
+        // One connection a host: requests reach it in the order the game made them, so a later save isn't overtaken by an earlier one.
+        static readonly HttpClient http = new HttpClient(new SocketsHttpHandler { MaxConnectionsPerServer = 1 });
         volatile bool done;
         byte[] body;
         string failure;
