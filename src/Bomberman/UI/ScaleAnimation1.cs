@@ -8,17 +8,17 @@ namespace Bomberman.UI
     {
         public float maxScale = 1.05f;
         public float time = 1f;
-        private float i;
+        private float phase;
 
         void OnDisable()
         {
-            i = 0f;
+            phase = 0f;
         }
 
         void Update()
         {
-            i = (i + Time.deltaTime / time) % 2f;
-            transform.localScale = Vector3.one * Mathf.Lerp(1f, maxScale, i < 1f ? i : 2f - i);
+            phase = (phase + Time.deltaTime / time) % 2f;
+            transform.localScale = Vector3.one * Mathf.Lerp(1f, maxScale, phase < 1f ? phase : 2f - phase);
         }
     }
 }
