@@ -49,14 +49,14 @@ namespace Bomberman.UI
             }
             else if (iapData.ItemName == "Chest")
             {
-                string temp = CapsuleManager.Instance.GetCapsuleName((CapsuleType)iapData.Value);
-                string[] temp2 = temp.Split(' ');
+                string capsuleName = CapsuleManager.Instance.GetCapsuleName((CapsuleType)iapData.Value);
+                string[] nameWords = capsuleName.Split(' ');
                 itemQtyText.text = string.Empty;
-                for (int i = 0; i < temp2.Length - 1; i++)
+                for (int i = 0; i < nameWords.Length - 1; i++)
                 {
-                    itemQtyText.text += temp2[i];
+                    itemQtyText.text += nameWords[i];
                 }
-                itemNameText.text = temp2[temp2.Length - 1];
+                itemNameText.text = nameWords[nameWords.Length - 1];
                 itemPriceText.text = "" + iapData.Price;
                 imagePriceIcon.sprite = UIManager.Instance.mainView.shopView.spriteSoulIcon;
                 imagePriceIcon.gameObject.SetActive(true);
