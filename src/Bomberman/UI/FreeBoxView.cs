@@ -46,10 +46,10 @@ namespace Bomberman.UI
 
         private void SetStatus()
         {
-            DateTime tempTime = freeCapsule.TimeStartDateAndTime;
-            tempTime = tempTime.AddMinutes(CapsuleManager.Instance.GetCapsuleOpenTimeInMinutes(CapsuleType.FREE_CAPSULE));
+            DateTime openTime = freeCapsule.TimeStartDateAndTime;
+            openTime = openTime.AddMinutes(CapsuleManager.Instance.GetCapsuleOpenTimeInMinutes(CapsuleType.FREE_CAPSULE));
             DateTime currentTime = FirebaseManager.currentDateTime;
-            TimeSpan ts = tempTime.Subtract(currentTime);
+            TimeSpan ts = openTime.Subtract(currentTime);
 
             if (ts.TotalSeconds > 0)
             {
@@ -67,10 +67,10 @@ namespace Bomberman.UI
 
         private void SetRemainingTime()
         {
-            DateTime tempTime = freeCapsule.TimeStartDateAndTime;
-            tempTime = tempTime.AddMinutes(CapsuleManager.Instance.GetCapsuleOpenTimeInMinutes(CapsuleType.FREE_CAPSULE));
+            DateTime openTime = freeCapsule.TimeStartDateAndTime;
+            openTime = openTime.AddMinutes(CapsuleManager.Instance.GetCapsuleOpenTimeInMinutes(CapsuleType.FREE_CAPSULE));
             DateTime currentTime = FirebaseManager.currentDateTime;
-            TimeSpan timeSpan = tempTime.Subtract(currentTime);
+            TimeSpan timeSpan = openTime.Subtract(currentTime);
 
             if (timeSpan.TotalSeconds > 0)
             {
