@@ -84,15 +84,15 @@ namespace Bomberman.UI
 
         private void OnXpUpdated(int value)
         {
-            int currentLevelXp = GlobalConfig.GetPlayerLevel(value);
-            int levelForNextLevel = Mathf.Clamp(currentLevelXp + 1, 0, 14);
+            int currentLevel = GlobalConfig.GetPlayerLevel(value);
+            int levelForNextLevel = Mathf.Clamp(currentLevel + 1, 0, 14);
             int nextLevelXp = GlobalConfig.GetNextLevelXP((PlayerLevel)levelForNextLevel);
-            int prevLevelXP = GlobalConfig.GetNextLevelXP((PlayerLevel)currentLevelXp);
-            xpText.text = "" + (currentLevelXp + 1);
-            int tempTotal = nextLevelXp - prevLevelXP;
-            int levelTemp = nextLevelXp - value;
-            levelTemp = tempTotal - levelTemp;
-            xpSlider.value = tempTotal > 0 ? levelTemp / (float)tempTotal : 1;
+            int prevLevelXP = GlobalConfig.GetNextLevelXP((PlayerLevel)currentLevel);
+            xpText.text = "" + (currentLevel + 1);
+            int levelXpRange = nextLevelXp - prevLevelXP;
+            int levelXp = nextLevelXp - value;
+            levelXp = levelXpRange - levelXp;
+            xpSlider.value = levelXpRange > 0 ? levelXp / (float)levelXpRange : 1;
         }
 
         private int GetLevelBasedOnXP()
