@@ -13,7 +13,7 @@ namespace Bomberman.UI
         public GameObject missionCompleteContent;
         public GameObject missionProgressContent;
         public Text missionCapsuleOpenTime_Text;
-        PlayerCapsule pc;
+        PlayerCapsule rewardCapsule;
 
         public void Update()
         {
@@ -103,7 +103,7 @@ namespace Bomberman.UI
             capsuleTimeStarted = capsuleTimeStarted.AddMinutes(CapsuleManager.Instance.GetCapsuleOpenTimeInMinutes(CapsuleType.MISSION_CAPSULE));
             DateTime currentTime = FirebaseManager.currentDateTime;
             TimeSpan timeSpan = capsuleTimeStarted.Subtract(currentTime);
-            missionCapsuleOpenTime_Text.text = string.Format("{0:00}:{1:00}:{2:00}", (int)timeSpan.TotalHours, (int)timeSpan.Minutes, (int)timeSpan.Seconds);
+            missionCapsuleOpenTime_Text.text = string.Format("{0:00}:{1:00}:{2:00}", (int)timeSpan.TotalHours, timeSpan.Minutes, timeSpan.Seconds);
             if (timeSpan.Seconds < 0 || timeSpan.Minutes < 0)
             {
                 MissionCapsule missionCapsule = PlayerData.Instance.PlayerProgress.MissionCapsule;
@@ -149,8 +149,8 @@ namespace Bomberman.UI
             PlayerData.Instance.PlayerProgress.MissionCapsule = missionCapsule;
             SetMissionChest();
             FirebaseManager.Instance.UpdatePlayerData();
-            pc = new PlayerCapsule { CapsuleType = CapsuleType.MISSION_CAPSULE, CapsuleZoneId = missionCapsule.CapsuleZoneId};
-            UIManager.Instance.chestRewardView.ShowView(pc);
+            rewardCapsule = new PlayerCapsule { CapsuleType = CapsuleType.MISSION_CAPSULE, CapsuleZoneId = missionCapsule.CapsuleZoneId};
+            UIManager.Instance.chestRewardView.ShowView(rewardCapsule);
         }
 
         public void OnInfoButtonClicked()
