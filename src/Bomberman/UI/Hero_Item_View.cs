@@ -44,12 +44,12 @@ namespace Bomberman.UI
 
 		void OnEnable()
 		{
-			HerosUpgradeView.onHeroUpgrade += HerosView_onHeroUpgrade;
+			HerosUpgradeView.onHeroUpgrade += HerosUpgradeView_onHeroUpgrade;
 		}
 
 		void OnDisable()
 		{
-			HerosUpgradeView.onHeroUpgrade -= HerosView_onHeroUpgrade;
+			HerosUpgradeView.onHeroUpgrade -= HerosUpgradeView_onHeroUpgrade;
 		}
 
 		/// <summary>
@@ -143,7 +143,7 @@ namespace Bomberman.UI
 				upgradeFxObjects[i].SetActive(isUpgradable);
 		}
 
-		void HerosView_onHeroUpgrade(PlayerType heroType)
+		void HerosUpgradeView_onHeroUpgrade(PlayerType heroType)
 		{
 			if(this.heroType == heroType)
 				ResetHeroLevel();

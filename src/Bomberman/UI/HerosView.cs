@@ -60,12 +60,12 @@ namespace Bomberman.UI
 
         private void OnEnable()
         {
-            HerosUpgradeView.onHeroUpgrade += HerosView_onHeroUpgrade;
+            HerosUpgradeView.onHeroUpgrade += HerosUpgradeView_onHeroUpgrade;
         }
 
         private void OnDisable()
         {
-            HerosUpgradeView.onHeroUpgrade -= HerosView_onHeroUpgrade;
+            HerosUpgradeView.onHeroUpgrade -= HerosUpgradeView_onHeroUpgrade;
         }
 
         private void Update()
@@ -118,8 +118,8 @@ namespace Bomberman.UI
 
         void SortHeroes()
         {
-            List<HeroItemView> l1 = heroItemViews.ToList ();
-            var sortHeroes = l1.OrderBy (x => !x.isUnlocked).ThenByDescending (x => x.upgradeIndex).ThenByDescending (x => x.instance).ToList();
+            List<HeroItemView> heroes = heroItemViews.ToList ();
+            var sortHeroes = heroes.OrderBy (x => !x.isUnlocked).ThenByDescending (x => x.upgradeIndex).ThenByDescending (x => x.instance).ToList();
 
             var defaultH = sortHeroes.Find (x => x.heroType == PlayerType.NORMAL);
             sortHeroes.Remove (defaultH);
@@ -323,7 +323,7 @@ namespace Bomberman.UI
             Init ();
         }
 
-        void HerosView_onHeroUpgrade (PlayerType heroType)
+        void HerosUpgradeView_onHeroUpgrade (PlayerType heroType)
         {
             if (currentSelectedPType == heroType) {
                 selectedHeroLevelText.text = "Level - " + (PlayerData.Instance.PlayerProgress.GetCurrentUpgradeIndex (currentSelectedPType) + 1);
