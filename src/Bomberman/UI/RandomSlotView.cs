@@ -187,9 +187,9 @@ namespace Bomberman.UI
             randomCardCalculator.Add(CardType.ELITE, randomHeroTemplate.LegendaryPercentage);
             CardType cardTypeToSelect = randomCardCalculator.GetRandomCard();
             Debug.Log("Random cardType = " + cardTypeToSelect);
-            List<RandomSlotItemTemplate> tempList = slotItems.FindAll(x => x.cardType == cardTypeToSelect);
-            if (tempList.Count == 0) { tempList = slotItems; }
-            playerTypeToSelect = tempList[UnityEngine.Random.Range(0, tempList.Count)].playerType;
+            List<RandomSlotItemTemplate> candidates = slotItems.FindAll(x => x.cardType == cardTypeToSelect);
+            if (candidates.Count == 0) { candidates = slotItems; }
+            playerTypeToSelect = candidates[UnityEngine.Random.Range(0, candidates.Count)].playerType;
             Debug.Log("Random playerType = " + playerTypeToSelect);
         }
 
