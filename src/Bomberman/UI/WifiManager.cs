@@ -46,8 +46,8 @@ namespace Bomberman.UI
         public override void Start()
         {
             base.Start();
-            AndroidJavaClass unityActivity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            AndroidJavaObject currentActivity = unityActivity.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
             wifiPlugin = new AndroidJavaObject("com.tag.jaywifidemo.WifiAndroidPlugin", currentActivity);
         }
 
