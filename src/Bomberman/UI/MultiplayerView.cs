@@ -30,7 +30,7 @@ namespace Bomberman.UI
         }
 
         private void OnUpdate() {
-            Application.OpenURL("https://play.google.com/store/apps/details?id=com.example.game");
+            Application.OpenURL(BManConstants.GOOGLE_PLAY_STORE_URL);
         }
 
         public void OnOffLinePlay() {
