@@ -30,8 +30,8 @@ namespace Bomberman.UI
                 }
                 else
                 {
-                    ZoneType ztype = (ZoneType)((int)zoneType - 1);
-                    requiredSkullsForZoneText.text = GlobalConfig.Instance.RequiredTrophiesForZone[ztype] + "+";
+                    ZoneType previousZone = (ZoneType)((int)zoneType - 1);
+                    requiredSkullsForZoneText.text = GlobalConfig.Instance.RequiredTrophiesForZone[previousZone] + "+";
                 }
             }
         }
