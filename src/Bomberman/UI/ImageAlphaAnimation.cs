@@ -10,13 +10,13 @@ namespace Bomberman.UI
         public Vector2 minMaxWait;
         public Vector2 minMaxTime;
         public AnimationCurve alphaCurve;
-        Color c;
+        Color color;
 
         void OnEnable()
         {
-            c = image.color;
-            c.a = 0;
-            image.color = c;
+            color = image.color;
+            color.a = 0;
+            image.color = color;
             StartCoroutine(DoAnimation());
         }
 
@@ -30,8 +30,8 @@ namespace Bomberman.UI
                 while (i < 1)
                 {
                     i += Time.deltaTime * rate;
-                    c.a = alphaCurve.Evaluate(i);
-                    image.color = c;
+                    color.a = alphaCurve.Evaluate(i);
+                    image.color = color;
                     yield return null;
                 }
                 yield return new WaitForSeconds(Random.Range(minMaxWait.x, minMaxWait.y));
