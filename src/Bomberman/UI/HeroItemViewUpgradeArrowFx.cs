@@ -18,7 +18,7 @@ namespace Bomberman.UI
 
 		void SetNextIndex()
 		{
-			indexToActive = (indexToActive + 1) % (objects.Length + 1);;
+			indexToActive = (indexToActive + 1) % (objects.Length + 1);
 		}
 
 		void ActiveObject(int index)
