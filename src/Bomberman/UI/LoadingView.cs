@@ -27,7 +27,7 @@ namespace Bomberman.UI
         public GameObject particleGO;
         public Slider loadingSlider;
         public Text progressText;
-        public new Text messageText;
+        public Text messageText;
         public GameObject logoAnimation;
         public float hideDelayTime = 0.76f;
         public Text textUpdateAvailable;
