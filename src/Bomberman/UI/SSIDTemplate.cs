@@ -59,7 +59,6 @@ public class SSIDTemplate
  
  public static string GenerateSSID(string name, int fee, MultiplayerGameMode mode)
  {
-  string ssid = string.Empty;
   if (name.Length > 15)
   {
    name = name.Substring(0, 15);
@@ -67,8 +66,7 @@ public class SSIDTemplate
  	// The name round-trips only for fees 0–99999 and modes 0–9. Wider values make the last part
  	// longer than 6 characters, and GetSSIDTemplate then returns null.
  	string feeWithMode = fee.ToString("00000") + ((int)mode).ToString() ;
-  ssid = WifiManager.WANTED_SSID + "-" + name + "-" + feeWithMode;
-  return ssid;
+  return WifiManager.WANTED_SSID + "-" + name + "-" + feeWithMode;
  }
 }
 }
