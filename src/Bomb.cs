@@ -37,7 +37,7 @@ public class Bomb : MonoBehaviour
         GetComponent<Collider2D>().enabled = false;
 
 
-        GameObject particle = Instantiate(blastParticle, transform.position, blastParticle.transform.rotation) as GameObject;
+        GameObject particle = Instantiate(blastParticle, transform.position, blastParticle.transform.rotation);
         particle.transform.parent = transform;
 
         GenerateBlastParticle(Vector3.right);
@@ -77,7 +77,7 @@ public class Bomb : MonoBehaviour
         for (int i = 1; i < end; i++)
         {
             Vector3 particlePos = transform.position + direction * 8.0f * i;
-            GameObject particle = Instantiate(blastParticle, particlePos, blastParticle.transform.rotation) as GameObject;
+            GameObject particle = Instantiate(blastParticle, particlePos, blastParticle.transform.rotation);
             particle.transform.parent = transform;
         }
     }

@@ -214,7 +214,7 @@ public class BomberMan : MonoBehaviour {
             var pos = transform.position;
             pos.x = Mathf.Round(pos.x / cellModular) * cellModular;
             pos.y = Mathf.Round(pos.y / cellModular) * cellModular;
-            var bom = Instantiate(bomb, pos, Quaternion.identity) as GameObject;
+            var bom = Instantiate(bomb, pos, Quaternion.identity);
             bom.GetComponent<Bomb>().associatedMan = this;
             if(isMine) { 
                 placedBomb++;
@@ -279,7 +279,7 @@ public class BomberMan : MonoBehaviour {
         GameManager.Instance.isGameRunning = true;
         if(Network.isServer) {
             transform.position = new Vector3(-104, 72f, 0f);
-            var setofmovement = Instantiate(gameObject, transform.position * -1, Quaternion.identity) as GameObject;
+            var setofmovement = Instantiate(gameObject, transform.position * -1, Quaternion.identity);
             setofmovement.GetComponent<BomberMan>().isMine = false;
             var objColor = setofmovement.GetComponent<SpriteRenderer>();
 
@@ -288,7 +288,7 @@ public class BomberMan : MonoBehaviour {
             objColor.color = color;
         } else {
             transform.position = new Vector3(104f, -72f, 0f);
-            var setofMovement = Instantiate(gameObject, transform.position * -1, Quaternion.identity) as GameObject;
+            var setofMovement = Instantiate(gameObject, transform.position * -1, Quaternion.identity);
             setofMovement.GetComponent<BomberMan>().isMine = false;
             var objColor = GetComponent<SpriteRenderer>();
             var color = objColor.color;
@@ -305,7 +305,7 @@ public class BomberMan : MonoBehaviour {
 
     private void OnNetworkBomb(Vector3 pos) {
         if(!isMine && placedBomb < noOfBomb) {
-            var bom = Instantiate(bomb, pos, Quaternion.identity) as GameObject;
+            var bom = Instantiate(bomb, pos, Quaternion.identity);
             bom.GetComponent<Bomb>().associatedMan = this;
             bom.GetComponent<Bomb>().isMine = false;
         }

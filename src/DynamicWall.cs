@@ -120,7 +120,7 @@ public class DynamicWall : MonoBehaviour
 	
 	void GeneratePower ()
 	{
-		GameObject obj = Instantiate (GameManager.Instance.power, transform.position, Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate (GameManager.Instance.power, transform.position, Quaternion.identity);
 		obj.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
 		BomberManPower bManPower = obj.GetComponent<BomberManPower> ();
 		bManPower.SetPower (associatedPower);		
@@ -128,7 +128,7 @@ public class DynamicWall : MonoBehaviour
 	
 	void GenerateCoin ()
 	{
-		GameObject obj = Instantiate (GameManager.Instance.coin, transform.position, Quaternion.identity) as GameObject;
+		GameObject obj = Instantiate (GameManager.Instance.coin, transform.position, Quaternion.identity);
 		obj.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
 	}
 	

@@ -561,7 +561,7 @@ public class GameManager : MonoBehaviour
     {
         aiTargets.Clear();
 
-        GameObject obj = Instantiate(bomberMan, GridGenerator.Instance.GetPlayerPositionBasedOnGrid(playerIndex), Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(bomberMan, GridGenerator.Instance.GetPlayerPositionBasedOnGrid(playerIndex), Quaternion.identity);
         obj.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
         BomberManPhoton bMan = obj.GetComponent<BomberManPhoton>();
         MainCamera.Instance.targetPlayer = obj.transform;
@@ -592,7 +592,7 @@ public class GameManager : MonoBehaviour
 
     public void ActiveLevelAIPlayer(int playerIndex, AIConfig config)
     {
-        GameObject obj = Instantiate(bomberManAI, GridGenerator.Instance.GetPlayerPositionBasedOnGrid(playerIndex), Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(bomberManAI, GridGenerator.Instance.GetPlayerPositionBasedOnGrid(playerIndex), Quaternion.identity);
         obj.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
         BomberManPhoton bMan = obj.GetComponent<BomberManPhoton>();
         aiPlayers.Add(bMan);
@@ -799,7 +799,7 @@ public class GameManager : MonoBehaviour
 
     public void ActivePlayerOverNetworkForDeathMode(int playerIndex,List<Vector3> gridPositions, bool isMine = false)
     {
-        GameObject obj = Instantiate(bomberMan, gridPositions[playerIndex], Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(bomberMan, gridPositions[playerIndex], Quaternion.identity);
         obj.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
 
         BomberManPhoton bMan = obj.GetComponent<BomberManPhoton>();
@@ -830,7 +830,7 @@ public class GameManager : MonoBehaviour
 
     public void ActivePlayerOverNetworkForTeamMode(int playerIndex, Vector3 gridPositions, bool isMine = false)
     {
-        GameObject obj = Instantiate(bomberMan, gridPositions, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(bomberMan, gridPositions, Quaternion.identity);
         obj.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
 
         BomberManPhoton bMan = obj.GetComponent<BomberManPhoton>();
@@ -863,7 +863,7 @@ public class GameManager : MonoBehaviour
 
     public void ActiveBonusLevelPlayer(int playerIndex)
     {
-        GameObject obj = Instantiate(bomberMan, MultiPlayerGameManager.Instance.photonPositions[playerIndex], Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(bomberMan, MultiPlayerGameManager.Instance.photonPositions[playerIndex], Quaternion.identity);
         obj.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
 
         BomberManPhoton bMan = obj.GetComponent<BomberManPhoton>();
@@ -881,7 +881,7 @@ public class GameManager : MonoBehaviour
 
     public void GenerateGhost(Vector3 pos)
     {
-        GameObject obj = Instantiate(ghost, pos, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(ghost, pos, Quaternion.identity);
         obj.transform.parent = GridGenerator.Instance.staticWallParent;
     }
 
@@ -923,7 +923,7 @@ public class GameManager : MonoBehaviour
     {
         int playerPrice = GetBrickPriceCoin();
 
-        GameObject obj = Instantiate(collectCoin, position, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(collectCoin, position, Quaternion.identity);
         obj.transform.parent = wordUI;
         obj.transform.localScale = Vector3.one;
         obj.SetActive(true);
@@ -943,7 +943,7 @@ public class GameManager : MonoBehaviour
     {
         int playerPrice = GetPowerUpPriceCoin();
 
-        GameObject obj = Instantiate(collectCoin, position + Vector3.right * 8f, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(collectCoin, position + Vector3.right * 8f, Quaternion.identity);
         obj.transform.parent = wordUI;
         obj.transform.localScale = Vector3.one;
         obj.SetActive(true);

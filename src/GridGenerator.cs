@@ -400,7 +400,7 @@ public class GridGenerator : MonoBehaviour
                 if (isBorder || (i % 2 == 0 && j % 2 == 0 && !spawns.Exists(s => s[0] == i && s[1] == j)))
                 {
                     cellInfos[i, j].IsStaticWall = true;
-                    (Instantiate(staticWall, GetCellFromRowColumn(i, j), Quaternion.identity) as GameObject).transform.parent = staticWallParent;
+                    Instantiate(staticWall, GetCellFromRowColumn(i, j), Quaternion.identity).transform.parent = staticWallParent;
                 }
                 else if (!spawns.Exists(s => Mathf.Abs(s[0] - i) + Mathf.Abs(s[1] - j) <= 1))
                 {
@@ -435,7 +435,7 @@ public class GridGenerator : MonoBehaviour
 
     private void SpawnBrick(int row, int column, Power power)
     {
-        GameObject obj = Instantiate(dynamicWall, GetCellFromRowColumn(row, column), Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(dynamicWall, GetCellFromRowColumn(row, column), Quaternion.identity);
         obj.transform.parent = gamePlayObjectParent;
         DynamicWall wall = obj.GetComponent<DynamicWall>();
         wall.associatedPower = power;
@@ -477,7 +477,7 @@ public class GridGenerator : MonoBehaviour
                 cell.IsDynamicWall = false;
                 cell.wall = null;
                 cell.IsStaticWall = true;
-                (Instantiate(staticKillerWall, pos, Quaternion.identity) as GameObject).transform.parent = staticWallParent;
+                Instantiate(staticKillerWall, pos, Quaternion.identity).transform.parent = staticWallParent;
                 RefreshBombCells();
             }
         }

@@ -36,7 +36,7 @@ public class LevelSelectionView : BaseView
     {
         for(int i = 0; i < zones.Count; i++)
         {
-            GameObject o = Instantiate(levelItem_GameObject) as GameObject;
+            GameObject o = Instantiate(levelItem_GameObject);
             o.transform.parent = levelItemParent;
             o.transform.localScale = Vector3.one;
             o.GetComponent<ZoneItemView>().Init(i);
@@ -64,7 +64,7 @@ public class LevelSelectionView : BaseView
 	{
 		for(int i = 0; i < LevelManager.Instance.totalLevels; i++)
 		{
-			GameObject obj = Instantiate (levelItem_GameObject)as GameObject;
+			GameObject obj = Instantiate (levelItem_GameObject);
 			obj.transform.parent = levelItemParent;
 			obj.transform.localScale = Vector3.one;
 			obj.GetComponent<LevelItemView> ().InitItem (i);

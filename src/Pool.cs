@@ -18,7 +18,7 @@ public class Pool : MonoBehaviour
 
         for (int i = 0; i < ObjectPool.Length; i++)
         {
-            ObjectPool[i] = Instantiate(ObjectToPool) as GameObject;
+            ObjectPool[i] = Instantiate(ObjectToPool);
             ObjectPool[i].SetActive(false);
         }
     }
@@ -39,7 +39,7 @@ public class Pool : MonoBehaviour
             }
             else
             {
-                ObjectPool[i] = Instantiate(ObjectToPool) as GameObject;
+                ObjectPool[i] = Instantiate(ObjectToPool);
                 ObjectPool[i].SetActive(false);
             }
         }
