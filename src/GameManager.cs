@@ -418,7 +418,7 @@ public class GameManager : MonoBehaviour
 
     internal int GetTeamActivePlayers(int teamID)
     {
-        int killedCount = 0;
+        int activeCount = 0;
 
         foreach(BomberManPhoton bMan in connectedPlayers)
         {
@@ -428,12 +428,12 @@ public class GameManager : MonoBehaviour
                 {
                     if(!bMan.isKilled)
                     {
-                        killedCount++;
+                        activeCount++;
                     }
                 }
             }
         }
-        return killedCount;
+        return activeCount;
     }
 
     IEnumerator CheckForWinnerAfterWaiting()
