@@ -48,9 +48,9 @@ public class BomberMan : MonoBehaviour {
     private void Update() {
         if(GameManager.Instance.isGameRunning) {
             if(isMine) {
-                var megaSelectedSide = GetMovementSide();
-                if(lastSide != megaSelectedSide) {
-                    lastSide = megaSelectedSide;
+                var selectedSide = GetMovementSide();
+                if(lastSide != selectedSide) {
+                    lastSide = selectedSide;
                     NetworkManager.Instance.SendPosition(transform.position);
                     NetworkManager.Instance.SendSideInput(lastSide);
                 }
@@ -279,17 +279,17 @@ public class BomberMan : MonoBehaviour {
         GameManager.Instance.isGameRunning = true;
         if(Network.isServer) {
             transform.position = new Vector3(-104, 72f, 0f);
-            var setofmovement = Instantiate(gameObject, transform.position * -1, Quaternion.identity);
-            setofmovement.GetComponent<BomberMan>().isMine = false;
-            var objColor = setofmovement.GetComponent<SpriteRenderer>();
+            var otherMan = Instantiate(gameObject, transform.position * -1, Quaternion.identity);
+            otherMan.GetComponent<BomberMan>().isMine = false;
+            var objColor = otherMan.GetComponent<SpriteRenderer>();
 
             var color = objColor.color;
             color.r = 0;
             objColor.color = color;
         } else {
             transform.position = new Vector3(104f, -72f, 0f);
-            var setofMovement = Instantiate(gameObject, transform.position * -1, Quaternion.identity);
-            setofMovement.GetComponent<BomberMan>().isMine = false;
+            var otherMan = Instantiate(gameObject, transform.position * -1, Quaternion.identity);
+            otherMan.GetComponent<BomberMan>().isMine = false;
             var objColor = GetComponent<SpriteRenderer>();
             var color = objColor.color;
             color.r = 0;
