@@ -251,16 +251,16 @@ public class AIMoveAction : AIAction
     /// previous side while its next cell is still safe, or picks a random safe side, which is NONE
     /// when there is none.
     /// </summary>
-    void SetPowerUpCellPath(int[] powerUpRowColumn, int[] rowColumn1)
+    void SetPowerUpCellPath(int[] powerUpRowColumn, int[] dynamicWallRowColumn)
     {
         Vector3 powerUpCell = GridGenerator.Instance.GetCellFromRowColumn(powerUpRowColumn[0], powerUpRowColumn[1]);
         MovementSide previousSide = thisMan.lastSide;
         thisMan.lastSide = GetPowerUpCellMovementPathFromCell(powerUpCell);
         if (thisMan.lastSide == MovementSide.NONE)
         {
-            if (aiConfigs.canFollowBricks && rowColumn1 != null)
+            if (aiConfigs.canFollowBricks && dynamicWallRowColumn != null)
             {
-                SetDynamicWallPath(rowColumn1);
+                SetDynamicWallPath(dynamicWallRowColumn);
             }
             else if (CanMoveOnSide(previousSide))
             {
@@ -278,9 +278,9 @@ public class AIMoveAction : AIAction
     /// are a brick, then the first AI target, then random wandering. When the wall counts as
     /// adjacent, the player only re-centres, fleeing if its cell is unsafe.
     /// </summary>
-    void SetDestroyModeDynamicWallPath(int[] rowColumn1, int[] dynamicWallRowColumn)
+    void SetDestroyModeDynamicWallPath(int[] destroyWallRowColumn, int[] dynamicWallRowColumn)
     {
-        Vector3 destroyModeCell = GridGenerator.Instance.GetCellFromRowColumn(rowColumn1[0], rowColumn1[1]);
+        Vector3 destroyModeCell = GridGenerator.Instance.GetCellFromRowColumn(destroyWallRowColumn[0], destroyWallRowColumn[1]);
         if (!GetNearestDynamicWallCells(thisMan.myCell).Contains(destroyModeCell))
         {
             thisMan.lastSide = GetDestroyModeDynamicWallMovementPathFromCell(destroyModeCell);
@@ -317,9 +317,9 @@ public class AIMoveAction : AIAction
     /// no safe path reaches it, the player re-centres on its cell instead, and flees when that cell
     /// is unsafe.
     /// </summary>
-    void SetDynamicWallPath(int[] rowColumn1)
+    void SetDynamicWallPath(int[] dynamicWallRowColumn)
     {
-        Vector3 dynamicWallCell = GridGenerator.Instance.GetCellFromRowColumn(rowColumn1[0], rowColumn1[1]);
+        Vector3 dynamicWallCell = GridGenerator.Instance.GetCellFromRowColumn(dynamicWallRowColumn[0], dynamicWallRowColumn[1]);
         if (!GetNearestDynamicWallCells(thisMan.myCell).Contains(dynamicWallCell))
         {
             thisMan.lastSide = GetDynamicWallMovementPathFromCell(dynamicWallCell);
@@ -405,9 +405,9 @@ public class AIMoveAction : AIAction
         while (true)
         {
             List<CellTree> nextCellTree = new List<CellTree>();
-            foreach (CellTree probleObject in cellTree)
+            foreach (CellTree node in cellTree)
             {
-                List<Vector3> nextCells = GetNearestEmptyCells(probleObject.cell);
+                List<Vector3> nextCells = GetNearestEmptyCells(node.cell);
                 foreach (Vector3 nextCell in nextCells)
                 {
                     // The cells list is the visited set. Contains is a linear scan, so each search
@@ -415,7 +415,7 @@ public class AIMoveAction : AIAction
                     if (!cells.Contains(nextCell) && !IsThereBomb(nextCell))
                     {
                         cells.Add(nextCell);
-                        CellTree newCell = new CellTree { cell = nextCell, parentCellTree = probleObject };
+                        CellTree newCell = new CellTree { cell = nextCell, parentCellTree = node };
                         nextCellTree.Add(newCell);
                         if (GridGenerator.Instance.IsSafeCell(safeCells, nextCell))
                         {
@@ -499,16 +499,16 @@ public class AIMoveAction : AIAction
         while (true)
         {
             List<CellTree> nextCellTree = new List<CellTree>();
-            foreach (CellTree probleObject in cellTree)
+            foreach (CellTree node in cellTree)
             {
-                List<Vector3> nextCells = GetNearestEmptyCells(probleObject.cell);
+                List<Vector3> nextCells = GetNearestEmptyCells(node.cell);
 
                 foreach (Vector3 nextCell in nextCells)
                 {
                     if (!cells.Contains(nextCell) && GridGenerator.Instance.IsSafeCell(nextCell))
                     {
                         cells.Add(nextCell);
-                        CellTree newCell = new CellTree { cell = nextCell, parentCellTree = probleObject };
+                        CellTree newCell = new CellTree { cell = nextCell, parentCellTree = node };
                         nextCellTree.Add(newCell);
                         if (GetTreeLength(newCell) > 4)
                         {
@@ -611,8 +611,8 @@ public class AIMoveAction : AIAction
         {
             for (int i = 0; i < movementSide.Count; i++)
             {
-                Vector3 y = thisMan.GetNextMovingCell(movementSide[i], nextCell);
-                if (GridGenerator.Instance.IsEmptyCell(y) && !GridGenerator.Instance.IsBombCell(y))
+                Vector3 beyondCell = thisMan.GetNextMovingCell(movementSide[i], nextCell);
+                if (GridGenerator.Instance.IsEmptyCell(beyondCell) && !GridGenerator.Instance.IsBombCell(beyondCell))
                 {
                     return false;
                 }
@@ -779,12 +779,12 @@ public class AIMoveAction : AIAction
                                 CellTree1 newCell = new CellTree1 { rowColumn = new int[] { emptyCells[i][0], emptyCells[i][1] }, parentCellTree = tree };
                                 nextCellTree.Add(newCell);
 
-                                List<Vector3> nb = GetNearestDynamicWallCells(emptyCells[i]);
-                                if (nb.Contains(targetCell))
+                                List<Vector3> wallNeighbours = GetNearestDynamicWallCells(emptyCells[i]);
+                                if (wallNeighbours.Contains(targetCell))
                                 {
 
-                                    Vector3 twoCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
-                                    return GetMovementSideBasedOnDirection(thisMan.myCell, twoCell);
+                                    Vector3 firstStepCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
+                                    return GetMovementSideBasedOnDirection(thisMan.myCell, firstStepCell);
 
                                 }
                             }
@@ -835,12 +835,12 @@ public class AIMoveAction : AIAction
                                 CellTree1 newCell = new CellTree1 { rowColumn = new int[] { emptyCells[i][0], emptyCells[i][1] }, parentCellTree = tree };
                                 nextCellTree.Add(newCell);
 
-                                List<Vector3> nb = GetNearestDestroyModeDynamicWallCells(emptyCells[i]);
-                                if (nb.Contains(targetCell))
+                                List<Vector3> wallNeighbours = GetNearestDestroyModeDynamicWallCells(emptyCells[i]);
+                                if (wallNeighbours.Contains(targetCell))
                                 {
 
-                                    Vector3 twoCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
-                                    return GetMovementSideBasedOnDirection(thisMan.myCell, twoCell);
+                                    Vector3 firstStepCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
+                                    return GetMovementSideBasedOnDirection(thisMan.myCell, firstStepCell);
 
                                 }
                             }
@@ -895,8 +895,8 @@ public class AIMoveAction : AIAction
                             nextCellTree.Add(newCell);
                             if (target.myRowColumn[0] == emptyCells[i][0] && target.myRowColumn[1] == emptyCells[i][1])
                             {
-                                Vector3 twoCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
-                                return GetMovementSideBasedOnDirection(thisMan.myCell, twoCell);
+                                Vector3 firstStepCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
+                                return GetMovementSideBasedOnDirection(thisMan.myCell, firstStepCell);
 
                             }
                         }
@@ -952,8 +952,8 @@ public class AIMoveAction : AIAction
                             nextCellTree.Add(newCell);
                             if (GridGenerator.Instance.cellInfos[emptyCells[i][0], emptyCells[i][1]].IsPowerUpCell)
                             {
-                                Vector3 twoCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
-                                return GetMovementSideBasedOnDirection(thisMan.myCell, twoCell);
+                                Vector3 firstStepCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
+                                return GetMovementSideBasedOnDirection(thisMan.myCell, firstStepCell);
 
                             }
                         }
@@ -998,8 +998,8 @@ public class AIMoveAction : AIAction
                             nextCellTree.Add(newCell);
                             if (GridGenerator.Instance.cellInfos[emptyCells[i][0], emptyCells[i][1]].IsPowerUpCell)
                             {
-                                Vector3 twoCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
-                                return GetMovementSideBasedOnDirection(thisMan.myCell, twoCell);
+                                Vector3 firstStepCell = GridGenerator.Instance.GetCellFromRowColumn(GetSecondChild(newCell).rowColumn);
+                                return GetMovementSideBasedOnDirection(thisMan.myCell, firstStepCell);
 
                             }
                         }
@@ -1033,15 +1033,15 @@ public class AIMoveAction : AIAction
         while (true)
         {
             List<CellTree> nextCellTree = new List<CellTree>();
-            foreach (CellTree probleObject in cellTree)
+            foreach (CellTree node in cellTree)
             {
-                List<Vector3> nextCells = GetNearestEmptyCells(probleObject.cell);
+                List<Vector3> nextCells = GetNearestEmptyCells(node.cell);
                 foreach (Vector3 nextCell in nextCells)
                 {
                     if (!cells.Contains(nextCell) && !IsThereBomb(nextCell))
                     {
                         cells.Add(nextCell);
-                        CellTree newCell = new CellTree { cell = nextCell, parentCellTree = probleObject };
+                        CellTree newCell = new CellTree { cell = nextCell, parentCellTree = node };
                         int[] rowColumn = GridGenerator.Instance.GetRowColumn(nextCell);
 
                         if (IsSafeCellExcludeOthersBombCell(rowColumn[0], rowColumn[1]))
@@ -1105,14 +1105,14 @@ public class AIMoveAction : AIAction
     /// result is RIGTH. Equal axes fall to the vertical branch. Identical positions give a zero
     /// vector and return DOWN.
     /// </summary>
-    MovementSide GetMovementSideBasedOnDirection(Vector3 one, Vector3 two)
+    MovementSide GetMovementSideBasedOnDirection(Vector3 from, Vector3 to)
     {
 
-        Vector3 direction = (two - one).normalized;
-        Vector3 totalDirection = direction;
-        totalDirection.x = Mathf.Abs(totalDirection.x);
-        totalDirection.y = Mathf.Abs(totalDirection.y);
-        if (totalDirection.x > totalDirection.y)
+        Vector3 direction = (to - from).normalized;
+        Vector3 absDirection = direction;
+        absDirection.x = Mathf.Abs(absDirection.x);
+        absDirection.y = Mathf.Abs(absDirection.y);
+        if (absDirection.x > absDirection.y)
         {
             if (direction.x > 0)
             {
