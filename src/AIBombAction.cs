@@ -143,9 +143,9 @@ public class AIBombAction : AIAction {
             return 1 + GetTreeLength(tree.parentCellTree);
     }
 
-    private MovementSide GetMovementSideBasedOnDirection(Vector3 one, Vector3 two)
+    private MovementSide GetMovementSideBasedOnDirection(Vector3 from, Vector3 to)
     {
-        Vector3 pathDir = (two - one).normalized;
+        Vector3 pathDir = (to - from).normalized;
         Vector3 absPathDir = pathDir;
         absPathDir.x = Mathf.Abs(absPathDir.x);
         absPathDir.y = Mathf.Abs(absPathDir.y);
