@@ -290,45 +290,45 @@ public class SoundManager : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Fades IN out if it is playing, then optionally fades clipToPlay in. Example: with
+    /// Fades source out if it is playing, then optionally fades clipToPlay in. Example: with
     /// musicFadeTime 2, rate is 0.5, so i grows by deltaTime each frame and reaches 1 after about 1
     /// second.
     /// </summary>
-    IEnumerator FadeMusic(AudioSource IN, AudioClip clipToPlay = null)
+    IEnumerator FadeMusic(AudioSource source, AudioClip clipToPlay = null)
     {
         float rate = 1.0f / musicFadeTime;
         float i = 0.0f;
 
-        if (IN.isPlaying)
+        if (source.isPlaying)
         {
             while (i < 1.0f)
             {
                 i += (rate * Time.deltaTime) * 2;
-                IN.volume = Mathf.Lerp(musicVolume, 0, i);
+                source.volume = Mathf.Lerp(musicVolume, 0, i);
                 yield return 0;
             }
 
             // Stopped only after the volume reaches zero. The volume stays at zero unless a clip
             // is faded in below.
-            IN.Stop();
+            source.Stop();
         }
 
         if (clipToPlay != null)
         {
             i = 0.0f;
 
-            IN.clip = clipToPlay;
-            IN.Play();
+            source.clip = clipToPlay;
+            source.Play();
 
             // Set to zero right after Play, so the new clip starts silent and ramps up to
             // musicVolume.
-            IN.volume = 0;
+            source.volume = 0;
 
             while (i < 1.0f)
             {
                 i += (rate * Time.deltaTime) * 2;
 
-                IN.volume = Mathf.Lerp(0, musicVolume, i);
+                source.volume = Mathf.Lerp(0, musicVolume, i);
 
                 yield return 0;
             }
