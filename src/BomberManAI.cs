@@ -178,8 +178,9 @@ public class BomberManAI : MonoBehaviour {
     }
 
     /// <summary>
-    /// Halves smartness and self-protection for time seconds, then restores the snapshots. For
-    /// example, 60 and 40 become 30 and 20. The live flags only change at the next reroll.
+    /// Halves smartness and self-protection and doubles dumb mistakes for time seconds, then
+    /// restores the snapshots. For example, 60, 40 and 10 become 30, 20 and 20. The live flags
+    /// only change at the next reroll.
     /// </summary>
     IEnumerator WaitForPowerTimeOver(float time)
     {
