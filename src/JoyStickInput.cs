@@ -19,11 +19,8 @@ public class JoyStickInput : MonoBehaviour, IInput {
 
     void SetJoystickMovementSide()
     {
-        Vector3 output = Vector3.zero;
-        output.x = uiJoystick.JoystickAxis.x;
-        output.y = uiJoystick.JoystickAxis.y;
-        var x = output.x;
-        var y = output.y;
+        var x = uiJoystick.JoystickAxis.x;
+        var y = uiJoystick.JoystickAxis.y;
         debugAxis.x = x;
         debugAxis.y = y;
 
