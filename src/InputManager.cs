@@ -98,8 +98,8 @@ public class InputManager : MonoBehaviour {
 
     public void SetDefaultInput()
     {
-        var mode = (InputModes)PlayerPrefs.GetInt("InputMode", (int)InputModes.JOYSTICK);
-        ChangeInput(mode);
+        var savedMode = (InputModes)PlayerPrefs.GetInt("InputMode", (int)InputModes.JOYSTICK);
+        ChangeInput(savedMode);
     }
 
     public void ChangeInput(InputModes inputMode)
