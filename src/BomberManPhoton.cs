@@ -322,7 +322,7 @@ public class BomberManPhoton : MonoBehaviour
             Vector3 cell = GetMyCell() + (direction * cellModular);
             if (_bombBeltPrediction == null)
             {
-                _bombBeltPrediction = ((GameObject)Instantiate(GameManager.Instance.bombBeltPrediction)).transform;
+                _bombBeltPrediction = Instantiate(GameManager.Instance.bombBeltPrediction).transform;
                 _bombBeltPrediction.parent = transform;
                 _bombBeltPrediction.localPosition = Vector3.zero;
             }
@@ -547,7 +547,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if(!isMaxFlameSize)
         {
-            GameObject maxFlame = (GameObject)Instantiate(GameManager.Instance.mixPowers[0]);
+            GameObject maxFlame = Instantiate(GameManager.Instance.mixPowers[0]);
             maxFlame.name = "MaxFlamePower";
             maxFlame.transform.parent = transform;
             maxFlame.transform.localPosition = Vector3.zero;
@@ -565,7 +565,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (!canMoveWallThrough)
         {
-            GameObject wallPass = (GameObject)Instantiate(GameManager.Instance.mixPowers[5]);
+            GameObject wallPass = Instantiate(GameManager.Instance.mixPowers[5]);
             wallPass.name = "WallPass";
             wallPass.transform.parent = transform;
             wallPass.transform.localPosition = Vector3.zero;
@@ -582,7 +582,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if(!isMaxBomb)
         {
-            GameObject maxBomb = (GameObject)Instantiate(GameManager.Instance.mixPowers[1]);
+            GameObject maxBomb = Instantiate(GameManager.Instance.mixPowers[1]);
             maxBomb.name = "MaxBombPower";
             maxBomb.transform.parent = transform;
             maxBomb.transform.localPosition = Vector3.zero;
@@ -599,7 +599,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if(!isMaxSpeed)
         {
-            GameObject maxSpeed = (GameObject)Instantiate(GameManager.Instance.mixPowers[2]);
+            GameObject maxSpeed = Instantiate(GameManager.Instance.mixPowers[2]);
             maxSpeed.name = "MaxSpeedPower";
             maxSpeed.transform.parent = transform;
             maxSpeed.transform.localPosition = Vector3.zero;
@@ -615,7 +615,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (!isFireMan)
         {
-            GameObject fireMan = (GameObject)Instantiate(GameManager.Instance.mixPowers[3]);
+            GameObject fireMan = Instantiate(GameManager.Instance.mixPowers[3]);
             fireMan.name = "FireMan";
             fireMan.transform.parent = transform;
             fireMan.transform.localPosition = Vector3.zero;
@@ -633,7 +633,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (!isIceMan)
         {
-            GameObject IceMan = (GameObject) Instantiate(GameManager.Instance.mixPowers[4]);
+            GameObject IceMan = Instantiate(GameManager.Instance.mixPowers[4]);
             IceMan.name = "IceMan";
             IceMan.transform.parent = transform;
             IceMan.transform.localPosition = Vector3.zero;
@@ -1872,7 +1872,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (GridGenerator.Instance.IsBombCell(myCell) == false && isKilled == false)
         {
-            GameObject b = Instantiate(bomb, myCell, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(bomb, myCell, Quaternion.identity);
             b.GetComponent<PhotonBomb>().InitializeBombData(this);
             b.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
             placedBomb++;
@@ -1897,7 +1897,7 @@ public class BomberManPhoton : MonoBehaviour
         {
             if (GridGenerator.Instance.IsEmptyCell(cell))
             {
-                GameObject b = Instantiate(bomb, cell, Quaternion.identity) as GameObject;
+                GameObject b = Instantiate(bomb, cell, Quaternion.identity);
                 b.GetComponent<PhotonBomb>().InitializeBombData(this);
                 b.GetComponent<PhotonBomb>().isPlacedFromBombBelt = true;
                 b.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
@@ -2057,7 +2057,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (playerNo == pNo)
         {
-            GameObject b = Instantiate(bomb, pos, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(bomb, pos, Quaternion.identity);
             b.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
             b.GetComponent<PhotonBomb>().InitializeBombData(this);
             b.GetComponent<PhotonBomb>().isMine = false;
@@ -2084,7 +2084,7 @@ public class BomberManPhoton : MonoBehaviour
             lastSide = side;
             Vector3 dir = direction;
             transform.position = pPos;
-            GameObject b = Instantiate(brickBullet, transform.position + dir, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(brickBullet, transform.position + dir, Quaternion.identity);
             b.GetComponent<Brick_Bullet>().direction = dir;
 
         }
@@ -2098,7 +2098,7 @@ public class BomberManPhoton : MonoBehaviour
             Vector3 dir = direction;
 
             transform.position = pPos;
-            GameObject b = Instantiate(bombBullet, transform.position + dir, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(bombBullet, transform.position + dir, Quaternion.identity);
             b.GetComponent<Bomb_Bullet>().direction = dir;
 
         }
@@ -2111,7 +2111,7 @@ public class BomberManPhoton : MonoBehaviour
             lastSide = side;
             Vector3 dir = direction;
             transform.position = pPos;
-            GameObject b = Instantiate(playerBullet, transform.position + dir * 2, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(playerBullet, transform.position + dir * 2, Quaternion.identity);
             b.GetComponent<Player_Bullet>().direction = dir;
             b.GetComponent<Player_Bullet>().bulletOwner = this;
         }
@@ -2125,7 +2125,7 @@ public class BomberManPhoton : MonoBehaviour
 
             transform.position = pPos;
             Vector3 dir = direction;
-            GameObject lazer = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity) as GameObject;
+            GameObject lazer = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity);
             lazer.GetComponent<Laser_Bullet>().targetScaleFactor = brickStrength - 1;
             lazer.GetComponent<Laser_Bullet>().side = previousSide;
             BreakWallsWithLaser();
@@ -2442,7 +2442,7 @@ public class BomberManPhoton : MonoBehaviour
 
     private IEnumerator PowerStealAnimation(Transform fromCharacter, Transform toCharacter)
     {
-        GameObject powerFrom = (GameObject)Instantiate(powerStealFX[0], fromCharacter.position, Quaternion.identity);
+        GameObject powerFrom = Instantiate(powerStealFX[0], fromCharacter.position, Quaternion.identity);
         Debug.Log(powerFrom + " --- " + fromCharacter + " --- " + toCharacter);
         powerFrom.transform.parent = fromCharacter;
         Destroy(powerFrom, 2f);
@@ -2509,7 +2509,7 @@ public class BomberManPhoton : MonoBehaviour
         if (canFireBullet)
         {
             var dir = GetBulletDirection();
-            var b = Instantiate(brickBullet, transform.position + dir, Quaternion.identity) as GameObject;
+            var b = Instantiate(brickBullet, transform.position + dir, Quaternion.identity);
             b.GetComponent<Brick_Bullet>().direction = dir;
             if (GameManager.Instance.gameMode == GameMode.ONLINE)
             {
@@ -2533,7 +2533,7 @@ public class BomberManPhoton : MonoBehaviour
         {
             var dir = GetBulletDirection();
             {
-                GameObject b = Instantiate(bombBullet, transform.position + dir, Quaternion.identity) as GameObject;
+                GameObject b = Instantiate(bombBullet, transform.position + dir, Quaternion.identity);
                 b.GetComponent<Bomb_Bullet>().direction = dir;
                 if (GameManager.Instance.gameMode == GameMode.ONLINE)
                 {
@@ -2550,7 +2550,7 @@ public class BomberManPhoton : MonoBehaviour
         {
             var dir = GetBulletDirection();
             {
-                GameObject b = Instantiate(playerBullet, transform.position + dir * 2, Quaternion.identity) as GameObject;
+                GameObject b = Instantiate(playerBullet, transform.position + dir * 2, Quaternion.identity);
                 b.GetComponent<Player_Bullet>().direction = dir;
                 b.GetComponent<Player_Bullet>().bulletOwner = this;
                 if (GameManager.Instance.gameMode == GameMode.ONLINE)
@@ -2570,7 +2570,7 @@ public class BomberManPhoton : MonoBehaviour
             {
 
 
-                GameObject b = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity) as GameObject;
+                GameObject b = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity);
                 b.GetComponent<Laser_Bullet>().targetScaleFactor = brickStrength - 1;
                 b.GetComponent<Laser_Bullet>().side = previousSide;
                 BreakWallsWithLaser();

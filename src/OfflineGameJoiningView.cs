@@ -66,7 +66,7 @@ public class OfflineGameJoiningView : BaseView
     void SetConnectedPlayers() {
         EmptyParent();
         foreach (KeyValuePair<string, BManNetworkPlayer> kvp in MultiPlayerGameManager.Instance.networkConnectedPlayers) {
-            GameObject playerItemObject = Instantiate(playerItem) as GameObject;
+            GameObject playerItemObject = Instantiate(playerItem);
             playerItemObject.transform.SetParent(playerItemParent);
             playerItemObject.transform.localPosition = Vector3.zero;
             PlayerItem pItem = playerItemObject.GetComponent<PlayerItem>();

@@ -91,7 +91,7 @@ public class OfflineGameTeamJoiningView : BaseView
         EmptyParent();
         foreach (var bMan in MultiPlayerGameManager.Instance.networkConnectedPlayers)
         {
-            var go = Instantiate(teamPlayerItem) as GameObject;
+            var go = Instantiate(teamPlayerItem);
             go.transform.SetParent(bMan.Value.teamID == 0 ? playerItemParentForTeam0 : playerItemParentForTeam1);
             go.transform.localPosition = Vector3.zero;
             var playerItem = go.GetComponent<TeamPlayerItem>();
