@@ -283,8 +283,8 @@ namespace TAG.LocalNetwork.Peer2Peer
 
         public void ListenServerCallback(IAsyncResult ar)
         {
-            UdpClient c = (UdpClient)((UdpState)(ar.AsyncState)).u;
-            IPEndPoint e = (IPEndPoint)((UdpState)(ar.AsyncState)).e;
+            UdpClient c = ((UdpState)(ar.AsyncState)).u;
+            IPEndPoint e = ((UdpState)(ar.AsyncState)).e;
 
             Byte[] receiveBytes;
             try
@@ -383,8 +383,8 @@ namespace TAG.LocalNetwork.Peer2Peer
         {
             Debug.Log("Client message received on server listening port");
 
-            UdpClient c = (UdpClient)((UdpState)(ar.AsyncState)).u;
-            IPEndPoint e = (IPEndPoint)((UdpState)(ar.AsyncState)).e;
+            UdpClient c = ((UdpState)(ar.AsyncState)).u;
+            IPEndPoint e = ((UdpState)(ar.AsyncState)).e;
 
             Byte[] receiveBytes;
             try
