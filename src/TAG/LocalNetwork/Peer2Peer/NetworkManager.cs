@@ -78,10 +78,10 @@ namespace TAG.LocalNetwork.Peer2Peer
 
         public UdpClient clientUDP;
 
-        private IPEndPoint ep1;
-        private UdpClient uc1;
-        private UdpState us1;
-        private AsyncCallback ac1;
+        private IPEndPoint clientListenerEndPoint;
+        private UdpClient clientListener;
+        private UdpState clientListenerState;
+        private AsyncCallback clientListenerCallback;
 
         public static event OnConnectedToNetworkServer onConnectedToNetworkServer;
 
@@ -343,7 +343,7 @@ namespace TAG.LocalNetwork.Peer2Peer
         {
             if (Network.isServer)
             {
-                uc1.Close();
+                clientListener.Close();
                 Network.Disconnect();
             }
             else
@@ -360,19 +360,19 @@ namespace TAG.LocalNetwork.Peer2Peer
 
         }
 
-        public void ListenForClients(String g, int listeningPort = 15000)
+        public void ListenForClients(String gameName, int listeningPort = 15000)
         {
-            ep1 = new IPEndPoint(IPAddress.Any, listeningPort);
-            uc1 = new UdpClient(ep1);
+            clientListenerEndPoint = new IPEndPoint(IPAddress.Any, listeningPort);
+            clientListener = new UdpClient(clientListenerEndPoint);
 
-            us1 = new UdpState();
-            us1.e = ep1;
-            us1.u = uc1;
+            clientListenerState = new UdpState();
+            clientListenerState.e = clientListenerEndPoint;
+            clientListenerState.u = clientListener;
 
-            ac1 = new AsyncCallback(ListenForClientsCallback);
-            uc1.BeginReceive(ac1, us1);
+            clientListenerCallback = new AsyncCallback(ListenForClientsCallback);
+            clientListener.BeginReceive(clientListenerCallback, clientListenerState);
 
-            multiGameName = g;
+            multiGameName = gameName;
 
             waitingResponse = true;
 
@@ -480,11 +480,11 @@ namespace TAG.LocalNetwork.Peer2Peer
 
 
 
-        void AddLocalServer(string n, string a, int port)
+        void AddLocalServer(string serverName, string address, int port)
         {
             lock (localServers)
             {
-                localServers.Add(new Server(n, a, port));
+                localServers.Add(new Server(serverName, address, port));
                 displayLocalServers = localServers.Select(x => x.name).ToArray();
             }
             isNewServerFound = true;
