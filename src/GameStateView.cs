@@ -152,9 +152,9 @@ public class GameStateView : BaseView
 
 		if (bricksBroker != null && bricksBroker.customProperties.ContainsKey (PropertyKey) && (int)bricksBroker.customProperties [PropertyKey] > 0) 
 		{
-			bricksAmount  = (int)bricksBroker.customProperties[PropertyKey] * 2;
+			bricksAmount  = (int)bricksBroker.customProperties[PropertyKey] * BManConstants.BRICKS_MULTIPLIER;
 			totalBricksBrokenHead_Text.text = "Brick Breaker : " + bricksBroker.name;
-			totalBricksBrokenValue_Text.text = (int)bricksBroker.customProperties[PropertyKey] + " * " + 2 +" = " + bricksAmount;
+			totalBricksBrokenValue_Text.text = (int)bricksBroker.customProperties[PropertyKey] + " * " + BManConstants.BRICKS_MULTIPLIER +" = " + bricksAmount;
 
             if (bricksBroker.customProperties.ContainsKey("Profile_Picture_URL") && bricksBroker.customProperties["Profile_Picture_URL"] != string.Empty)
             {
@@ -190,9 +190,9 @@ public class GameStateView : BaseView
 
         if (powerSucker != null && powerSucker.customProperties.ContainsKey (PropertyKey) && (int)powerSucker.customProperties [PropertyKey] > 0) 
 		{
-			powerAmount = (int)powerSucker.customProperties[PropertyKey] * 5;
+			powerAmount = (int)powerSucker.customProperties[PropertyKey] * BManConstants.POWERUPS_MULTIPLIER;
 			totalPowerCollectedHead_Text.text = "Power Sucker : " + powerSucker.name;
-			totalPowerCollectedValue_Text.text = (int)powerSucker.customProperties[PropertyKey] + " * " + 5 +" = " + powerAmount;
+			totalPowerCollectedValue_Text.text = (int)powerSucker.customProperties[PropertyKey] + " * " + BManConstants.POWERUPS_MULTIPLIER +" = " + powerAmount;
 
             if (powerSucker.customProperties.ContainsKey("Profile_Picture_URL") && powerSucker.customProperties["Profile_Picture_URL"] != string.Empty)
             {
@@ -227,9 +227,9 @@ public class GameStateView : BaseView
 
         if (killer != null && killer.customProperties.ContainsKey (PropertyKey) && (int)killer.customProperties [PropertyKey] > 0) 
 		{
-			killAmount = (int)killer.customProperties[PropertyKey] * 25;
+			killAmount = (int)killer.customProperties[PropertyKey] * BManConstants.MAN_KILLED_MULTIPLIER;
 			totalManKiledHead_Text.text = "The Killer : " + killer.name;
-			totalManKiledValue_Text.text = (int)killer.customProperties[PropertyKey] + " * " + 25 +" = " + killAmount;
+			totalManKiledValue_Text.text = (int)killer.customProperties[PropertyKey] + " * " + BManConstants.MAN_KILLED_MULTIPLIER +" = " + killAmount;
 
             if (killer.customProperties.ContainsKey("Profile_Picture_URL") && killer.customProperties["Profile_Picture_URL"] != string.Empty)
             {
