@@ -108,12 +108,12 @@ public class GameStateView : BaseView
 			PhotonPlayer player = MultiPlayerGameManager.Instance.GetPlayerByViewID (winnerViewID);
 			winnerHead_Text.text = "The Winner : " + player.name;
 
-			int grid = MultiPlayerGameManager.Instance.GetTotalPlayerLength();
+			int playerCount = MultiPlayerGameManager.Instance.GetTotalPlayerLength();
 			float percentage = 0.75f;
 			int baseValue = 100;
 
-			int winnerTotalMount = (int)(grid * baseValue * percentage);
-			winnerValue_Text.text = grid + " * " + baseValue + " % " + (int)(percentage*100) + " = " +winnerTotalMount;
+			int winnerTotalMount = (int)(playerCount * baseValue * percentage);
+			winnerValue_Text.text = playerCount + " * " + baseValue + " % " + (int)(percentage*100) + " = " +winnerTotalMount;
 
             if (player.customProperties.ContainsKey("Profile_Picture_URL") && player.customProperties["Profile_Picture_URL"] != string.Empty)
             {
