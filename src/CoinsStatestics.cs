@@ -37,30 +37,26 @@ public class CoinsStatestics  {
     {
         // An unknown room name makes the lookup return null, so this line throws
         // NullReferenceException. In BET - 200, 3 winners give 3 × 100 = 300.
-        RoomStatestics rooms = GetRoomStatestics(roomName);
-        int winPerPerson = noOfPlayers * rooms.WinPerPerson;
-        return winPerPerson;
+        RoomStatestics room = GetRoomStatestics(roomName);
+        return noOfPlayers * room.WinPerPerson;
     }
 
     public int GetBricksWinAmount(string roomName, int bricksBroken)
     {
-        RoomStatestics rooms = GetRoomStatestics(roomName);
-        int bricksWinAmount = rooms.BrickMultiplyer * bricksBroken;
-        return bricksWinAmount;
+        RoomStatestics room = GetRoomStatestics(roomName);
+        return room.BrickMultiplyer * bricksBroken;
     }
 
     public int GetPowerUpsWinAmount(string roomName, int powerUpsTaken)
     {
-        RoomStatestics rooms = GetRoomStatestics(roomName);
-        int powerUpsWinAmount = rooms.PowerUpMultiplyer * powerUpsTaken;
-        return powerUpsWinAmount;
+        RoomStatestics room = GetRoomStatestics(roomName);
+        return room.PowerUpMultiplyer * powerUpsTaken;
     }
 
     public int GetKillerAmount(string roomName, int killedPersons)
     {
-        RoomStatestics rooms = GetRoomStatestics(roomName);
-        int killAmount = rooms.KillerMultiplyer * killedPersons;
-        return killAmount;
+        RoomStatestics room = GetRoomStatestics(roomName);
+        return room.KillerMultiplyer * killedPersons;
     }
 
     /// <summary>
@@ -69,11 +65,11 @@ public class CoinsStatestics  {
     /// </summary>
     private RoomStatestics GetRoomStatestics(string roomName)
     {
-        foreach (RoomStatestics rooms in _roomStatestics)
+        foreach (RoomStatestics room in _roomStatestics)
         {
-            if (rooms.RoomName.Equals(roomName))
+            if (room.RoomName.Equals(roomName))
             {
-                return rooms;
+                return room;
             }
         }
         return null;
