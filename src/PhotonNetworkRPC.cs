@@ -177,10 +177,10 @@ public class PhotonNetworkRPC : MonoBehaviour
     }
 
     [PunRPC]
-    public void NetworkBombBullet(string brickBulletData)
+    public void NetworkBombBullet(string bombBulletData)
     {
         var d = Newtonsoft.Json.JsonConvert
-            .DeserializeObject<BombBulletData>(brickBulletData);
+            .DeserializeObject<BombBulletData>(bombBulletData);
 
 
         MultiPlayerGameManager.RaiseOnNetworkBombBullet(CustomVector.GetVector(d.direction), d.pNo, CustomVector.GetVector(d.playerPosition), d.lastSide);
