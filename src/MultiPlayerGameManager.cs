@@ -757,10 +757,10 @@ public class MultiPlayerGameManager : Photon.MonoBehaviour
             onNetworkNameUpdateBManReceived(playerId, player);
     }
 
-    public static void RaiseOnNetworkAllBManPlayerReceived(Dictionary<string, BManNetworkPlayer> OnAllNetworkConnectNames)
+    public static void RaiseOnNetworkAllBManPlayerReceived(Dictionary<string, BManNetworkPlayer> players)
     {
         if (onNetworkAllBManPlayerReceived != null)
-            onNetworkAllBManPlayerReceived(OnAllNetworkConnectNames);
+            onNetworkAllBManPlayerReceived(players);
     }
 
     public static void RaiseOnNetworkServerHit(Vector3 velocity)
