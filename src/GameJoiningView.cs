@@ -120,14 +120,14 @@ public class GameJoiningView : BaseView
 		}
 		if(PhotonNetwork.room.customProperties != null && PhotonNetwork.room.customProperties.ContainsKey("RoomType"))
 		{
-			string betAmount = PhotonNetwork.room.customProperties["RoomType"].ToString();
-			if(betAmount.Equals("BET-200"))
+			string roomType = PhotonNetwork.room.customProperties["RoomType"].ToString();
+			if(roomType.Equals("BET-200"))
 			{
 				return 200;
-			}else if(betAmount.Equals("BET-500"))
+			}else if(roomType.Equals("BET-500"))
 			{
 				return 500;
-			}else if(betAmount.Equals("BET-1000"))
+			}else if(roomType.Equals("BET-1000"))
 			{
 				return 1000;
 			}
