@@ -33,10 +33,10 @@ public class PlayerProfileView : BaseView
 
     }
 
-    public void ShowView(string userName)
+    public void ShowView(string userID)
     {
         base.ShowView();
-        GetUserInfo(userName);
+        GetUserInfo(userID);
     }
 
     public void GetUserInfo(string userID)
