@@ -1195,9 +1195,9 @@ public class BomberManPhoton : MonoBehaviour
         GameManager.RaiseOnBonusCoinCollected();
     }
 
-    public void ActivePowerEffect(GameObject targetWall)
+    public void ActivePowerEffect(GameObject powerUp)
     {
-        Power power = targetWall.GetComponent<BomberManPower>().power;
+        Power power = powerUp.GetComponent<BomberManPower>().power;
         if(playerType >= PlayerType.NORMAL || power != Power.MIX)
         {
             if(isMine)
@@ -1240,17 +1240,17 @@ public class BomberManPhoton : MonoBehaviour
                 default:
                     break;
             }
-            targetWall.GetComponent<BomberManPower>().AnimatePowerEffect(transform);
+            powerUp.GetComponent<BomberManPower>().AnimatePowerEffect(transform);
         }
         else if (playerType < PlayerType.NORMAL)
         {
-            targetWall.GetComponent<BomberManPower>().AnimatePowerPickByDumb();
+            powerUp.GetComponent<BomberManPower>().AnimatePowerPickByDumb();
         }
     }
 
-    public void MagnetPower(GameObject targetWall)
+    public void MagnetPower(GameObject powerUp)
     {
-        Power power = targetWall.GetComponent<BomberManPower>().power;
+        Power power = powerUp.GetComponent<BomberManPower>().power;
         if (playerType >= PlayerType.NORMAL || power != Power.MIX)
         {
 
@@ -1294,13 +1294,13 @@ public class BomberManPhoton : MonoBehaviour
                 default:
                     break;
             }
-            targetWall.GetComponent<BomberManPower>().AnimateMagnetPowerEffect(transform);
+            powerUp.GetComponent<BomberManPower>().AnimateMagnetPowerEffect(transform);
         }
     }
 
-    private void GetGhost(GameObject targetWall)
+    private void GetGhost(GameObject soul)
     {
-        Destroy(targetWall);
+        Destroy(soul);
         if (isMine)
         {
             DataManager.NoOfSouls++;
