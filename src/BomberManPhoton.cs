@@ -1055,7 +1055,7 @@ public class BomberManPhoton : MonoBehaviour
         GetComponent<Rigidbody2D>().isKinematic = false;
         GetComponent<Rigidbody2D>().AddForce(Vector2.up * -5000f);
         GetComponent<Collider2D>().enabled = false;
-        StartCoroutine(WaitAndToggleCollider());
+        StartCoroutine(PushBodyAtRandom());
         isKilled = true;
         var bp = killer.GetComponent<BlastParticles>();
         var personWhoHitMe = bp != null ? bp.associatedMan : null;
@@ -1079,7 +1079,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         GameManager.Instance.isGameRunning = false;
         GetComponent<Collider2D>().enabled = false;
-        StartCoroutine(WaitAndToggleCollider());
+        StartCoroutine(PushBodyAtRandom());
         isKilled = true;
         if(killer.GetComponent<BlastParticles>() != null)
         {
@@ -1106,7 +1106,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         GameManager.Instance.isGameRunning = false;
         GetComponent<Collider2D>().enabled = false;
-        StartCoroutine(WaitAndToggleCollider());
+        StartCoroutine(PushBodyAtRandom());
         isKilled = true;
         if (killer.GetComponent<BlastParticles>() != null)
         {
@@ -1141,7 +1141,7 @@ public class BomberManPhoton : MonoBehaviour
         GetComponent<Rigidbody2D>().isKinematic = false;
         GetComponent<Rigidbody2D>().AddForce(Vector2.up * -5000f);
         GetComponent<Collider2D>().enabled = false;
-        StartCoroutine(WaitAndToggleCollider());
+        StartCoroutine(PushBodyAtRandom());
         isKilled = true;
         enabled = false;
         if (isAIMan)
@@ -1152,7 +1152,7 @@ public class BomberManPhoton : MonoBehaviour
 
     }
 
-    IEnumerator WaitAndToggleCollider()
+    IEnumerator PushBodyAtRandom()
     {
         while (true)
         {
