@@ -146,19 +146,19 @@ public class OfflineGameTeamJoiningView : BaseView
 
     void DisconnecOtherPlayer()
     {
-        var tempPlayers = new System.Collections.Generic.List<NetworkPlayer>();
+        var players = new System.Collections.Generic.List<NetworkPlayer>();
         foreach (var bMan in MultiPlayerGameManager.Instance.networkConnectedPlayers)
         {
             if (!bMan.Value.isHeroSelected)
             {
                 for (int i = 0; i < Network.connections.Length; i++)
-                    if (Network.connections[i].ToString() == bMan.Key) { tempPlayers.Add(Network.connections[i]);}
+                    if (Network.connections[i].ToString() == bMan.Key) { players.Add(Network.connections[i]);}
             }
             
         }
 
-        for (int i = 0; i < tempPlayers.Count; i++)
-            Network.CloseConnection(tempPlayers[i], true);
+        for (int i = 0; i < players.Count; i++)
+            Network.CloseConnection(players[i], true);
      
     }
 
