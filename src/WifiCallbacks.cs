@@ -34,13 +34,13 @@ public class WifiCallbacks : MonoBehaviour
 
         if (onWifiScanResult != null)
         {
-            List<object> ssids = Json.Deserialize(data) as List<object>;
-            if (ssids != null && ssids.Count > 1)
+            List<object> scanResult = Json.Deserialize(data) as List<object>;
+            if (scanResult != null && scanResult.Count > 1)
             {
 
-                List<object> SSIDS = (List<object>)ssids[0];
-                List<object> securityModes = (List<object>)ssids[1];
-                List<object> isConnecteds = (List<object>)ssids[2];
+                List<object> SSIDS = (List<object>)scanResult[0];
+                List<object> securityModes = (List<object>)scanResult[1];
+                List<object> isConnecteds = (List<object>)scanResult[2];
                 
                 List<bool>  _isConnecteds=new List<bool>();
                 foreach (var item in isConnecteds)
