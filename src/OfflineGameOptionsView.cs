@@ -33,9 +33,9 @@ public class OfflineGameOptionsView : BaseView
 
     IEnumerator FindingServerThread() {
         int index = 0;
-        int time = 10;
+        int tries = 10;
 
-        while (index < time) {
+        while (index < tries) {
             GUIManager.Instance.loaderView.ShowView("Finding Server.....");
             NetworkManager.Instance.RefreshServers(15001);
             yield return new WaitForSeconds(2f);
