@@ -322,7 +322,7 @@ public class BomberManPhoton : MonoBehaviour
             Vector3 cell = GetMyCell() + (direction * cellModular);
             if (_bombBeltPrediction == null)
             {
-                _bombBeltPrediction = ((GameObject)Instantiate(GameManager.Instance.bombBeltPrediction)).transform;
+                _bombBeltPrediction = Instantiate(GameManager.Instance.bombBeltPrediction).transform;
                 _bombBeltPrediction.parent = transform;
                 _bombBeltPrediction.localPosition = Vector3.zero;
             }
@@ -547,7 +547,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if(!isMaxFlameSize)
         {
-            GameObject maxFlame = (GameObject)Instantiate(GameManager.Instance.mixPowers[0]);
+            GameObject maxFlame = Instantiate(GameManager.Instance.mixPowers[0]);
             maxFlame.name = "MaxFlamePower";
             maxFlame.transform.parent = transform;
             maxFlame.transform.localPosition = Vector3.zero;
@@ -565,7 +565,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (!canMoveWallThrough)
         {
-            GameObject wallPass = (GameObject)Instantiate(GameManager.Instance.mixPowers[5]);
+            GameObject wallPass = Instantiate(GameManager.Instance.mixPowers[5]);
             wallPass.name = "WallPass";
             wallPass.transform.parent = transform;
             wallPass.transform.localPosition = Vector3.zero;
@@ -582,7 +582,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if(!isMaxBomb)
         {
-            GameObject maxBomb = (GameObject)Instantiate(GameManager.Instance.mixPowers[1]);
+            GameObject maxBomb = Instantiate(GameManager.Instance.mixPowers[1]);
             maxBomb.name = "MaxBombPower";
             maxBomb.transform.parent = transform;
             maxBomb.transform.localPosition = Vector3.zero;
@@ -599,7 +599,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if(!isMaxSpeed)
         {
-            GameObject maxSpeed = (GameObject)Instantiate(GameManager.Instance.mixPowers[2]);
+            GameObject maxSpeed = Instantiate(GameManager.Instance.mixPowers[2]);
             maxSpeed.name = "MaxSpeedPower";
             maxSpeed.transform.parent = transform;
             maxSpeed.transform.localPosition = Vector3.zero;
@@ -615,7 +615,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (!isFireMan)
         {
-            GameObject fireMan = (GameObject)Instantiate(GameManager.Instance.mixPowers[3]);
+            GameObject fireMan = Instantiate(GameManager.Instance.mixPowers[3]);
             fireMan.name = "FireMan";
             fireMan.transform.parent = transform;
             fireMan.transform.localPosition = Vector3.zero;
@@ -633,7 +633,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (!isIceMan)
         {
-            GameObject IceMan = (GameObject) Instantiate(GameManager.Instance.mixPowers[4]);
+            GameObject IceMan = Instantiate(GameManager.Instance.mixPowers[4]);
             IceMan.name = "IceMan";
             IceMan.transform.parent = transform;
             IceMan.transform.localPosition = Vector3.zero;
@@ -1055,7 +1055,7 @@ public class BomberManPhoton : MonoBehaviour
         GetComponent<Rigidbody2D>().isKinematic = false;
         GetComponent<Rigidbody2D>().AddForce(Vector2.up * -5000f);
         GetComponent<Collider2D>().enabled = false;
-        StartCoroutine(WaitAndToggleCollider());
+        StartCoroutine(PushBodyAtRandom());
         isKilled = true;
         var bp = killer.GetComponent<BlastParticles>();
         var personWhoHitMe = bp != null ? bp.associatedMan : null;
@@ -1079,7 +1079,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         GameManager.Instance.isGameRunning = false;
         GetComponent<Collider2D>().enabled = false;
-        StartCoroutine(WaitAndToggleCollider());
+        StartCoroutine(PushBodyAtRandom());
         isKilled = true;
         if(killer.GetComponent<BlastParticles>() != null)
         {
@@ -1106,7 +1106,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         GameManager.Instance.isGameRunning = false;
         GetComponent<Collider2D>().enabled = false;
-        StartCoroutine(WaitAndToggleCollider());
+        StartCoroutine(PushBodyAtRandom());
         isKilled = true;
         if (killer.GetComponent<BlastParticles>() != null)
         {
@@ -1141,7 +1141,7 @@ public class BomberManPhoton : MonoBehaviour
         GetComponent<Rigidbody2D>().isKinematic = false;
         GetComponent<Rigidbody2D>().AddForce(Vector2.up * -5000f);
         GetComponent<Collider2D>().enabled = false;
-        StartCoroutine(WaitAndToggleCollider());
+        StartCoroutine(PushBodyAtRandom());
         isKilled = true;
         enabled = false;
         if (isAIMan)
@@ -1152,7 +1152,7 @@ public class BomberManPhoton : MonoBehaviour
 
     }
 
-    IEnumerator WaitAndToggleCollider()
+    IEnumerator PushBodyAtRandom()
     {
         while (true)
         {
@@ -1195,9 +1195,9 @@ public class BomberManPhoton : MonoBehaviour
         GameManager.RaiseOnBonusCoinCollected();
     }
 
-    public void ActivePowerEffect(GameObject targetWall)
+    public void ActivePowerEffect(GameObject powerUp)
     {
-        Power power = targetWall.GetComponent<BomberManPower>().power;
+        Power power = powerUp.GetComponent<BomberManPower>().power;
         if(playerType >= PlayerType.NORMAL || power != Power.MIX)
         {
             if(isMine)
@@ -1240,17 +1240,17 @@ public class BomberManPhoton : MonoBehaviour
                 default:
                     break;
             }
-            targetWall.GetComponent<BomberManPower>().AnimatePowerEffect(transform);
+            powerUp.GetComponent<BomberManPower>().AnimatePowerEffect(transform);
         }
         else if (playerType < PlayerType.NORMAL)
         {
-            targetWall.GetComponent<BomberManPower>().AnimatePowerPickByDumb();
+            powerUp.GetComponent<BomberManPower>().AnimatePowerPickByDumb();
         }
     }
 
-    public void MagnetPower(GameObject targetWall)
+    public void MagnetPower(GameObject powerUp)
     {
-        Power power = targetWall.GetComponent<BomberManPower>().power;
+        Power power = powerUp.GetComponent<BomberManPower>().power;
         if (playerType >= PlayerType.NORMAL || power != Power.MIX)
         {
 
@@ -1294,13 +1294,13 @@ public class BomberManPhoton : MonoBehaviour
                 default:
                     break;
             }
-            targetWall.GetComponent<BomberManPower>().AnimateMagnetPowerEffect(transform);
+            powerUp.GetComponent<BomberManPower>().AnimateMagnetPowerEffect(transform);
         }
     }
 
-    private void GetGhost(GameObject targetWall)
+    private void GetGhost(GameObject soul)
     {
-        Destroy(targetWall);
+        Destroy(soul);
         if (isMine)
         {
             DataManager.NoOfSouls++;
@@ -1872,7 +1872,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (GridGenerator.Instance.IsBombCell(myCell) == false && isKilled == false)
         {
-            GameObject b = Instantiate(bomb, myCell, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(bomb, myCell, Quaternion.identity);
             b.GetComponent<PhotonBomb>().InitializeBombData(this);
             b.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
             placedBomb++;
@@ -1897,7 +1897,7 @@ public class BomberManPhoton : MonoBehaviour
         {
             if (GridGenerator.Instance.IsEmptyCell(cell))
             {
-                GameObject b = Instantiate(bomb, cell, Quaternion.identity) as GameObject;
+                GameObject b = Instantiate(bomb, cell, Quaternion.identity);
                 b.GetComponent<PhotonBomb>().InitializeBombData(this);
                 b.GetComponent<PhotonBomb>().isPlacedFromBombBelt = true;
                 b.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
@@ -2057,7 +2057,7 @@ public class BomberManPhoton : MonoBehaviour
     {
         if (playerNo == pNo)
         {
-            GameObject b = Instantiate(bomb, pos, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(bomb, pos, Quaternion.identity);
             b.transform.parent = GridGenerator.Instance.gamePlayObjectParent;
             b.GetComponent<PhotonBomb>().InitializeBombData(this);
             b.GetComponent<PhotonBomb>().isMine = false;
@@ -2084,7 +2084,7 @@ public class BomberManPhoton : MonoBehaviour
             lastSide = side;
             Vector3 dir = direction;
             transform.position = pPos;
-            GameObject b = Instantiate(brickBullet, transform.position + dir, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(brickBullet, transform.position + dir, Quaternion.identity);
             b.GetComponent<Brick_Bullet>().direction = dir;
 
         }
@@ -2098,7 +2098,7 @@ public class BomberManPhoton : MonoBehaviour
             Vector3 dir = direction;
 
             transform.position = pPos;
-            GameObject b = Instantiate(bombBullet, transform.position + dir, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(bombBullet, transform.position + dir, Quaternion.identity);
             b.GetComponent<Bomb_Bullet>().direction = dir;
 
         }
@@ -2111,7 +2111,7 @@ public class BomberManPhoton : MonoBehaviour
             lastSide = side;
             Vector3 dir = direction;
             transform.position = pPos;
-            GameObject b = Instantiate(playerBullet, transform.position + dir * 2, Quaternion.identity) as GameObject;
+            GameObject b = Instantiate(playerBullet, transform.position + dir * 2, Quaternion.identity);
             b.GetComponent<Player_Bullet>().direction = dir;
             b.GetComponent<Player_Bullet>().bulletOwner = this;
         }
@@ -2125,7 +2125,7 @@ public class BomberManPhoton : MonoBehaviour
 
             transform.position = pPos;
             Vector3 dir = direction;
-            GameObject lazer = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity) as GameObject;
+            GameObject lazer = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity);
             lazer.GetComponent<Laser_Bullet>().targetScaleFactor = brickStrength - 1;
             lazer.GetComponent<Laser_Bullet>().side = previousSide;
             BreakWallsWithLaser();
@@ -2442,7 +2442,7 @@ public class BomberManPhoton : MonoBehaviour
 
     private IEnumerator PowerStealAnimation(Transform fromCharacter, Transform toCharacter)
     {
-        GameObject powerFrom = (GameObject)Instantiate(powerStealFX[0], fromCharacter.position, Quaternion.identity);
+        GameObject powerFrom = Instantiate(powerStealFX[0], fromCharacter.position, Quaternion.identity);
         Debug.Log(powerFrom + " --- " + fromCharacter + " --- " + toCharacter);
         powerFrom.transform.parent = fromCharacter;
         Destroy(powerFrom, 2f);
@@ -2509,7 +2509,7 @@ public class BomberManPhoton : MonoBehaviour
         if (canFireBullet)
         {
             var dir = GetBulletDirection();
-            var b = Instantiate(brickBullet, transform.position + dir, Quaternion.identity) as GameObject;
+            var b = Instantiate(brickBullet, transform.position + dir, Quaternion.identity);
             b.GetComponent<Brick_Bullet>().direction = dir;
             if (GameManager.Instance.gameMode == GameMode.ONLINE)
             {
@@ -2533,7 +2533,7 @@ public class BomberManPhoton : MonoBehaviour
         {
             var dir = GetBulletDirection();
             {
-                GameObject b = Instantiate(bombBullet, transform.position + dir, Quaternion.identity) as GameObject;
+                GameObject b = Instantiate(bombBullet, transform.position + dir, Quaternion.identity);
                 b.GetComponent<Bomb_Bullet>().direction = dir;
                 if (GameManager.Instance.gameMode == GameMode.ONLINE)
                 {
@@ -2550,7 +2550,7 @@ public class BomberManPhoton : MonoBehaviour
         {
             var dir = GetBulletDirection();
             {
-                GameObject b = Instantiate(playerBullet, transform.position + dir * 2, Quaternion.identity) as GameObject;
+                GameObject b = Instantiate(playerBullet, transform.position + dir * 2, Quaternion.identity);
                 b.GetComponent<Player_Bullet>().direction = dir;
                 b.GetComponent<Player_Bullet>().bulletOwner = this;
                 if (GameManager.Instance.gameMode == GameMode.ONLINE)
@@ -2570,7 +2570,7 @@ public class BomberManPhoton : MonoBehaviour
             {
 
 
-                GameObject b = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity) as GameObject;
+                GameObject b = Instantiate(laserBullet, transform.position + dir * 3, Quaternion.identity);
                 b.GetComponent<Laser_Bullet>().targetScaleFactor = brickStrength - 1;
                 b.GetComponent<Laser_Bullet>().side = previousSide;
                 BreakWallsWithLaser();

@@ -108,12 +108,12 @@ public class GameStateView : BaseView
 			PhotonPlayer player = MultiPlayerGameManager.Instance.GetPlayerByViewID (winnerViewID);
 			winnerHead_Text.text = "The Winner : " + player.name;
 
-			int grid = MultiPlayerGameManager.Instance.GetTotalPlayerLength();
+			int playerCount = MultiPlayerGameManager.Instance.GetTotalPlayerLength();
 			float percentage = 0.75f;
 			int baseValue = 100;
 
-			int winnerTotalMount = (int)(grid * baseValue * percentage);
-			winnerValue_Text.text = grid + " * " + baseValue + " % " + (int)(percentage*100) + " = " +winnerTotalMount;
+			int winnerTotalMount = (int)(playerCount * baseValue * percentage);
+			winnerValue_Text.text = playerCount + " * " + baseValue + " % " + (int)(percentage*100) + " = " +winnerTotalMount;
 
             if (player.customProperties.ContainsKey("Profile_Picture_URL") && player.customProperties["Profile_Picture_URL"] != string.Empty)
             {
@@ -152,9 +152,9 @@ public class GameStateView : BaseView
 
 		if (bricksBroker != null && bricksBroker.customProperties.ContainsKey (PropertyKey) && (int)bricksBroker.customProperties [PropertyKey] > 0) 
 		{
-			bricksAmount  = (int)bricksBroker.customProperties[PropertyKey] * 2;
+			bricksAmount  = (int)bricksBroker.customProperties[PropertyKey] * BManConstants.BRICKS_MULTIPLIER;
 			totalBricksBrokenHead_Text.text = "Brick Breaker : " + bricksBroker.name;
-			totalBricksBrokenValue_Text.text = (int)bricksBroker.customProperties[PropertyKey] + " * " + 2 +" = " + bricksAmount;
+			totalBricksBrokenValue_Text.text = (int)bricksBroker.customProperties[PropertyKey] + " * " + BManConstants.BRICKS_MULTIPLIER +" = " + bricksAmount;
 
             if (bricksBroker.customProperties.ContainsKey("Profile_Picture_URL") && bricksBroker.customProperties["Profile_Picture_URL"] != string.Empty)
             {
@@ -190,9 +190,9 @@ public class GameStateView : BaseView
 
         if (powerSucker != null && powerSucker.customProperties.ContainsKey (PropertyKey) && (int)powerSucker.customProperties [PropertyKey] > 0) 
 		{
-			powerAmount = (int)powerSucker.customProperties[PropertyKey] * 5;
+			powerAmount = (int)powerSucker.customProperties[PropertyKey] * BManConstants.POWERUPS_MULTIPLIER;
 			totalPowerCollectedHead_Text.text = "Power Sucker : " + powerSucker.name;
-			totalPowerCollectedValue_Text.text = (int)powerSucker.customProperties[PropertyKey] + " * " + 5 +" = " + powerAmount;
+			totalPowerCollectedValue_Text.text = (int)powerSucker.customProperties[PropertyKey] + " * " + BManConstants.POWERUPS_MULTIPLIER +" = " + powerAmount;
 
             if (powerSucker.customProperties.ContainsKey("Profile_Picture_URL") && powerSucker.customProperties["Profile_Picture_URL"] != string.Empty)
             {
@@ -227,9 +227,9 @@ public class GameStateView : BaseView
 
         if (killer != null && killer.customProperties.ContainsKey (PropertyKey) && (int)killer.customProperties [PropertyKey] > 0) 
 		{
-			killAmount = (int)killer.customProperties[PropertyKey] * 25;
+			killAmount = (int)killer.customProperties[PropertyKey] * BManConstants.MAN_KILLED_MULTIPLIER;
 			totalManKiledHead_Text.text = "The Killer : " + killer.name;
-			totalManKiledValue_Text.text = (int)killer.customProperties[PropertyKey] + " * " + 25 +" = " + killAmount;
+			totalManKiledValue_Text.text = (int)killer.customProperties[PropertyKey] + " * " + BManConstants.MAN_KILLED_MULTIPLIER +" = " + killAmount;
 
             if (killer.customProperties.ContainsKey("Profile_Picture_URL") && killer.customProperties["Profile_Picture_URL"] != string.Empty)
             {
