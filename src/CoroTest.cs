@@ -17,7 +17,7 @@ public class CoroTest : MonoBehaviour {
 	
         if(Input.GetKeyDown(KeyCode.A))
         {
-            StartCoroutine(Abc());
+            StartCoroutine(WaitAndLogRun());
         }
 	}
 
@@ -28,7 +28,7 @@ public class CoroTest : MonoBehaviour {
         Debug.Log("Stop");
     }
 
-    private IEnumerator Abc()
+    private IEnumerator WaitAndLogRun()
     {
       
             yield return new WaitForSeconds(0.2f);
