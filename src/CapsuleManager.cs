@@ -69,8 +69,8 @@ public class CapsuleManager : MonoBehaviour
 	//Reads the Capsule Data From PlayerPrefs
 	public void ReadCapsuleData()
 	{
-		string switchDescriptionsJson = PlayerPrefs.GetString ("CData", string.Empty);
-		PlayerCapsuleData =JsonConvert.DeserializeObject <PlayerCapsuleData> (switchDescriptionsJson);
+		string capsuleDataJson = PlayerPrefs.GetString ("CData", string.Empty);
+		PlayerCapsuleData =JsonConvert.DeserializeObject <PlayerCapsuleData> (capsuleDataJson);
 		//if no Data is stored then Sets Default Value and Writes it 
 		if (PlayerCapsuleData == null) 
 		{
@@ -130,9 +130,9 @@ public class CapsuleManager : MonoBehaviour
 	//Checks is There Any Capsule in Progress or Not
 	public bool IsAnyCapsuleInProgress()
 	{
-		foreach (var capsule1 in PlayerCapsuleData.PlayerCurrentCapsules) 
+		foreach (var capsule in PlayerCapsuleData.PlayerCurrentCapsules) 
 		{
-			if (capsule1.CapsuleStatus == CapsuleStatus.IN_PROGRESS) 
+			if (capsule.CapsuleStatus == CapsuleStatus.IN_PROGRESS) 
 			{
 				return true;
 			}
