@@ -40,7 +40,7 @@ public class PlayerSelectionView : MonoBehaviour {
 	/// <summary>
 	/// Highlight image for each special power. InitPlayers fills it and OnPlayerSelect reads it.
 	/// </summary>
-	Dictionary<PlayerType, GameObject> playerSelectedImages1;
+	Dictionary<PlayerType, GameObject> playerSelectedImagesByPower;
 
 	public static int SelectedPlayerID{
 		get{ 
@@ -161,12 +161,12 @@ public class PlayerSelectionView : MonoBehaviour {
 		// own list.
 		configs = new List<SpecialPowerConfigs>(GameManager.Instance.specialPowerConfigs);
 		playerSelectedImages = new List<GameObject> ();
-		playerSelectedImages1=new Dictionary<PlayerType, GameObject> ();
+		playerSelectedImagesByPower=new Dictionary<PlayerType, GameObject> ();
 		// Every power gets a null entry first, so OnPlayerSelect can turn off all images; only the
 		// heroes actually shown get a real image.
 		foreach (var cnf in configs) {
 			playerSelectedImages.Add (null);
-			playerSelectedImages1.Add (cnf.specialPower, null);
+			playerSelectedImagesByPower.Add (cnf.specialPower, null);
 		}
 
 		// The config at index 8 is dropped, then the rest are shuffled and the first 13 kept. The
@@ -188,7 +188,7 @@ public class PlayerSelectionView : MonoBehaviour {
 			item.GetComponent<PlayerSelectionItem> ().characterID = (int)cnf.specialPower;
 			item.GetComponent<PlayerSelectionItem> ().slotID = slotID++;
 			item.GetComponent<PlayerSelectionItem> ().Initialize ();
-			playerSelectedImages1 [cnf.specialPower] = item.GetComponent<PlayerSelectionItem> ().playerSelectedImage;
+			playerSelectedImagesByPower [cnf.specialPower] = item.GetComponent<PlayerSelectionItem> ().playerSelectedImage;
 			item.SetActive (true);
 		}
 
@@ -198,14 +198,14 @@ public class PlayerSelectionView : MonoBehaviour {
 
 	public void OnPlayerSelect(int playerID)
 	{
-		foreach (var playerImg in playerSelectedImages1.Values) {
+		foreach (var playerImg in playerSelectedImagesByPower.Values) {
 			if (playerImg != null) {
 				playerImg.SetActive (false);
 			}
 		}
 		// playerID must belong to a displayed hero; any other power has a null image in this
 		// dictionary.
-		playerSelectedImages1 [(PlayerType)playerID].SetActive (true);
+		playerSelectedImagesByPower [(PlayerType)playerID].SetActive (true);
 		SelectedPlayerID = playerID;
 		GameManager.Instance.pType = (PlayerType)playerID;
 	}
