@@ -60,7 +60,7 @@ public class CapsuleSlotsView : MonoBehaviour
 
     private void LoadCapsuleInSlot(PlayerCapsule pc)
     {
-        GameObject obj = Instantiate(capsuleTemplte) as GameObject;
+        GameObject obj = Instantiate(capsuleTemplte);
         obj.transform.parent = capsuleSlots[pc.CapsuleSlot];
         obj.transform.localScale = Vector3.one;
         obj.GetComponent<CapsuleView>().InitCapsule(pc);

@@ -75,7 +75,7 @@ public class LifePackShopView : BaseView
 
             for (int i = items.Count; i < DataManager.Instance.powerUpPacks.Count; i++)
             {
-                GameObject newPackObj = Instantiate(packItem) as GameObject;
+                GameObject newPackObj = Instantiate(packItem);
                 newPackObj.name = string.Empty + index++;
                 LifeTimePackItem item = newPackObj.GetComponent<LifeTimePackItem>();
                 items.Add(item);
