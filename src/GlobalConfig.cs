@@ -364,7 +364,7 @@ public class GlobalConfig
         globalConfig.CapsuleData = new CapsuleData();
         globalConfig.CapsuleData.Capsules = new Dictionary<CapsuleType, Capsule>()
         {
-            {(CapsuleType) 1,new Capsule {CapsuleType = CapsuleType.FREE_CAPSULE,UnlockNewCard = false,UnlockTime = 14400,
+            {CapsuleType.FREE_CAPSULE,new Capsule {CapsuleType = CapsuleType.FREE_CAPSULE,UnlockNewCard = false,UnlockTime = 14400,
             Rewards = new List<CapsuleReward> {new CapsuleReward()
             {
                 CardInstances = new RandomRange {MinValue = 0, MaxValue = 1}
