@@ -96,9 +96,9 @@ public class PlayerData
         Instance.UserName = data["UserName"].ToString();
         Instance.PlayerProgress = JsonConvert.DeserializeObject<PlayerProgress>(data["PlayerProgress"].ToString());
 
-        if (Instance.PlayerProgress.ApiVersion != 1)
+        if (Instance.PlayerProgress.ApiVersion != global::PlayerProgress.API_VERSION)
         {
-            Debug.Log("data version:" + Instance.PlayerProgress.ApiVersion + " required version:" + 1 + " missmatch so mearging data");
+            Debug.Log("data version:" + Instance.PlayerProgress.ApiVersion + " required version:" + global::PlayerProgress.API_VERSION + " missmatch so mearging data");
             Instance.PlayerProgress = global::PlayerProgress.MergePlayerProgress(Instance.PlayerProgress, global::PlayerProgress.GetDefaultPlayerProgress(false));
             FirebaseManager.Instance.UpdatePlayerData();
         }
