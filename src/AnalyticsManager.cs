@@ -81,8 +81,8 @@ public class AnalyticsManager : MonoBehaviour
 		{
 		case AnalyticsSource.Google:
 			analytics = new GoogleAnalytics();
-			GoogleAnalyticsV4 gaTemp = (GoogleAnalyticsV4)FindObjectOfType(typeof(GoogleAnalyticsV4));
-			SetSource(gaTemp);
+			GoogleAnalyticsV4 googleAnalyticsV4 = (GoogleAnalyticsV4)FindObjectOfType(typeof(GoogleAnalyticsV4));
+			SetSource(googleAnalyticsV4);
 			break;
 		case AnalyticsSource.Firebase:
 			break;
