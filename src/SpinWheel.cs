@@ -19,7 +19,7 @@ public class SpinWheel : MonoBehaviour
     public Button spinButton;
     bool isSpinning;
     Transform startAngle;
-    int randomNumber;
+    int fullTurns;
     int itemNumber;
     int randomNumberForRewardRarity;
     Reward randomItem;
@@ -79,8 +79,8 @@ public class SpinWheel : MonoBehaviour
 
             itemNumber = randomItem.rewardIndex;
 
-            randomNumber = Random.Range(5, 8);
-            StartCoroutine(doSpin(Random.Range(4, 10), 360 * randomNumber + itemNumber * anglePerItem));
+            fullTurns = Random.Range(5, 8);
+            StartCoroutine(doSpin(Random.Range(4, 10), 360 * fullTurns + itemNumber * anglePerItem));
         }
     }
 
