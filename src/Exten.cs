@@ -10,7 +10,7 @@ using System;
 public static class Exten
 {
     private static System.Random rng = new System.Random();
-    private static System.Random rng1 = new System.Random(90);
+    private static System.Random seededRng = new System.Random(90);
     public static void Shuffle<T>(this IList<T> list)
     {
         int n = list.Count;
@@ -28,12 +28,12 @@ public static class Exten
 
     public static void Shuffle1<T>(this IList<T> list)
     {
-        rng1 = new System.Random(90);
+        seededRng = new System.Random(90);
         int n = list.Count;
         while (n > 1)
         {
             n--;
-            int k = rng1.Next(n + 1);
+            int k = seededRng.Next(n + 1);
             T value = list[k];
             list[k] = list[n];
             list[n] = value;
