@@ -676,8 +676,8 @@ public class FirebaseManager : MonoBehaviour
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
 
-            GlobalConfig des = JsonConvert.DeserializeObject<GlobalConfig>(snapshot.RawJson);
-            Debug.Log("Confg Size : " + des.CapsuleData.Capsules.Count);
+            GlobalConfig config = JsonConvert.DeserializeObject<GlobalConfig>(snapshot.RawJson);
+            Debug.Log("Confg Size : " + config.CapsuleData.Capsules.Count);
         };
 
         uploader.GetValue(FirebaseParam.Empty);
@@ -745,15 +745,15 @@ public class FirebaseManager : MonoBehaviour
         uploader.GetValue(FirebaseParam.Empty.PrintPretty());
     }
 
-    void OnServerTimeStampReceivedFailed(Firebase arg1, FirebaseError arg2)
+    void OnServerTimeStampReceivedFailed(Firebase sender, FirebaseError error)
     {
-        Debug.Log("Failed : " + arg2.ToString());
+        Debug.Log("Failed : " + error.ToString());
         RaiseOnServerTimeStampFailed();
     }
 
-    void OnServerTimeStampReceived(Firebase arg1, DataSnapshot arg2)
+    void OnServerTimeStampReceived(Firebase sender, DataSnapshot snapshot)
     {
-        long ts = arg2.Value<long>();
+        long ts = snapshot.Value<long>();
         Debug.Log("OnServerTimeStampReceived : " + ts);
         currentDateTime = SimpleFirebaseUnity.Firebase.TimeStampToDateTime(ts);
         RaiseOnServerTimeStamp(currentDateTime);
