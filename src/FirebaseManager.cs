@@ -374,9 +374,7 @@ public class FirebaseManager : MonoBehaviour
 
     public static string GenerateUniqueId()
     {
-        string randomKey = string.Empty;
-        randomKey = DateTime.Now.ToString().GetHashCode().ToString("x");
-        return randomKey;
+        return DateTime.Now.ToString().GetHashCode().ToString("x");
     }
 
     public static string PlayerUniqueKey
@@ -775,8 +773,7 @@ public class FirebaseManager : MonoBehaviour
 
     public static long ConvertToTimeStamp(System.DateTime value)
     {
-        long span = ((value.Ticks - 621355968000000000)/10000);
-        return span;
+        return ((value.Ticks - 621355968000000000)/10000);
     }
     #region Add/Remove Event Listeners
     public static void RaiseOnServerTimeStamp(DateTime dateTime)
