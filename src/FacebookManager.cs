@@ -543,9 +543,9 @@ public class FacebookManager : MonoBehaviour
 
         List<object> datas = objects["data"] as List<object>;
 
-        foreach (object datatemp in datas)
+        foreach (object data in datas)
         {
-            Dictionary<string,object> item = datatemp as Dictionary<string,object>;
+            Dictionary<string,object> item = data as Dictionary<string,object>;
 
             if(item["id"].ToString().Equals("318801998144155"))
             {
@@ -788,12 +788,12 @@ public class FacebookManager : MonoBehaviour
 		if (dict.ContainsKey("score"))
         {
             var scoreinfo = dict["score"] as Dictionary<string, object>;
-            foreach (KeyValuePair<string, object> entry1 in scoreinfo)
+            foreach (KeyValuePair<string, object> entry in scoreinfo)
             {
-                List<object> temp = entry1.Value as List<object>;
-                foreach (object tempobj in temp)
+                List<object> scores = entry.Value as List<object>;
+                foreach (object score in scores)
                 {
-                    Dictionary<string, object> item = tempobj as Dictionary<string, object>;
+                    Dictionary<string, object> item = score as Dictionary<string, object>;
                     if (item.ContainsKey("score"))
                     {
                         Dictionary<string, object> app = item["application"] as Dictionary<string, object>;
@@ -962,12 +962,12 @@ public class FacebookManager : MonoBehaviour
             var scoreinfo = friendDict["score"] as Dictionary<string, object>;
             if (scoreinfo != null && scoreinfo.Count > 0)
             {
-                foreach (KeyValuePair<string, object> entry1 in scoreinfo)
+                foreach (KeyValuePair<string, object> entry in scoreinfo)
                 {
-                    List<object> temp = entry1.Value as List<object>;
-                    foreach (object tempobj in temp)
+                    List<object> scores = entry.Value as List<object>;
+                    foreach (object score in scores)
                     {
-                        Dictionary<string, object> item = tempobj as Dictionary<string, object>;
+                        Dictionary<string, object> item = score as Dictionary<string, object>;
                         if (item.ContainsKey("score"))
                         {
                             Dictionary<string, object> app = item["application"] as Dictionary<string, object>;
