@@ -152,8 +152,8 @@ public class FirebaseManager : MonoBehaviour
 
     public void GetUser(string socialId, PlayerLoginType loginType)
     {
-        Firebase uploader = firebase.Child(PLAYER_DATA_ROOT, false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase playersNode = firebase.Child(PLAYER_DATA_ROOT, false);
+        playersNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
@@ -185,7 +185,7 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        uploader.OnGetFailed += (x, y) => {
+        playersNode.OnGetFailed += (x, y) => {
             Debug.Log("1 Hello 4");
             RaiseOnUserGetFail();
         };
@@ -193,21 +193,21 @@ public class FirebaseManager : MonoBehaviour
         switch (loginType)
         {
             case PlayerLoginType.FACEBOOK:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("FBID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("FBID").EqualTo(socialId));
                 break;
             case PlayerLoginType.G_PLUS:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("GPlusID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("GPlusID").EqualTo(socialId));
                 break;
             case PlayerLoginType.GUEST:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("GuestID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("GuestID").EqualTo(socialId));
                 break;
         }
     }
 
     public void GetPlayerByKey()
     {
-        Firebase uploader = firebase.Child("Players/" + PlayerUniqueKey, false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) =>
+        Firebase playerNode = firebase.Child("Players/" + PlayerUniqueKey, false);
+        playerNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) =>
         {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
@@ -232,18 +232,18 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        uploader.OnGetFailed += (x, y) => {
+        playerNode.OnGetFailed += (x, y) => {
             Debug.Log("Hello 4");
             RaiseOnUserGetFail();
         };
 
-        uploader.GetValue(FirebaseParam.Empty.PrintPretty());        
+        playerNode.GetValue(FirebaseParam.Empty.PrintPretty());        
     }
 
     public void GetUser(string socialId, PlayerLoginType loginType, System.Action<string, Dictionary<string, object>> callback)
     {
-        Firebase uploader = firebase.Child(PLAYER_DATA_ROOT, false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase playersNode = firebase.Child(PLAYER_DATA_ROOT, false);
+        playersNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
@@ -271,7 +271,7 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        uploader.OnGetFailed += (x, y) => {
+        playersNode.OnGetFailed += (x, y) => {
             Debug.Log("1 Hello 4 " + y);
             callback(string.Empty, null);
         };
@@ -279,13 +279,13 @@ public class FirebaseManager : MonoBehaviour
         switch (loginType)
         {
             case PlayerLoginType.FACEBOOK:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("FBID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("FBID").EqualTo(socialId));
                 break;
             case PlayerLoginType.G_PLUS:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("GPlusID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("GPlusID").EqualTo(socialId));
                 break;
             case PlayerLoginType.GUEST:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("GuestID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("GuestID").EqualTo(socialId));
                 break;
         }
     }
@@ -668,8 +668,8 @@ public class FirebaseManager : MonoBehaviour
 
     public void FetchTest()
     {
-        Firebase uploader = firebase.Child("GlobalConfig", false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase configNode = firebase.Child("GlobalConfig", false);
+        configNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
@@ -678,23 +678,23 @@ public class FirebaseManager : MonoBehaviour
             Debug.Log("Confg Size : " + config.CapsuleData.Capsules.Count);
         };
 
-        uploader.GetValue(FirebaseParam.Empty);
+        configNode.GetValue(FirebaseParam.Empty);
     }
 
     public void FetchZoneGata()
     {
-        Firebase uploader = firebase.Child("Zones", false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase zonesNode = firebase.Child("Zones", false);
+        zonesNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
             RaiseOnZoneDataReceived(Zone.ParseJsonToZoneList(snapshot.RawJson));
         };
 
-        uploader.GetValue(FirebaseParam.Empty);
+        zonesNode.GetValue(FirebaseParam.Empty);
     }
 
     public void GetUser()
     {
-        Firebase uploader = firebase.Child("Users", false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase usersNode = firebase.Child("Users", false);
+        usersNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
@@ -703,7 +703,7 @@ public class FirebaseManager : MonoBehaviour
             List<string> keys = snapshot.Keys;
         };
 
-        uploader.GetValue(FirebaseParam.Empty.OrderByChild("FB_ID").EqualTo("ABCD"));
+        usersNode.GetValue(FirebaseParam.Empty.OrderByChild("FB_ID").EqualTo("ABCD"));
     }
 
     public void UpdateFireBase()
@@ -726,21 +726,21 @@ public class FirebaseManager : MonoBehaviour
 
     public void GetGlobalConfig()
     {
-        Firebase uploader = firebase.Child("GlobalConfig", false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) =>
+        Firebase configNode = firebase.Child("GlobalConfig", false);
+        configNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) =>
         {
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             RaiseOnGlobalConfigReceived(snapshot.RawJson);
         };
 
-        uploader.OnGetFailed += (Firebase sender, FirebaseError error) =>
+        configNode.OnGetFailed += (Firebase sender, FirebaseError error) =>
         {
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Error: " + error.Message);
             RaiseOnGlobalConfigFailed();
         };
 
-        uploader.GetValue(FirebaseParam.Empty.PrintPretty());
+        configNode.GetValue(FirebaseParam.Empty.PrintPretty());
     }
 
     void OnServerTimeStampReceivedFailed(Firebase sender, FirebaseError error)
