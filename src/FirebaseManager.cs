@@ -185,7 +185,7 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        playersNode.OnGetFailed += (x, y) => {
+        playersNode.OnGetFailed += (sender, error) => {
             Debug.Log("1 Hello 4");
             RaiseOnUserGetFail();
         };
@@ -232,7 +232,7 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        playerNode.OnGetFailed += (x, y) => {
+        playerNode.OnGetFailed += (sender, error) => {
             Debug.Log("Hello 4");
             RaiseOnUserGetFail();
         };
@@ -254,9 +254,9 @@ public class FirebaseManager : MonoBehaviour
             {
                 if (keys.Count == 1)
                 {
-                    string tempUniqueKey = keys[0];
-                    Dictionary<string, object> playerData = dict[tempUniqueKey] as Dictionary<string, object>;
-                    callback(tempUniqueKey, playerData);
+                    string uniqueKey = keys[0];
+                    Dictionary<string, object> playerData = dict[uniqueKey] as Dictionary<string, object>;
+                    callback(uniqueKey, playerData);
                 }
                 else
                 {
@@ -271,8 +271,8 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        playersNode.OnGetFailed += (x, y) => {
-            Debug.Log("1 Hello 4 " + y);
+        playersNode.OnGetFailed += (sender, error) => {
+            Debug.Log("1 Hello 4 " + error);
             callback(string.Empty, null);
         };
 
