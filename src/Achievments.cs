@@ -27,9 +27,9 @@ public class Achievments
     public Achievments()
     { }
 
-    public Achievments(Dictionary<string, int> powerUpsCollected)
+    public Achievments(Dictionary<string, int> achievementsCollected)
     {
-        _achievementsCollected = powerUpsCollected;
+        _achievementsCollected = achievementsCollected;
     }
     #endregion
 
