@@ -93,13 +93,13 @@ public class AnalyticsManager : MonoBehaviour
 		}
 	}
 
-	void SetSource(object source)
+	void SetSource(object analyticsSource)
 	{
 		// With no GoogleAnalyticsV4 in the scene, the provider stays created but uninitialized and
 		// an error is logged.
-		if(source!=null)
+		if(analyticsSource!=null)
 		{
-			analytics.Initialize(source);
+			analytics.Initialize(analyticsSource);
 		}
 		else
 		{
