@@ -81,8 +81,8 @@ public class AnalyticsManager : MonoBehaviour
 		{
 		case AnalyticsSource.Google:
 			analytics = new GoogleAnalytics();
-			GoogleAnalyticsV4 gaTemp = (GoogleAnalyticsV4)FindObjectOfType(typeof(GoogleAnalyticsV4));
-			SetSource(gaTemp);
+			GoogleAnalyticsV4 googleAnalyticsV4 = (GoogleAnalyticsV4)FindObjectOfType(typeof(GoogleAnalyticsV4));
+			SetSource(googleAnalyticsV4);
 			break;
 		case AnalyticsSource.Firebase:
 			break;
@@ -93,13 +93,13 @@ public class AnalyticsManager : MonoBehaviour
 		}
 	}
 
-	void SetSource(object source)
+	void SetSource(object analyticsSource)
 	{
 		// With no GoogleAnalyticsV4 in the scene, the provider stays created but uninitialized and
 		// an error is logged.
-		if(source!=null)
+		if(analyticsSource!=null)
 		{
-			analytics.Initialize(source);
+			analytics.Initialize(analyticsSource);
 		}
 		else
 		{

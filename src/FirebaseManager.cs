@@ -152,8 +152,8 @@ public class FirebaseManager : MonoBehaviour
 
     public void GetUser(string socialId, PlayerLoginType loginType)
     {
-        Firebase uploader = firebase.Child(PLAYER_DATA_ROOT, false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase playersNode = firebase.Child(PLAYER_DATA_ROOT, false);
+        playersNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
@@ -185,7 +185,7 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        uploader.OnGetFailed += (x, y) => {
+        playersNode.OnGetFailed += (sender, error) => {
             Debug.Log("1 Hello 4");
             RaiseOnUserGetFail();
         };
@@ -193,21 +193,21 @@ public class FirebaseManager : MonoBehaviour
         switch (loginType)
         {
             case PlayerLoginType.FACEBOOK:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("FBID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("FBID").EqualTo(socialId));
                 break;
             case PlayerLoginType.G_PLUS:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("GPlusID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("GPlusID").EqualTo(socialId));
                 break;
             case PlayerLoginType.GUEST:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("GuestID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("GuestID").EqualTo(socialId));
                 break;
         }
     }
 
     public void GetPlayerByKey()
     {
-        Firebase uploader = firebase.Child("Players/" + PlayerUniqueKey, false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) =>
+        Firebase playerNode = firebase.Child("Players/" + PlayerUniqueKey, false);
+        playerNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) =>
         {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
@@ -232,18 +232,18 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        uploader.OnGetFailed += (x, y) => {
+        playerNode.OnGetFailed += (sender, error) => {
             Debug.Log("Hello 4");
             RaiseOnUserGetFail();
         };
 
-        uploader.GetValue(FirebaseParam.Empty.PrintPretty());        
+        playerNode.GetValue(FirebaseParam.Empty.PrintPretty());        
     }
 
     public void GetUser(string socialId, PlayerLoginType loginType, System.Action<string, Dictionary<string, object>> callback)
     {
-        Firebase uploader = firebase.Child(PLAYER_DATA_ROOT, false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase playersNode = firebase.Child(PLAYER_DATA_ROOT, false);
+        playersNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
@@ -254,9 +254,9 @@ public class FirebaseManager : MonoBehaviour
             {
                 if (keys.Count == 1)
                 {
-                    string tempUniqueKey = keys[0];
-                    Dictionary<string, object> playerData = dict[tempUniqueKey] as Dictionary<string, object>;
-                    callback(tempUniqueKey, playerData);
+                    string uniqueKey = keys[0];
+                    Dictionary<string, object> playerData = dict[uniqueKey] as Dictionary<string, object>;
+                    callback(uniqueKey, playerData);
                 }
                 else
                 {
@@ -271,21 +271,21 @@ public class FirebaseManager : MonoBehaviour
             }
         };
 
-        uploader.OnGetFailed += (x, y) => {
-            Debug.Log("1 Hello 4 " + y);
+        playersNode.OnGetFailed += (sender, error) => {
+            Debug.Log("1 Hello 4 " + error);
             callback(string.Empty, null);
         };
 
         switch (loginType)
         {
             case PlayerLoginType.FACEBOOK:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("FBID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("FBID").EqualTo(socialId));
                 break;
             case PlayerLoginType.G_PLUS:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("GPlusID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("GPlusID").EqualTo(socialId));
                 break;
             case PlayerLoginType.GUEST:
-                uploader.GetValue(FirebaseParam.Empty.OrderByChild("GuestID").EqualTo(socialId));
+                playersNode.GetValue(FirebaseParam.Empty.OrderByChild("GuestID").EqualTo(socialId));
                 break;
         }
     }
@@ -374,9 +374,7 @@ public class FirebaseManager : MonoBehaviour
 
     public static string GenerateUniqueId()
     {
-        string randomKey = string.Empty;
-        randomKey = DateTime.Now.ToString().GetHashCode().ToString("x");
-        return randomKey;
+        return DateTime.Now.ToString().GetHashCode().ToString("x");
     }
 
     public static string PlayerUniqueKey
@@ -670,33 +668,33 @@ public class FirebaseManager : MonoBehaviour
 
     public void FetchTest()
     {
-        Firebase uploader = firebase.Child("GlobalConfig", false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase configNode = firebase.Child("GlobalConfig", false);
+        configNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
 
-            GlobalConfig des = JsonConvert.DeserializeObject<GlobalConfig>(snapshot.RawJson);
-            Debug.Log("Confg Size : " + des.CapsuleData.Capsules.Count);
+            GlobalConfig config = JsonConvert.DeserializeObject<GlobalConfig>(snapshot.RawJson);
+            Debug.Log("Confg Size : " + config.CapsuleData.Capsules.Count);
         };
 
-        uploader.GetValue(FirebaseParam.Empty);
+        configNode.GetValue(FirebaseParam.Empty);
     }
 
     public void FetchZoneGata()
     {
-        Firebase uploader = firebase.Child("Zones", false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase zonesNode = firebase.Child("Zones", false);
+        zonesNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
             RaiseOnZoneDataReceived(Zone.ParseJsonToZoneList(snapshot.RawJson));
         };
 
-        uploader.GetValue(FirebaseParam.Empty);
+        zonesNode.GetValue(FirebaseParam.Empty);
     }
 
     public void GetUser()
     {
-        Firebase uploader = firebase.Child("Users", false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
+        Firebase usersNode = firebase.Child("Users", false);
+        usersNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) => {
 
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Raw Json: " + snapshot.RawJson);
@@ -705,7 +703,7 @@ public class FirebaseManager : MonoBehaviour
             List<string> keys = snapshot.Keys;
         };
 
-        uploader.GetValue(FirebaseParam.Empty.OrderByChild("FB_ID").EqualTo("ABCD"));
+        usersNode.GetValue(FirebaseParam.Empty.OrderByChild("FB_ID").EqualTo("ABCD"));
     }
 
     public void UpdateFireBase()
@@ -728,32 +726,32 @@ public class FirebaseManager : MonoBehaviour
 
     public void GetGlobalConfig()
     {
-        Firebase uploader = firebase.Child("GlobalConfig", false);
-        uploader.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) =>
+        Firebase configNode = firebase.Child("GlobalConfig", false);
+        configNode.OnGetSuccess += (Firebase sender, DataSnapshot snapshot) =>
         {
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             RaiseOnGlobalConfigReceived(snapshot.RawJson);
         };
 
-        uploader.OnGetFailed += (Firebase sender, FirebaseError error) =>
+        configNode.OnGetFailed += (Firebase sender, FirebaseError error) =>
         {
             DoDebug("[OK] Get from key: <" + sender.FullKey + ">");
             DoDebug("[OK] Error: " + error.Message);
             RaiseOnGlobalConfigFailed();
         };
 
-        uploader.GetValue(FirebaseParam.Empty.PrintPretty());
+        configNode.GetValue(FirebaseParam.Empty.PrintPretty());
     }
 
-    void OnServerTimeStampReceivedFailed(Firebase arg1, FirebaseError arg2)
+    void OnServerTimeStampReceivedFailed(Firebase sender, FirebaseError error)
     {
-        Debug.Log("Failed : " + arg2.ToString());
+        Debug.Log("Failed : " + error.ToString());
         RaiseOnServerTimeStampFailed();
     }
 
-    void OnServerTimeStampReceived(Firebase arg1, DataSnapshot arg2)
+    void OnServerTimeStampReceived(Firebase sender, DataSnapshot snapshot)
     {
-        long ts = arg2.Value<long>();
+        long ts = snapshot.Value<long>();
         Debug.Log("OnServerTimeStampReceived : " + ts);
         currentDateTime = SimpleFirebaseUnity.Firebase.TimeStampToDateTime(ts);
         RaiseOnServerTimeStamp(currentDateTime);
@@ -775,8 +773,7 @@ public class FirebaseManager : MonoBehaviour
 
     public static long ConvertToTimeStamp(System.DateTime value)
     {
-        long span = ((value.Ticks - 621355968000000000)/10000);
-        return span;
+        return ((value.Ticks - 621355968000000000)/10000);
     }
     #region Add/Remove Event Listeners
     public static void RaiseOnServerTimeStamp(DateTime dateTime)
