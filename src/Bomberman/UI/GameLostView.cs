@@ -20,7 +20,7 @@ namespace Bomberman.UI
         public UIAnimatorBase[] boxAnimations;
         public UIAnimatorBase[] bottomPanelAnimations;
 
-        private bool isWinnerAnimationRunning;
+        private bool isAnimationRunning;
         public float hideDelayTime = 0.76f;
 
         public override void Start()
@@ -52,7 +52,7 @@ namespace Bomberman.UI
             base.Update();
             if (Input.GetKeyDown(KeyCode.R))
             {
-                StartCoroutine(WinAnimationHelper());
+                StartCoroutine(LoseAnimationHelper());
             }
         }
        
@@ -74,19 +74,19 @@ namespace Bomberman.UI
         {
             for (int i = 0; i < bannerAnimations.Length; i++)
             {
-                bannerAnimations[i].Init(WinnerAnimationCallback);
+                bannerAnimations[i].Init(AnimationCallback);
             }
             for (int i = 0; i < rewardAnimations.Length; i++)
             {
-                rewardAnimations[i].Init(WinnerAnimationCallback);
+                rewardAnimations[i].Init(AnimationCallback);
             }
             for (int i = 0; i < boxAnimations.Length; i++)
             {
-                boxAnimations[i].Init(WinnerAnimationCallback);
+                boxAnimations[i].Init(AnimationCallback);
             }
             for (int i = 0; i < bottomPanelAnimations.Length; i++)
             {
-                bottomPanelAnimations[i].Init(WinnerAnimationCallback);
+                bottomPanelAnimations[i].Init(AnimationCallback);
             }
         }
 
@@ -114,7 +114,7 @@ namespace Bomberman.UI
             skullText.text = "-" + skulls;
             heroImage.sprite = UIManager.Instance.herosView.GetHeroSprite(GameManager.Instance.pType);
             heroNameText.text = "You lose " + UIManager.Instance.herosView.GetHeroName(GameManager.Instance.pType);
-            StartCoroutine(WinAnimationHelper());
+            StartCoroutine(LoseAnimationHelper());
 
             
         }
@@ -141,26 +141,26 @@ namespace Bomberman.UI
             skullParticles.Clear();
         }
 
-        private void WinnerAnimationCallback()
+        private void AnimationCallback()
         {
-            isWinnerAnimationRunning = false;
+            isAnimationRunning = false;
         }
 
-        private IEnumerator WinAnimationHelper()
+        private IEnumerator LoseAnimationHelper()
         {
             SoundManager.Instance.PlayLoseMusic();
-            yield return StartCoroutine(WinnerBannerAnimation());
-            yield return StartCoroutine(WinningSkullAnimation());
-            yield return StartCoroutine(WinBoxAnimation());
+            yield return StartCoroutine(BannerAnimation());
+            yield return StartCoroutine(SkullAnimation());
+            yield return StartCoroutine(BoxAnimation());
             yield return StartCoroutine(ButtonPanelAnimation());
         }
 
-        private IEnumerator WinnerBannerAnimation()
+        private IEnumerator BannerAnimation()
         {
             int i = 0;
             while (i < bannerAnimations.Length)
             {
-                isWinnerAnimationRunning = true;
+                isAnimationRunning = true;
                 bannerAnimations[i].Animate();
                 SoundManager.Instance.PlayLoseImpact();
                 yield return new WaitForSeconds(0.35f);
@@ -171,7 +171,7 @@ namespace Bomberman.UI
                     shineParticles[j].Play();
                     j++;
                 }
-                while (isWinnerAnimationRunning)
+                while (isAnimationRunning)
                 {
                     yield return 0;
                 }
@@ -179,14 +179,14 @@ namespace Bomberman.UI
             }
         }
 
-        private IEnumerator WinningSkullAnimation()
+        private IEnumerator SkullAnimation()
         {
             int i = 0;
             while (i < rewardAnimations.Length)
             {
-                isWinnerAnimationRunning = true;
+                isAnimationRunning = true;
                 rewardAnimations[i].Animate();
-                while (isWinnerAnimationRunning)
+                while (isAnimationRunning)
                 {
                     yield return 0;
                 }
@@ -194,22 +194,22 @@ namespace Bomberman.UI
             }
         }
         
-        private IEnumerator WinBoxAnimation()
+        private IEnumerator BoxAnimation()
         {
-            isWinnerAnimationRunning = true;
+            isAnimationRunning = true;
             boxAnimations[0].Animate();
             yield return StartCoroutine(ChestAnimation());
             
-            while (isWinnerAnimationRunning)
+            while (isAnimationRunning)
             {
                 yield return 0;
             }
             int i = 1;
             while (i < boxAnimations.Length)
             {
-                isWinnerAnimationRunning = true;
+                isAnimationRunning = true;
                 boxAnimations[i].Animate();
-                while (isWinnerAnimationRunning)
+                while (isAnimationRunning)
                 {
                     yield return 0;
                 }
@@ -231,9 +231,9 @@ namespace Bomberman.UI
             int i = 0;
             while (i < bottomPanelAnimations.Length)
             {
-                isWinnerAnimationRunning = true;
+                isAnimationRunning = true;
                 bottomPanelAnimations[i].Animate();
-                while (isWinnerAnimationRunning)
+                while (isAnimationRunning)
                 {
                     yield return 0;
                 }

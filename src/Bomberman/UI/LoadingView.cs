@@ -225,7 +225,7 @@ namespace Bomberman.UI
         }
         #endregion
 
-        #region MyRegion
+        #region Loading steps
         IEnumerator CheckConnection()
         {
             messageText.text = "Checking connection...";
