@@ -211,7 +211,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// This Event raised On Master Client After Collecting Player Died Event
-    /// <see cref="PhotonMultiplayerManager.onPlayerGetKilled"/>
+    /// <see cref="BomberManPhoton"/>
     /// </summary>
     public static void RaiseOnPlayerDie()
     {
@@ -261,7 +261,7 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Evry brikc Destroyed then this Event riased on it's effected range
-    /// Indirectyly Refer CreateSolidRayOnBomb.cs
+    /// Raised by <see cref="PhotonBomb"/>
     /// </summary>
     public static void RaiseOnBricksBroken()
     {
