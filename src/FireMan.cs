@@ -12,7 +12,7 @@ public class FireMan : PowerMan
 
         if (BomberMan.isFireMan == false )
         {
-            GameObject gObj = Instantiate(GameManager.Instance.mixPowers[3]) as GameObject;
+            GameObject gObj = Instantiate(GameManager.Instance.mixPowers[3]);
             gObj.name = "FireMan";
             gObj.transform.parent = BomberMan.specialPowers;
             gObj.transform.localPosition = Vector3.zero;

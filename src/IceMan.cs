@@ -12,7 +12,7 @@ public class IceMan : PowerMan
 
         if (BomberMan.isIceMan == false )
         {
-            GameObject gObj = Instantiate(GameManager.Instance.mixPowers[4]) as GameObject;
+            GameObject gObj = Instantiate(GameManager.Instance.mixPowers[4]);
             gObj.name = "IceMan";
             gObj.transform.parent = BomberMan.specialPowers;
             gObj.transform.localPosition = Vector3.zero;

@@ -42,7 +42,7 @@ public class PowerMagnet : PowerMan {
 
             foreach (Vector2 cell in cellsAffected)
             {
-                GameObject gCell = Instantiate(GridGenerator.Instance.bombTrajectoryCell, cell, Quaternion.identity) as GameObject;
+                GameObject gCell = Instantiate(GridGenerator.Instance.bombTrajectoryCell, cell, Quaternion.identity);
 
                 Color cColor = gCell.GetComponent<SpriteRenderer>().color;
                 cColor.a = 0.35f;
@@ -108,7 +108,7 @@ public class PowerMagnet : PowerMan {
     #region Cell Visible
     void BigbombTrajectoryCell(Vector3 cell)
     {
-        GameObject gCell = Instantiate(GridGenerator.Instance.staticKillerWall, cell, Quaternion.identity) as GameObject;
+        GameObject gCell = Instantiate(GridGenerator.Instance.staticKillerWall, cell, Quaternion.identity);
 
         Color cColor = gCell.GetComponent<SpriteRenderer>().color;
         cColor.a = 0.45f;

@@ -13,7 +13,7 @@ public class PowerStealer : PowerMan {
         base.Activate(powerTime, powerStrength);
         if ( BomberMan.isPowerStealer == false )
         {
-            GameObject gObj = Instantiate(GameManager.Instance.mixPowers[16]) as GameObject;
+            GameObject gObj = Instantiate(GameManager.Instance.mixPowers[16]);
             gObj.name = "PowerStealer";
             gObj.transform.parent = BomberMan.specialPowers;
             gObj.transform.localPosition = Vector3.zero;
