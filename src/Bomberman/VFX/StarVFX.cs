@@ -7,7 +7,7 @@ namespace Bomberman.VFX
     {
         public ObjectVFX vfx;
 
-        private GameObject bigBomb;
+        private GameObject starObject;
         private Transform innerCrown;
         private Transform swordPoint;
         
@@ -15,13 +15,13 @@ namespace Bomberman.VFX
 
         public override void Initialize()
         {
-            bigBomb = GameObject.Instantiate(vfx.vfxObject.gameObjects[0]);
-            bigBomb.transform.SetParent(bMan.specialPowers);
-            bigBomb.transform.localPosition = Vector3.zero;
-            innerCrown = bigBomb.transform.GetChild(0);
-            swordPoint = bigBomb.transform.GetChild(1);
+            starObject = GameObject.Instantiate(vfx.vfxObject.gameObjects[0]);
+            starObject.transform.SetParent(bMan.specialPowers);
+            starObject.transform.localPosition = Vector3.zero;
+            innerCrown = starObject.transform.GetChild(0);
+            swordPoint = starObject.transform.GetChild(1);
             innerCrownParticles = innerCrown.GetComponent<ParticleSystem>();
-            bigBomb.SetActive(false);
+            starObject.SetActive(false);
 
             InitAudio(vfx.vfxObject.vfxAudioClip, true);
             MaintainAudio(vfxAudio, 0.8f);
@@ -31,7 +31,7 @@ namespace Bomberman.VFX
         public override void Emit()
         {
             isEmitting = true;
-            bigBomb.SetActive(true);
+            starObject.SetActive(true);
             vfxAudio.Play();
             SoundManager.Instance.PlayStarPowerTriggered();
         }
@@ -39,7 +39,7 @@ namespace Bomberman.VFX
         public override void Stop()
         {
             isEmitting = false;
-            bigBomb.SetActive(false);
+            starObject.SetActive(false);
             vfxAudio.Stop();
             PowerDestroy();
         }
