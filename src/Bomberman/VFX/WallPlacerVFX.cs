@@ -15,31 +15,31 @@ namespace Bomberman.VFX
 
         public ParticleVFX vfx;
 
-        private GameObject sumoGas;
-        private Transform sumoTransform;
+        private GameObject wallPlacerObject;
+        private Transform wallPlacerTransform;
         private Renderer particleRenderer;
 
         public override void Initialize()
         {
-            sumoGas = Instantiate(vfx.particleObjects[0].particlePrefab);
+            wallPlacerObject = Instantiate(vfx.particleObjects[0].particlePrefab);
             // Passing false keeps the prefab's own local position and rotation, so the clone's
             // pose is measured from specialPowers rather than from wherever it was spawned.
-            sumoGas.transform.SetParent(bMan.specialPowers, false);
-            sumoGas.SetActive(false);
-            sumoTransform = sumoGas.transform;
-            particleRenderer = sumoTransform.GetComponent<Renderer>();
+            wallPlacerObject.transform.SetParent(bMan.specialPowers, false);
+            wallPlacerObject.SetActive(false);
+            wallPlacerTransform = wallPlacerObject.transform;
+            particleRenderer = wallPlacerTransform.GetComponent<Renderer>();
         }
 
         public override void Emit()
         {
             isEmitting = true;
-            sumoGas.SetActive(true);
+            wallPlacerObject.SetActive(true);
         }
 
         public override void Stop()
         {
             isEmitting = false;
-            sumoGas.SetActive(false);
+            wallPlacerObject.SetActive(false);
             PowerDestroy();
         }
 
@@ -70,24 +70,24 @@ namespace Bomberman.VFX
                 switch (bMan.lastSide)
                 {
                     case MovementSide.LEFT:
-                        sumoTransform.localEulerAngles = new Vector3(0, -90, 0);
-                        sumoTransform.localPosition = new Vector3(0.24f, -0.284f, 0);
+                        wallPlacerTransform.localEulerAngles = new Vector3(0, -90, 0);
+                        wallPlacerTransform.localPosition = new Vector3(0.24f, -0.284f, 0);
 
                         break;
                     case MovementSide.RIGTH:
-                        sumoTransform.localEulerAngles = new Vector3(180, -90, 0);
-                        sumoTransform.localPosition = new Vector3(0.208f, -0.284f, 0);
+                        wallPlacerTransform.localEulerAngles = new Vector3(180, -90, 0);
+                        wallPlacerTransform.localPosition = new Vector3(0.208f, -0.284f, 0);
 
 
                         break;
                     case MovementSide.UP:
-                        sumoTransform.localEulerAngles = new Vector3(270, -90, 0);
-                        sumoTransform.localPosition = new Vector3(0.036f, -0.284f, 0);
+                        wallPlacerTransform.localEulerAngles = new Vector3(270, -90, 0);
+                        wallPlacerTransform.localPosition = new Vector3(0.036f, -0.284f, 0);
 
                         break;
                     case MovementSide.DOWN:
-                        sumoTransform.localEulerAngles = new Vector3(90, -90, 0);
-                        sumoTransform.localPosition = new Vector3(0, -0.284f, 0);
+                        wallPlacerTransform.localEulerAngles = new Vector3(90, -90, 0);
+                        wallPlacerTransform.localPosition = new Vector3(0, -0.284f, 0);
 
                         break;
 
