@@ -24,10 +24,10 @@ namespace Bomberman.VFX {
             StartCoroutine(WaitAndExecute(0.5f, PlayLoop));
         }
 
-        private IEnumerator WaitAndExecute(float time , System.Action axn) {
+        private IEnumerator WaitAndExecute(float time , System.Action action) {
             SoundManager.Instance.PlaySlowMotionTrigger();
             yield return new WaitForSeconds(time);
-            axn();
+            action();
         }
 
         private void PlayLoop(){
