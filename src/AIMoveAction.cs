@@ -1187,7 +1187,6 @@ public class AIMoveAction : AIAction
     /// </summary>
     List<MovementSide> GetNearestSafeCellsSides(Vector3 cell)
     {
-        List<Vector3> Cells = new List<Vector3>();
         List<MovementSide> side = new List<MovementSide>() { MovementSide.DOWN, MovementSide.LEFT, MovementSide.RIGTH, MovementSide.UP };
 
         for (int i = 0; i < movementSides.Count; i++)
@@ -1205,7 +1204,6 @@ public class AIMoveAction : AIAction
     /// </summary>
     List<MovementSide> GetNearestEmptyCellSides(Vector3 cell)
     {
-        List<Vector3> Cells = new List<Vector3>();
         List<MovementSide> side = new List<MovementSide>() { MovementSide.DOWN, MovementSide.LEFT, MovementSide.RIGTH, MovementSide.UP };
 
 

@@ -109,7 +109,7 @@ public class BomberManAI : MonoBehaviour {
         }
         if (bomberMan.canMoveWallThrough)
         {
-            Bomberman.VFX.WallPassAIVFX wallPassVFX = gameObject.AddComponent<Bomberman.VFX.WallPassAIVFX>();
+            gameObject.AddComponent<Bomberman.VFX.WallPassAIVFX>();
         }
     }
       

@@ -113,7 +113,6 @@ public class BomberManPower : MonoBehaviour
 	{
 		float i = 0;
 		float rate =1/ animationTime;
-		Vector3 from = transform.position;
 		SpriteRenderer ren = GetComponent<SpriteRenderer> ();
 		Color c = ren.color;
 		
@@ -149,7 +148,6 @@ public class BomberManPower : MonoBehaviour
 	{
 		float i = 0;
 		float rate = 10f / 3f;
-		Vector3 from = transform.position;
 		SpriteRenderer ren = GetComponent<SpriteRenderer> ();
 		Color c = ren.color;
 		Vector3 fromScale = transform.localScale;

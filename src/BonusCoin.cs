@@ -36,7 +36,6 @@ public class BonusCoin : MonoBehaviour
 		float rate = 1f / time;
 		Vector3 targetPosition = Camera.main.ScreenToWorldPoint (GUIManager.Instance.topBarView.bonusRoundBar.userCoins.transform.position);
 		Vector3 fromPosition = transform.position;
-		Vector3 distPos = targetPosition - fromPosition;
 		while (i < 1f) {
 			i += rate * Time.deltaTime;
 			transform.position = Vector3.Lerp (fromPosition, targetPosition, animationCurve.Evaluate (i));
